@@ -1,0 +1,10 @@
+namespace AlsaZo
+{
+    /// <summary>
+    /// Comparison applied to a number.
+    /// </summary>
+    public enum NumberComparison
+    {
+        Equal, Greater, Lesser, GreaterOrEqual, LesserOrEqual
+    }
+}

@@ -1,0 +1,12 @@
+namespace AlsaZo
+{
+    /// <summary>
+    /// Vertical anchor on a sphere.
+    /// </summary>
+    public enum SphereAnchorAlignment
+    {
+        Center,
+        Top,
+        Bottom
+    }
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+
+namespace AlsaZo.Tweening
+{
+    /// <summary>
+    /// Plays clips in order, timeSpan apart; currentIndex is the next clip.
+    /// </summary>
+    struct AudioClipSeqTweener
+    {
+        internal AudioSource audioSource;
+        internal AudioClip[] clips;
+        internal float timeSpan;
+        internal bool loop;
+        internal int currentIndex;
+    }
+}
