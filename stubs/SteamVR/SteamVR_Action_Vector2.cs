@@ -1,0 +1,8 @@
+// Stand-in for the SteamVR Unity plugin, written for this project: only what the project's files call.
+
+namespace Valve.VR
+{
+    public class SteamVR_Action_Vector2 : SteamVR_Action, ISteamVR_Action_In
+    {
+    }
+}

@@ -1,0 +1,4 @@
+using Xunit;
+
+// The engine stand-in's state is static: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
