@@ -1,0 +1,77 @@
+using System;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+namespace AlsaZo
+{
+    /// <summary>
+    /// The library's small shared helpers.
+    /// </summary>
+    public static class PEUtils
+    {
+        /// <summary>
+        /// Writes 4 bytes, little-endian, and returns the offset after them.
+        /// </summary>
+        public static int WriteInt(int value, byte[] buffer, int offset)
+        {
+            buffer[offset] = (byte)value;
+            buffer[offset + 1] = (byte)(value >> 8);
+            buffer[offset + 2] = (byte)(value >> 16);
+            buffer[offset + 3] = (byte)(value >> 24);
+            return offset + 4;
+        }
+
+        public static int WriteFloat(float value, byte[] buffer, int offset)
+        {
+            return WriteInt(BitConverter.SingleToInt32Bits(value), buffer, offset);
+        }
+
+        /// <summary>
+        /// Reads 4 bytes, little-endian, at the offset; the caller advances.
+        /// </summary>
+        public static int ReadInt(byte[] buffer, int offset)
+        {
+            return buffer[offset] | (buffer[offset + 1] << 8) | (buffer[offset + 2] << 16) | (buffer[offset + 3] << 24);
+        }
+
+        public static float ReadFloat(byte[] buffer, int offset)
+        {
+            return BitConverter.Int32BitsToSingle(ReadInt(buffer, offset));
+        }
+
+        /// <summary>
+        /// Destroys at once outside play mode, at the end of the frame in it.
+        /// </summary>
+        public static void Destroy(Object obj)
+        {
+            if (Application.isPlaying)
+            {
+                Object.Destroy(obj);
+            }
+            else
+            {
+                Object.DestroyImmediate(obj);
+            }
+        }
+
+        public static T GetOrAddComponent<T>(this GameObject gameObject) where T : Component
+        {
+            var component = gameObject.GetComponent<T>();
+            return component != null ? component : gameObject.AddComponent<T>();
+        }
+
+        public static bool HasComponent<T>(GameObject gameObject)
+        {
+            return gameObject.GetComponent<T>() != null;
+        }
+
+        /// <summary>
+        /// Looks on the object and its parents; component is null when none has one.
+        /// </summary>
+        public static bool HasComponentInParent<T>(Component target, out T component) where T : Component
+        {
+            component = target.GetComponentInParent<T>();
+            return component != null;
+        }
+    }
+}
