@@ -7,6 +7,8 @@
  
 #endregion
 
+using LitJson;
+
 namespace AlsaZo.LitJson
 {
     /// <summary>

@@ -12,5 +12,5 @@ namespace AlsaZo.LitJson
     /// <summary>
     /// Builds an empty wrapper for the reader to fill.
     /// </summary>
-    public delegate AlsaZo.LitJson.IJsonWrapper WrapperFactory();
+    public delegate global::LitJson.IJsonWrapper WrapperFactory();
 }

@@ -1,0 +1,7 @@
+// Stand-in for Unity, written for this project: TextAsset (a field type only; no asset is loaded).
+namespace UnityEngine
+{
+    public partial class TextAsset : Object
+    {
+    }
+}
