@@ -920,8 +920,8 @@ namespace AlsaZo {
             // overriding Clone. The lists are new, but the keys and values in them are the same
             // references.
             var clone = new SerializableDictionary<K, V>();
-            clone.m_keys = new List<K>(m_keys);
-            clone.m_values = new List<V>(m_values);
+            clone.m_keys.AddRange(m_keys);
+            clone.m_values.AddRange(m_values);
             clone.Initialize();
             return clone;
         }

@@ -267,7 +267,7 @@ namespace AlsaZo
 
         public override bool Equals(object obj)
         {
-            var type = obj.GetType();
+            var type = obj?.GetType();
             if (type == kType_Vector3Byte)
             {
                 var vector3Short = (Vector3Byte)obj;

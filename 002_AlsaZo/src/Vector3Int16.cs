@@ -327,12 +327,12 @@ namespace AlsaZo
       {
          // The exact runtime type is compared, so a boxed Vector3Int with the same components also
          // counts as equal.
-         if ( obj.GetType() == kType_Vector3Short )
+         if ( obj?.GetType() == kType_Vector3Short )
          {
             Vector3Int16 o = ( Vector3Int16 )obj;
             return this.x == o.x && this.y == o.y && this.z == o.z;
          }
-         else if ( obj.GetType() == kType_Vector3Int )
+         else if ( obj?.GetType() == kType_Vector3Int )
          {
             Vector3Int o = ( Vector3Int )obj;
             return this.x == o.x && this.y == o.y && this.z == o.z;
