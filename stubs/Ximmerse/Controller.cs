@@ -1,0 +1,76 @@
+// Stand-in for the Ximmerse VR interaction SDK, written for this project: the controllers and their pointer ray.
+// The device's buttons are whatever the host sets.
+using System;
+using UnityEngine;
+
+namespace Ximmerse.RxVRInteraction
+{
+    /// <summary>A pointer ray along its transform's forward, cast against the scene's colliders every frame.</summary>
+    public class PointerRayRenderer : MonoBehaviour
+    {
+        public float MaxDistance = 10f;
+
+        public bool HasEndPoint { get; private set; }
+        public Transform RaycastAt { get; private set; }
+        public Vector3 EndPoint { get; private set; }
+        public Vector3 RaycastDirection { get; private set; }
+
+        public void Cast()
+        {
+            RaycastDirection = transform.forward;
+            HasEndPoint = Physics.Raycast(new Ray(transform.position, RaycastDirection), out RaycastHit hit, MaxDistance);
+            RaycastAt = HasEndPoint ? hit.transform : null;
+            EndPoint = HasEndPoint ? hit.point : transform.position + RaycastDirection * MaxDistance;
+        }
+
+        protected virtual void Update()
+        {
+            Cast();
+        }
+    }
+}
+
+namespace Ximmerse.RxVRInteraction.Implementation
+{
+    /// <summary>A hand controller. RightController is the right one, registered when it wakes.</summary>
+    public class RXVRController : MonoBehaviour
+    {
+        public bool IsRightHand = true;
+        public PointerRayRenderer Pointer;
+
+        public static RXVRController RightController { get; private set; }
+        public static RXVRController LeftController { get; private set; }
+
+        public event Action<RXVRRaycastInfo, RXVRTriggerInfo> OnTriggerClick;
+
+        void Awake()
+        {
+            if (IsRightHand) RightController = this;
+            else LeftController = this;
+        }
+
+        /// <summary>The device's trigger click: reports what the pointer ray hits now.</summary>
+        public void TriggerClick()
+        {
+            var info = new RXVRRaycastInfo();
+            if (Pointer != null)
+            {
+                Pointer.Cast();
+                info.HitOn = Pointer.HasEndPoint ? Pointer.RaycastAt.gameObject : null;
+                info.HitPoint = Pointer.EndPoint;
+            }
+            OnTriggerClick?.Invoke(info, new RXVRTriggerInfo { IsPressed = true });
+        }
+    }
+
+    public class RXVRRaycastInfo
+    {
+        public GameObject HitOn;
+        public Vector3 HitPoint;
+    }
+
+    public class RXVRTriggerInfo
+    {
+        public bool IsPressed;
+    }
+}
