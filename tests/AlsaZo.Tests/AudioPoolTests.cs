@@ -104,6 +104,12 @@ namespace AlsaZo.Tests
             Assert.False(a == null);
             Assert.False(prefab.SpawnPoolInstance(out GameObject fresh));
             Assert.NotSame(b, fresh);
+
+            // ClearAll destroys the instances in use, not the prefab they came from.
+            Pool.ClearAll();
+            EngineLoop.Step();
+            Assert.True(fresh == null && a == null);
+            Assert.False(prefab == null);
         }
 
         [Fact]

@@ -35,7 +35,7 @@ public class PoolManager : SingletonMonobehaviour<PoolManager> {
                 }
             }
             // Instances still in use are destroyed as well, not only the idle ones.
-            foreach (var activeInstance in Active_Instance.Values) {
+            foreach (var activeInstance in Active_Instance.Keys) {
                 PEUtils.Destroy(activeInstance);
             }
             Pooled_Instance.Clear();
