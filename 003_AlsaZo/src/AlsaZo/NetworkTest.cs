@@ -13,6 +13,10 @@ namespace AlsaZo
     {
         public bool TestNetworkOnStart;
         public float TestDelay = 1.0f;
+        /// <summary>
+        /// The address the UDP socket connects to, to learn the local interface (no packet is sent).
+        /// </summary>
+        public string ProbeAddress = "8.8.8.8";
 
         public async void Start()
         {
@@ -61,7 +65,7 @@ namespace AlsaZo
             // routes to that address, which is then read back.
             using (Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, 0))
             {
-                socket.Connect("8.8.8.8", 65530);
+                socket.Connect(ProbeAddress, 65530);
                 var endPoint = socket.LocalEndPoint as IPEndPoint;
                 var localIP = endPoint.Address;
                 Debug.Log(localIP.ToString());

@@ -33,9 +33,8 @@ namespace AlsaZo.SciExp
             }
             else
             {
-                // This stores the world pose, but the reset tween and the difference check both
-                // use local space.
-                awakePose = new Pose(transform.position, transform.rotation);
+                // Stored in local space, matching the Space.Self reset tween and the difference check.
+                awakePose = new Pose(transform.localPosition, transform.localRotation);
             }
         }
         // Start is called before the first frame update
