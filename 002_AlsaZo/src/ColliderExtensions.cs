@@ -3,18 +3,6 @@ using UnityEngine;
 
 namespace AlsaZo
 {
-    public enum BoxAnchorAlignment
-    {
-        Center,
-        LeftDownBack, LeftDownForward, LeftUpBack, LeftUpForward,
-        RightDownBack, RightDownForward, RightUpBack, RightUpForward
-    }
-
-    public enum SphereAnchorAlignment
-    {
-        Center, Top, Bottom
-    }
-
     public static class ColliderExtensions
     {
         /// <summary>

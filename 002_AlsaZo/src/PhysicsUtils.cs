@@ -756,7 +756,7 @@ namespace AlsaZo
             int layerMask = ~0, int minCommandPerJob = 1, JobHandle dependsJob = default(JobHandle)
             )
         {
-            if (Mathf.Approximately(distance, Mathf.Infinity))
+            if (distance == Mathf.Infinity)
             {
                 throw new UnityException("RaycastJobs_Segmented() require non-infinity distance.");
             }
@@ -777,7 +777,7 @@ namespace AlsaZo
             int minCommandPerJob = 1, JobHandle dependsJob = default(JobHandle)
             )
         {
-            if (Mathf.Approximately(distance, Mathf.Infinity))
+            if (distance == Mathf.Infinity)
             {
                 throw new UnityException("RaycastAllJobs() require non-infinity distance.");
             }
