@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 
 namespace AlsaZo.Reflection
 {
@@ -30,6 +31,36 @@ namespace AlsaZo.Reflection
                 }
             }
             return null;
+        }
+
+        // ---- GameObjectEditorExtension ----
+
+        /// <summary>
+        /// Looks the method up on the type, then on each of its base types in turn; null when none
+        /// declares it or the type is null.
+        /// </summary>
+        public static MethodInfo SearchMethodUpwards(Type type, string methodName, BindingFlags flags)
+        {
+            for (var t = type; t != null; t = t.BaseType)
+            {
+                var method = t.GetMethod(methodName, flags | BindingFlags.DeclaredOnly);
+                if (method != null) return method;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Calls the method on target (null for a static method). By-ref arguments come back in
+        /// the args array, not in the caller's variables.
+        /// </summary>
+        public static T InvokeMethod<T>(MethodInfo method, object target, params object[] args)
+        {
+            return (T)method.Invoke(target, args);
+        }
+
+        public static void InvokeMethod(MethodInfo method, object target, params object[] args)
+        {
+            method.Invoke(target, args);
         }
     }
 }
