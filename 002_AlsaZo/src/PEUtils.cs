@@ -73,5 +73,55 @@ namespace AlsaZo
             component = target.GetComponentInParent<T>();
             return component != null;
         }
+
+        /// <summary>
+        /// The screen's size in metres, from its pixels and dots per inch; false, with zeros, when
+        /// the display doesn't tell its dpi.
+        /// </summary>
+        public static bool GetPhysicalScreenSize(out float width, out float height)
+        {
+            float dpi = Screen.dpi;
+            if (dpi <= 0)
+            {
+                width = height = 0;
+                return false;
+            }
+            width = Screen.width / dpi * 0.0254f;
+            height = Screen.height / dpi * 0.0254f;
+            return true;
+        }
+
+        /// <summary>
+        /// Where the ray meets the plane; false, with point zero, when it runs parallel or away.
+        /// </summary>
+        public static bool GetRaycastPoint(Plane plane, Ray ray, out Vector3 point)
+        {
+            float enter;
+            bool hit = plane.Raycast(ray, out enter);
+            point = hit ? ray.GetPoint(enter) : Vector3.zero;
+            return hit;
+        }
+
+        /// <summary>
+        /// Marks an object changed so the editor saves it; nothing to do in a player.
+        /// </summary>
+        public static void SetDirty(this Object obj)
+        {
+#if UNITY_EDITOR
+            UnityEditor.EditorUtility.SetDirty(obj);
+#endif
+        }
+
+        /// <summary>
+        /// Destroys the object's component of that type, if it has one.
+        /// </summary>
+        public static void DestroyComponent<T>(this GameObject gameObject) where T : Component
+        {
+            var component = gameObject.GetComponent<T>();
+            if (component != null)
+            {
+                Destroy(component);
+            }
+        }
     }
 }
