@@ -508,7 +508,7 @@ namespace AlsaZo
             // WorldToViewportPoint returns z as world-unit depth in front of the camera, which is
             // why it is compared with the clip distances. All bounds are inclusive.
             Vector3 VPPosition = camera.WorldToViewportPoint(WorldPosition);
-            return zTest ? (VPPosition.x >= 0.0f && VPPosition.x <= 1.0f&& VPPosition.y >= 0.0f && VPPosition.y <= 1.0f)
+            return !zTest ? (VPPosition.x >= 0.0f && VPPosition.x <= 1.0f&& VPPosition.y >= 0.0f && VPPosition.y <= 1.0f)
                             : (VPPosition.x >= 0.0f && VPPosition.x <= 1.0f
                             && VPPosition.y >= 0.0f && VPPosition.y <= 1.0f
                             && VPPosition.z >= camera.nearClipPlane && VPPosition.z <= camera.farClipPlane);

@@ -60,7 +60,8 @@ namespace AlsaZo
             Gizmos.DrawLine(higherPoint, higherPoint + Vector3.up * (height));
             // This deck joins the two pillar tops, which share the same y, so it is horizontal.
             Gizmos.DrawLine(lowerPoint + Vector3.up * (heightDiff + height), higherPoint + Vector3.up * (height));
-            PopGizmosColor();
+            if(color != null)
+                PopGizmosColor();
         }
 
         /// <summary>
