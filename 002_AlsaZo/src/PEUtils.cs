@@ -73,5 +73,15 @@ namespace AlsaZo
             component = target.GetComponentInParent<T>();
             return component != null;
         }
+
+        /// <summary>
+        /// A screen distance in pixels as inches on the screen. Where the dpi is unknown (0) a
+        /// desktop screen's 96 is taken.
+        /// </summary>
+        public static float GetPhysicalDistanceOfScreenSpace(float pixels)
+        {
+            var dpi = Screen.dpi;
+            return pixels / (dpi > 0 ? dpi : 96f);
+        }
     }
 }

@@ -613,7 +613,7 @@ namespace AlsaZo.InputSystem
                     TapInfo info = new TapInfo();
                     info.index = currentPointer.index;
                     info.source = currentPointer.source;
-                    info.tapPosition = Input.mousePosition;
+                    info.tapPosition = currentPointer.pointerStartPosition;
                     info.isMouse = currentPointer.source == PointerSource.Mouse;
                     m_taps.Add(info);
 
@@ -713,7 +713,7 @@ namespace AlsaZo.InputSystem
         /// </summary>
         public bool GetPointer(int index, out PointerInfo pointer)
         {
-            if (m_pointers.Count > index)
+            if (m_pointers.Count > 0)
             {
                 for (int i = 0; i < m_pointers.Count; i++)
                 {
