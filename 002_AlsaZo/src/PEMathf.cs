@@ -26,5 +26,13 @@ namespace AlsaZo
             (-p3.distance * Vector3.Cross(p1.normal, p2.normal))) /
             (Vector3.Dot(p1.normal, Vector3.Cross(p2.normal, p3.normal)));
         }
+
+        /// <summary>
+        /// Moves current toward target by speed per second over deltaTime, stopping at target.
+        /// </summary>
+        public static float Approach(float current, float target, float speed, float deltaTime)
+        {
+            return Mathf.MoveTowards(current, target, speed * deltaTime);
+        }
     }
 }
