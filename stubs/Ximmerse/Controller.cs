@@ -18,9 +18,14 @@ namespace Ximmerse.RxVRInteraction
         public void Cast()
         {
             RaycastDirection = transform.forward;
-            HasEndPoint = Physics.Raycast(new Ray(transform.position, RaycastDirection), out RaycastHit hit, MaxDistance);
-            RaycastAt = HasEndPoint ? hit.transform : null;
-            EndPoint = HasEndPoint ? hit.point : transform.position + RaycastDirection * MaxDistance;
+            RaycastHit nearest = default;
+            foreach (var hit in Physics.RaycastAll(new Ray(transform.position, RaycastDirection), MaxDistance, ~0, QueryTriggerInteraction.Ignore))
+            {
+                if (nearest.collider == null || hit.distance < nearest.distance) nearest = hit;
+            }
+            HasEndPoint = nearest.collider != null;
+            RaycastAt = HasEndPoint ? nearest.transform : null;
+            EndPoint = HasEndPoint ? nearest.point : transform.position + RaycastDirection * MaxDistance;
         }
 
         protected virtual void Update()
