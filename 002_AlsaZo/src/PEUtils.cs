@@ -73,5 +73,62 @@ namespace AlsaZo
             component = target.GetComponentInParent<T>();
             return component != null;
         }
+
+        /// <summary>
+        /// Writes x, y, z as 12 bytes and returns the offset after them.
+        /// </summary>
+        public static int WriteVector3(Vector3 value, byte[] buffer, int offset)
+        {
+            offset = WriteFloat(value.x, buffer, offset);
+            offset = WriteFloat(value.y, buffer, offset);
+            return WriteFloat(value.z, buffer, offset);
+        }
+
+        public static Vector3 ReadVector3(byte[] buffer, int offset)
+        {
+            return new Vector3(ReadFloat(buffer, offset), ReadFloat(buffer, offset + 4), ReadFloat(buffer, offset + 8));
+        }
+
+        /// <summary>
+        /// Writes x, y, z, w as 16 bytes and returns the offset after them.
+        /// </summary>
+        public static int WriteQuaternion(Quaternion value, byte[] buffer, int offset)
+        {
+            offset = WriteFloat(value.x, buffer, offset);
+            offset = WriteFloat(value.y, buffer, offset);
+            offset = WriteFloat(value.z, buffer, offset);
+            return WriteFloat(value.w, buffer, offset);
+        }
+
+        public static Quaternion ReadQuaternion(byte[] buffer, int offset)
+        {
+            return new Quaternion(ReadFloat(buffer, offset), ReadFloat(buffer, offset + 4),
+                ReadFloat(buffer, offset + 8), ReadFloat(buffer, offset + 12));
+        }
+
+        /// <summary>
+        /// True when length elements match from each offset; false when either array is too short.
+        /// </summary>
+        public static bool CompareArray<T>(T[] a, int aOffset, T[] b, int bOffset, int length)
+        {
+            if (a.Length - aOffset < length || b.Length - bOffset < length)
+            {
+                return false;
+            }
+            var comparer = System.Collections.Generic.EqualityComparer<T>.Default;
+            for (int i = 0; i < length; i++)
+            {
+                if (!comparer.Equals(a[aOffset + i], b[bOffset + i]))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        public static GameObject Instantiate(this GameObject prefab, Vector3 position, Quaternion rotation)
+        {
+            return Object.Instantiate(prefab, position, rotation);
+        }
     }
 }
