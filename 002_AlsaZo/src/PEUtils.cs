@@ -73,5 +73,13 @@ namespace AlsaZo
             component = target.GetComponentInParent<T>();
             return component != null;
         }
+
+        /// <summary>
+        /// Turns the transform toward rotation by at most speed degrees per second of this frame.
+        /// </summary>
+        public static void RotateTo(Transform transform, Quaternion rotation, float speed)
+        {
+            transform.rotation = Quaternion.RotateTowards(transform.rotation, rotation, speed * Time.deltaTime);
+        }
     }
 }

@@ -665,9 +665,9 @@ namespace AlsaZo.Tweening
 
                     if (transformTweener2.Rotate)
                     {
-                        // AlignToTarget copies the target's rotation. Otherwise the object faces
+                        // AlignToTargetTransform copies the target's rotation. Otherwise the object faces
                         // along the move direction.
-                        Quaternion toRot = transformTweener2.tweenRotationMode == TweenTransformRotationMode.AlignToTarget ? transformTweener2.targetTransform.rotation : Quaternion.LookRotation(normalizedDir);
+                        Quaternion toRot = transformTweener2.tweenRotationMode == TweenTransformRotationMode.AlignToTargetTransform ? transformTweener2.targetTransform.rotation : Quaternion.LookRotation(normalizedDir);
 
                         // Angular speed ramps up the same way, capped at maxAngularSpeed.
                         float clampedAngularVelocity = Mathf.Min(transformTweener2.maxAngularSpeed, transformTweener2.angularSpeed + transformTweener2.accelerationAngular * Time.deltaTime);

@@ -57,7 +57,7 @@ namespace AlsaZo.SciExp
             rot_y += Positive ? YawAngle : -YawAngle;
             var to = Quaternion.Euler(0, rot_y, 0);
 
-            Root.TweenToRotation(to, duration : Duration);
+            Root.TweenToRotation(to, Space.World, Duration);
 
             // Waits for the tween to finish plus 0.1 s before releasing ownership.
             await new WaitForGameTime(Duration + 0.1f);
@@ -135,7 +135,7 @@ namespace AlsaZo.SciExp
                 // Children with no stored pose stay where they are.
                 if (map.TryGetValue(item, out var pose))
                 {
-                    item.TweenToPositionAndRotation(pose.Position, pose.Rotation, duration : 0.1f);
+                    item.TweenToPositionAndRotation(pose.Position, pose.Rotation, Space.Self, 0.1f);
                 }
             }
 
