@@ -75,6 +75,14 @@ namespace AlsaZo
         }
 
         /// <summary>
+        /// Turns the transform toward rotation by at most speed degrees per second of this frame.
+        /// </summary>
+        public static void RotateTo(Transform transform, Quaternion rotation, float speed)
+        {
+            transform.rotation = Quaternion.RotateTowards(transform.rotation, rotation, speed * Time.deltaTime);
+        }
+
+        /// <summary>
         /// Writes x, y, z as 12 bytes and returns the offset after them.
         /// </summary>
         public static int WriteVector3(Vector3 value, byte[] buffer, int offset)
