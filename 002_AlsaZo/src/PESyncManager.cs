@@ -22,9 +22,9 @@ namespace AlsaZo
 
         /// <summary>
         /// Spawn record as the client reads it: prefab id, sync id and mask (4 bytes each),
-        /// position 12, rotation 14, scale 12, for 50 bytes in all.
+        /// position 12, rotation 16, scale 12, for 52 bytes in all.
         /// </summary>
-        private const int SpawnRecordLength = 4 + 4 + 4 + 12 + 14 + 12;
+        private const int SpawnRecordLength = 4 + 4 + 4 + 12 + 16 + 12;
 
         [SerializeField] private NetServer m_netServer;
         [SerializeField] private NetClient m_netClient;
@@ -550,7 +550,7 @@ namespace AlsaZo
                 cursor+=12;
 
                 Quaternion q = PEUtils.ReadQuaternion(buffer,cursor);
-                cursor+=14;
+                cursor+=16;
 
                 Vector3 s = PEUtils.ReadVector3(buffer,cursor);
                 cursor+=12;
