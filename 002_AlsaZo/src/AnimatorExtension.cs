@@ -59,7 +59,7 @@ public static class AnimatorExtension
 		// destination, so repeated calls do not restart the fade.
 		if(animator.GetCurrentOrNextAnimatorStateInfo(layer).fullPathHash != stateNameHash)
 		{
-			animator.CrossFade(stateNameHash, normalizeDuration);
+			animator.CrossFade(stateNameHash, normalizeDuration, layer);
 		}
 
 	}

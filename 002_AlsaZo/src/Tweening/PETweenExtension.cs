@@ -566,12 +566,9 @@ namespace AlsaZo.Tweening
 					return;
 				}
 					
-				// The interpolation factor is the elapsed seconds rather than elapsed /
-				// inTotalTime, so the scale reaches targetScale after about 1 second whatever the
-				// total time. After that it stays clamped until the loop ends.
 				var scale = slerp
-					? Vector3.Slerp(beginScale, targetScale, delateTime)
-					: Vector3.Lerp(beginScale, targetScale, delateTime);
+					? Vector3.Slerp(beginScale, targetScale, delateTime / inTotalTime)
+					: Vector3.Lerp(beginScale, targetScale, delateTime / inTotalTime);
 				transform.localScale = scale;
 				await new WaitForNextFrame();
 				delateTime += Time.deltaTime;
@@ -625,8 +622,8 @@ namespace AlsaZo.Tweening
 			while (delateTime <= inTotalTime)
 			{
 				var scale = slerp
-					? Vector3.Slerp(beginScale, targetScale, delateTime)
-					: Vector3.Lerp(beginScale, targetScale, delateTime);
+					? Vector3.Slerp(beginScale, targetScale, delateTime / inTotalTime)
+					: Vector3.Lerp(beginScale, targetScale, delateTime / inTotalTime);
 				transform.ScaleAround(pivotPoint, scale);
 				await new WaitForNextFrame();
 				delateTime += Time.deltaTime;

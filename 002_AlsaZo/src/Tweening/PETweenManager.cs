@@ -356,6 +356,7 @@ namespace AlsaZo.Tweening
                     // if material texture doesn't need to loop, remove tweener.
                     if (tweener.loop == false && tweener.currentIndex >= tweener.textures.Length - 1)
                     {
+                        tweener.onTweenComplete?.Invoke(tweener.material);
                         materialTextureTweeners.RemoveAt(index);
                         continue;
                     }
@@ -648,6 +649,11 @@ namespace AlsaZo.Tweening
                     if (!transformTweener2.transform || !transformTweener2.targetTransform) // if the game object or transform is null, remove tweener
                     {
                         transformTweeners2.RemoveAt(index);
+                        continue;
+                    }
+
+                    if (Time.time < transformTweener2.startTime)
+                    {
                         continue;
                     }
 

@@ -127,6 +127,8 @@ namespace AlsaZo.Tweening
             m_DampVelocity = Vector3.zero;
 
             RegisterCallback(damp);
+
+            m_isTweening = true;
         }
 
         private void lerp()
