@@ -12,5 +12,13 @@ namespace AlsaZo
         {
             return new Vector3(vector.x, 0, vector.z);
         }
+
+        /// <summary>
+        /// Mathf.Approximately on each axis.
+        /// </summary>
+        public static bool Approximately(this Vector3 a, Vector3 b)
+        {
+            return Mathf.Approximately(a.x, b.x) && Mathf.Approximately(a.y, b.y) && Mathf.Approximately(a.z, b.z);
+        }
     }
 }

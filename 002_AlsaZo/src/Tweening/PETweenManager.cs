@@ -356,6 +356,7 @@ namespace AlsaZo.Tweening
                     // if material texture doesn't need to loop, remove tweener.
                     if (tweener.loop == false && tweener.currentIndex >= tweener.textures.Length - 1)
                     {
+                        tweener.onTweenComplete?.Invoke(tweener.material);
                         materialTextureTweeners.RemoveAt(index);
                         continue;
                     }
@@ -651,6 +652,11 @@ namespace AlsaZo.Tweening
                         continue;
                     }
 
+                    if (Time.time < transformTweener2.startTime)
+                    {
+                        continue;
+                    }
+
                     // Direction and distance are recomputed every frame, so a moving target is
                     // followed.
                     Vector3 direction = transformTweener2.targetTransform.position - transformTweener2.transform.position;
@@ -665,9 +671,9 @@ namespace AlsaZo.Tweening
 
                     if (transformTweener2.Rotate)
                     {
-                        // AlignToTarget copies the target's rotation. Otherwise the object faces
+                        // AlignToTargetTransform copies the target's rotation. Otherwise the object faces
                         // along the move direction.
-                        Quaternion toRot = transformTweener2.tweenRotationMode == TweenTransformRotationMode.AlignToTarget ? transformTweener2.targetTransform.rotation : Quaternion.LookRotation(normalizedDir);
+                        Quaternion toRot = transformTweener2.tweenRotationMode == TweenTransformRotationMode.AlignToTargetTransform ? transformTweener2.targetTransform.rotation : Quaternion.LookRotation(normalizedDir);
 
                         // Angular speed ramps up the same way, capped at maxAngularSpeed.
                         float clampedAngularVelocity = Mathf.Min(transformTweener2.maxAngularSpeed, transformTweener2.angularSpeed + transformTweener2.accelerationAngular * Time.deltaTime);
