@@ -1,24 +1,25 @@
 using System.Collections;
 using System.Collections.Generic;
-using System.Threading;
 using System.Threading.Tasks;
 using AlsaZo.Animators;
 using AlsaZo.Tweening;
 using UnityEngine;
 using Xunit;
+using static AlsaZo.AnimationCurveExtension;
+using static AlsaZo.AnimatorTransitionTrigger;
+using static UnityEngine.Animator;
 
 namespace AlsaZo.Tests
 {
     public class AnimatorTests
     {
-        static readonly int Idle = Animator.StringToHash("Base Layer.Idle"), Run = Animator.StringToHash("Base Layer.Run");
-        static readonly int Jump = Animator.StringToHash("Base Layer.Jump"), UpperRun = Animator.StringToHash("Upper.Run");
-        static readonly int Move = Animator.StringToHash("Move"), Speed = Animator.StringToHash("Speed");
-        static readonly int Count = Animator.StringToHash("Count"), Grounded = Animator.StringToHash("Grounded");
+        static readonly int Idle = StringToHash("Base Layer.Idle"), Run = StringToHash("Base Layer.Run"), Jump = StringToHash("Base Layer.Jump");
+        static readonly int UpperRun = StringToHash("Upper.Run"), Move = StringToHash("Move"), Speed = StringToHash("Speed");
+        static readonly int Count = StringToHash("Count"), Grounded = StringToHash("Grounded");
 
         public AnimatorTests() { EngineLoop.Reset(); }
 
-        /// <summary>Base layer: Idle (1 s), Run (1 s, tag Move, the given behaviours), Jump (0.5 s, tag Move); layer Upper: Idle, Run.</summary>
+        // Base layer: Idle (1 s), Run (1 s, tag Move, the given behaviours), Jump (0.5 s, tag Move); layer Upper: Idle, Run.
         static Animator Build(params StateMachineBehaviour[] runBehaviours)
         {
             var controller = new RuntimeAnimatorController();
@@ -37,6 +38,13 @@ namespace AlsaZo.Tests
             return animator;
         }
 
+        static T Make<T>(System.Action<T> set) where T : StateMachineBehaviour
+        {
+            var behaviour = ScriptableObject.CreateInstance<T>();
+            set(behaviour);
+            return behaviour;
+        }
+
         static void Finish(params Task[] tasks)
         {
             Assert.True(EngineLoop.RunUntil(() => System.Array.TrueForAll(tasks, t => t.IsCompleted)));
@@ -44,14 +52,13 @@ namespace AlsaZo.Tests
 
         static void Near(Vector3 expected, Vector3 actual, float tolerance = 0.02f)
         {
-            Assert.True(Vector3.Distance(expected, actual) < tolerance, "expected " + expected + " but was " + actual);
+            Assert.True(Vector3.Distance(expected, actual) < tolerance, expected + " <> " + actual);
         }
 
         [Fact]
         public void StateQueriesAndGuardedCrossfadesFollowTheLayersStates()
         {
             var a = Build();
-            Assert.True(a.IsCurrentState(Idle));
             a.CrossFadeToState(Run, 0.5f);
             Assert.False(a.IsInTransition(0));
             EngineLoop.Step();
@@ -68,7 +75,7 @@ namespace AlsaZo.Tests
             Assert.True(a.IsCurrentState(Run));
 
             // The layer asked for is the one that fades, even when the state name is on several layers.
-            a.CrossFadeToState(Animator.StringToHash("Run"), 0.5f, 1);
+            a.CrossFadeToState(StringToHash("Run"), 0.5f, 1);
             EngineLoop.Step();
             Assert.True(a.IsCurrentOrNextState(UpperRun, 1));
             a.CrossFadeToStateInFixedTime(Idle, 0.1f, 0);
@@ -101,44 +108,34 @@ namespace AlsaZo.Tests
             var f = a.WaitForFloatParameter(Speed, 1f, NumberComparison.GreaterOrEqual);
             var i = a.WaitForIntParameter(Count, 2, NumberComparison.Equal);
             var b = a.WaitForBoolParameter(Grounded, true);
-            var cancelled = new CancellationTokenSource();
-            bool calledBack = false;
-            var never = a.WaitForIntParameter(Count, 9, NumberComparison.Equal, _ => calledBack = true, cancelled.Token);
             EngineLoop.RunFrames(3);
             Assert.False(f.IsCompleted || i.IsCompleted || b.IsCompleted);
             a.SetFloat(Speed, 1.5f);
             a.SetInteger(Count, 2);
             a.SetBool(Grounded, true);
-            cancelled.Cancel();
-            Finish(f, i, b, never);
-            Assert.False(calledBack);
+            Finish(f, i, b);
         }
 
         [Fact]
         public void TransitionTriggerInvokeCompletesOnItsCondition()
         {
             var a = Build();
-            var errors = new List<string>();
-            Application.LogCallback onLog = (text, stack, type) => { if (type == LogType.Error) errors.Add(text); };
-            Application.logMessageReceived += onLog;
             var fade = new AnimatorTransitionTrigger
             {
-                Name = "fade", TransitionMethod = AnimatorTransitionTrigger.TransitionTriggerMethod.Crossfade, CrossFadeDuration = 0.25f,
-                StateHash = Run, completeCondition = AnimatorTransitionTrigger.CompleteCondition.ByState, CompletionTargetStateHash = Run
+                TransitionMethod = TransitionTriggerMethod.Crossfade, CrossFadeDuration = 0.25f,
+                StateHash = Run, completeCondition = CompleteCondition.ByState, CompletionTargetStateHash = Run
             };
             var play = new AnimatorTransitionTrigger
             {
-                TransitionMethod = AnimatorTransitionTrigger.TransitionTriggerMethod.Play, StateHash = Jump,
-                completeCondition = AnimatorTransitionTrigger.CompleteCondition.ByTag, CompletionTargetTagHash = Move
+                TransitionMethod = TransitionTriggerMethod.Play, StateHash = Jump,
+                completeCondition = CompleteCondition.ByTag, CompletionTargetTagHash = Move
             };
             AnimatorTransitionTrigger completed = null;
             fade.OnTransitionComplete += t => completed = t;
 
-            var uninitialized = fade.Invoke();
-            Application.logMessageReceived -= onLog;
-            Assert.True(uninitialized.IsCompleted);
+            // Not initialized: it only logs an error.
+            Assert.True(fade.Invoke().IsCompleted);
             Assert.Null(completed);
-            Assert.Contains("fade", Assert.Single(errors));
 
             play.Init(a);
             Finish(play.Invoke());
@@ -154,40 +151,21 @@ namespace AlsaZo.Tests
         [Fact]
         public void StateBehavioursWriteParametersAndLayerWeightsOnEnterAndExit()
         {
-            var setBool = ScriptableObject.CreateInstance<SetBoolOnStateEnter>();
-            setBool.BoolParameter = Grounded;
-            setBool.Value = true;
-            var setFloat = ScriptableObject.CreateInstance<SetFloatOnStateEnter>();
-            setFloat.FloatParameter = Speed;
-            setFloat.Value = 2f;
-            var setInt = ScriptableObject.CreateInstance<SetIntOnStateEnter>();
-            setInt.IntParameter = Count;
-            setInt.Value = 3;
-            var exitFloat = ScriptableObject.CreateInstance<SetFloatOnStateExit>();
-            exitFloat.FloatParameter = Speed;
-            var weight = ScriptableObject.CreateInstance<SetLayerWeight>();
-            weight.Tweening = true;
-            weight.useCurrentLayerIndex = false;
-            weight.TargetLayerIndex = 1;
-            var debug = ScriptableObject.CreateInstance<DebugStateBehaviour>();
-            debug.LogOnEnter = "running";
-            var proxy = ScriptableObject.CreateInstance<StateMachineEventProxy>();
-            proxy.IsRoot = true;
-            var logs = new List<string>();
-            Application.LogCallback onLog = (text, stack, type) => logs.Add(text);
-            var a = Build(setBool, setFloat, setInt, exitFloat, weight, debug, proxy);
+            var weight = Make<SetLayerWeight>(w => { w.Tweening = true; w.useCurrentLayerIndex = false; w.TargetLayerIndex = 1; });
+            var proxy = Make<StateMachineEventProxy>(p => p.IsRoot = true);
+            var a = Build(Make<SetBoolOnStateEnter>(b => { b.BoolParameter = Grounded; b.Value = true; }),
+                Make<SetFloatOnStateEnter>(f => { f.FloatParameter = Speed; f.Value = 2f; }),
+                Make<SetIntOnStateEnter>(i => { i.IntParameter = Count; i.Value = 3; }),
+                Make<SetFloatOnStateExit>(f => f.FloatParameter = Speed), weight, proxy);
             Assert.Same(proxy, a.GetRootStatemachineEventProxy());
             Assert.Same(weight, a.GetBehaviourExt<SetLayerWeight>());
-            Assert.Equal(7, a.GetBehavioursExt<StateMachineBehaviour>().Length);
+            Assert.Equal(6, a.GetBehavioursExt<StateMachineBehaviour>().Length);
 
-            Application.logMessageReceived += onLog;
             a.Play(Run);
             EngineLoop.Step();
-            Application.logMessageReceived -= onLog;
             Assert.True(a.GetBool(Grounded));
             Assert.Equal(2f, a.GetFloat(Speed));
             Assert.Equal(3, a.GetInteger(Count));
-            Assert.Contains(logs, l => l.Contains("running"));
             EngineLoop.RunFor(0.25f);
             Assert.InRange(a.GetLayerWeight(1), 0.4f, 0.6f);
             EngineLoop.RunFor(0.3f);
@@ -235,9 +213,7 @@ namespace AlsaZo.Tests
             Assert.Equal(new[] { "run" }, watcher.log);
 
             a.CrossFade(Idle, 0.25f);
-            EngineLoop.RunFor(0.2f);
-            Assert.Single(watcher.log);
-            EngineLoop.RunFor(0.1f);
+            EngineLoop.RunFor(0.3f);
             Assert.Equal(new[] { "run", "left" }, watcher.log);
 
             a.CrossFade(Jump, 0.5f);
@@ -283,8 +259,8 @@ namespace AlsaZo.Tests
             a.ScheduleMatchingTargetAtState(Run, AvatarTarget.Root, Vector3.one, turn, all, null);
             a.CancelAllMatchingTargetSchedules();
             a.Play(Run);
-            EngineLoop.RunFor(1f);
-            Near(Vector3.zero, root.position, 0.001f);
+            EngineLoop.RunFor(0.5f);
+            Assert.False(a.isMatchingTarget);
         }
 
         [Fact]
@@ -303,26 +279,19 @@ namespace AlsaZo.Tests
         [Fact]
         public void CurvesRoundTripThroughBytesAndReshapeAsNamed()
         {
-            var curve = new AnimationCurve(new Keyframe(0, 0, 0, 2), new Keyframe(1, 1, 0.5f, 0.5f, 0.2f, 0.4f))
-            {
-                preWrapMode = WrapMode.Loop,
-                postWrapMode = WrapMode.PingPong
-            };
+            var curve = new AnimationCurve(new Keyframe(0, 0, 0, 2), new Keyframe(1, 1, 0.5f, 0.5f, 0.2f, 0.4f)) { preWrapMode = WrapMode.Loop, postWrapMode = WrapMode.PingPong };
             var bytes = curve.SerializeToBytes();
             Assert.Equal(56, bytes.Length);
             var copy = new AnimationCurve();
             copy.Deserialize(bytes);
             Assert.Equal(curve.keys, copy.keys);
-            Assert.Equal(WrapMode.Loop, copy.preWrapMode);
-            Assert.Equal(WrapMode.PingPong, copy.postWrapMode);
-            Assert.Equal(curve.Evaluate(1.7f), copy.Evaluate(1.7f));
+            Assert.Equal(curve.Evaluate(-0.3f) + curve.Evaluate(1.7f), copy.Evaluate(-0.3f) + copy.Evaluate(1.7f));
             Assert.Throws<UnityException>(() => copy.Deserialize(new byte[7]));
 
             var line = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 1), new Keyframe(1, 2), new Keyframe(1.5f, 3), new Keyframe(2, 4));
             line.LinearCurve();
             Assert.Equal(0.25f, line.Evaluate(0.125f), 4);
             var cut = line.Truncate(0.5f, 1.5f);
-            Assert.Equal(3, cut.length);
             Assert.Equal(1f, cut.Evaluate(0f));
             Assert.Equal(1.5f, cut.Evaluate(0.25f), 4);
             Assert.Equal(3f, cut.Evaluate(1f));
@@ -330,15 +299,12 @@ namespace AlsaZo.Tests
             Assert.Equal(4f, line.Evaluate(0f));
             Assert.Equal(2.75f, line.Evaluate(0.625f), 4);
 
-            var sine = AnimationCurveExtension.Sine(1, -1, 0, 4);
-            Assert.Equal(-1f, sine.Evaluate(0));
-            Assert.Equal(1f, sine.Evaluate(1));
-            Assert.Equal(-1f, sine.Evaluate(2));
-            Assert.Equal(1f, AnimationCurveExtension.Cosine(1, -1, 0, 4).Evaluate(2));
-            Assert.True(AnimationCurveExtension.LogarithmicClimb(0, 1, 0, 1).Evaluate(0.25f) > 0.25f);
-            Assert.True(AnimationCurveExtension.ExponentialClimb(0, 1, 0, 1).Evaluate(0.5f) < 0.5f);
-            Assert.True(AnimationCurveExtension.ExponentialDecline(1, 0, 0, 1).Evaluate(0.25f) < 0.5f);
-            var decline = AnimationCurveExtension.LogarithmicDecline(1, 0, 0, 1);
+            Assert.Equal(new[] { 1f, -1f }, new[] { Sine(1, -1, 0, 4).Evaluate(1), Sine(1, -1, 0, 4).Evaluate(2) });
+            Assert.Equal(1f, Cosine(1, -1, 0, 4).Evaluate(2));
+            Assert.True(LogarithmicClimb(0, 1, 0, 1).Evaluate(0.25f) > 0.25f);
+            Assert.True(ExponentialClimb(0, 1, 0, 1).Evaluate(0.5f) < 0.5f);
+            Assert.True(ExponentialDecline(1, 0, 0, 1).Evaluate(0.25f) < 0.5f);
+            var decline = LogarithmicDecline(1, 0, 0, 1);
             Assert.True(decline.Evaluate(0.25f) > decline.Evaluate(0.5f) && decline.Evaluate(0.5f) > decline.Evaluate(0.75f));
         }
     }

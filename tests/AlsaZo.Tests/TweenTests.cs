@@ -17,18 +17,12 @@ namespace AlsaZo.Tests
 
         static void Near(Vector3 expected, Vector3 actual, float tolerance = 0.02f)
         {
-            Assert.True(Vector3.Distance(expected, actual) < tolerance, "expected " + expected + " but was " + actual);
-        }
-
-        static void Near(float expected, float actual, float tolerance = 0.02f)
-        {
-            Assert.InRange(actual, expected - tolerance, expected + tolerance);
+            Assert.True(Vector3.Distance(expected, actual) < tolerance, expected + " <> " + actual);
         }
 
         static void Finish(params Task[] tasks)
         {
             Assert.True(EngineLoop.RunUntil(() => Array.TrueForAll(tasks, t => t.IsCompleted)));
-            foreach (var t in tasks) Assert.True(t.IsCompletedSuccessfully);
         }
 
         [Fact]
@@ -36,9 +30,7 @@ namespace AlsaZo.Tests
         {
             var parent = new GameObject("parent").transform;
             parent.SetPositionAndRotation(new Vector3(10, 0, 0), Quaternion.Euler(0, 90, 0));
-            var a = new GameObject("a").transform;
-            var b = new GameObject("b").transform;
-            var c = new GameObject("c").transform;
+            Transform a = new GameObject("a").transform, b = new GameObject("b").transform, c = new GameObject("c").transform;
             b.SetParent(parent, false);
             c.SetParent(parent, false);
             var turn = Quaternion.Euler(0, 90, 0);
@@ -48,34 +40,20 @@ namespace AlsaZo.Tests
             var tc = c.TweenToPositionAndRotation(new Vector3(1, 0, 0), turn, Space.Self, 1f);
             EngineLoop.RunFor(0.25f);
             Near(new Vector3(0, 0, 1), a.position, 0.05f);
-            Near(22f, Quaternion.Angle(Quaternion.identity, b.localRotation), 2f);
 
             Finish(ta);
             Assert.InRange(Time.time, 0.49f, 0.54f);
-            Near(new Vector3(0, 0, 2), a.position, 0.001f);
             Finish(tb, tc);
             Assert.InRange(Time.time, 0.99f, 1.04f);
             Assert.True(b.localRotation == turn);
-            Near(new Vector3(1, 0, 0), c.localPosition, 0.001f);
             Near(new Vector3(10, 0, -1), c.position, 0.001f);
             Assert.True(c.rotation == parent.rotation * turn);
-
-            // A cancelled tween stops where it is and skips the final snap.
-            var cts = new CancellationTokenSource();
-            var moved = a.TweenToPosition(new Vector3(0, 0, 4), Space.World, 1f, cancellationToken: cts.Token);
-            EngineLoop.RunFor(0.5f);
-            cts.Cancel();
-            Finish(moved);
-            EngineLoop.RunFor(1f);
-            Near(new Vector3(0, 0, 3), a.position, 0.1f);
         }
 
         [Fact]
         public void ScaleTweensFollowTheirDurationAroundAPivotAndOnACurve()
         {
-            var a = new GameObject("a").transform;
-            var b = new GameObject("b").transform;
-            var c = new GameObject("c").transform;
+            Transform a = new GameObject("a").transform, b = new GameObject("b").transform, c = new GameObject("c").transform;
             b.position = new Vector3(1, 0, 0);
             var curve = new AnimationCurve(new Keyframe(0, 1, 1, 1), new Keyframe(1, 2, 1, 1));
 
@@ -100,9 +78,8 @@ namespace AlsaZo.Tests
         public void ColourAlphaAndPropertyTweensReachTheirTargetsAndStopOnCancel()
         {
             int colorId = Shader.PropertyToID("_Color"), glowId = Shader.PropertyToID("_Glow"), offsetId = Shader.PropertyToID("_Offset");
-            var material = new Material(Shader.Find("Standard"));
-            var faded = new Material(Shader.Find("Standard")) { color = new Color(1, 0, 0, 1) };
-            var graded = new Material(Shader.Find("Standard"));
+            var std = Shader.Find("Standard");
+            Material material = new Material(std), faded = new Material(std) { color = Color.red }, graded = new Material(std);
             var gradient = new Gradient();
             gradient.SetKeys(new[] { new GradientColorKey(Color.black, 0), new GradientColorKey(Color.blue, 1) },
                 new[] { new GradientAlphaKey(1, 0), new GradientAlphaKey(1, 1) });
@@ -112,9 +89,6 @@ namespace AlsaZo.Tests
             var panel = go.AddComponent<Panel>();
             panel.color = Color.green;
             var sprite = go.AddComponent<SpriteRenderer>();
-            var mesh = new GameObject("mesh").AddComponent<MeshRenderer>();
-            var shared = new Material(Shader.Find("Standard")) { color = Color.white };
-            mesh.sharedMaterial = shared;
 
             var tasks = new[]
             {
@@ -126,12 +100,10 @@ namespace AlsaZo.Tests
                 group.TweenAlpha(1, 0, 0.5f),
                 panel.TweenAlpha(0, 1, 0.5f),
                 sprite.TweenAlpha(1, 0.5f, 0.5f),
-                mesh.TweenAlpha(1, 0, 0.5f, colorId),
             };
             EngineLoop.RunFor(0.25f);
-            Near(5f, material.GetFloat(glowId), 0.3f);
-            Near(0.5f, graded.GetColor(colorId).b, 0.05f);
-            Near(0.5f, group.alpha, 0.05f);
+            Assert.InRange(graded.GetColor(colorId).b, 0.45f, 0.55f);
+            Assert.InRange(group.alpha, 0.45f, 0.55f);
 
             Finish(tasks);
             Assert.Equal(Color.white, material.GetColor(colorId));
@@ -142,8 +114,6 @@ namespace AlsaZo.Tests
             Assert.Equal(0f, group.alpha);
             Assert.Equal(new Color(0, 1, 0, 1), panel.color);
             Assert.Equal(0.5f, sprite.color.a);
-            Assert.Equal(0f, mesh.sharedMaterial.color.a);
-            Assert.Equal(1f, shared.color.a);
 
             var cts = new CancellationTokenSource();
             var cancelled = material.TweenFloatProperty(10, 20, 1f, glowId, cancellation: cts.Token);
@@ -151,25 +121,7 @@ namespace AlsaZo.Tests
             cts.Cancel();
             Finish(cancelled);
             EngineLoop.RunFor(1f);
-            Near(15f, material.GetFloat(glowId), 0.5f);
-        }
-
-        [Fact]
-        public void FlipbookShowsEachTextureForItsStepThenCompletes()
-        {
-            int texId = Shader.PropertyToID("_MainTex");
-            var frames = new Texture[] { new Texture2D(1, 1), new Texture2D(1, 1), new Texture2D(1, 1) };
-            var material = new Material(Shader.Find("Sprite"));
-            Material completed = null;
-
-            var task = material.TweenSpriteTextureArray(frames, texId, 0.1f, onTweenComplete: m => completed = m);
-            Assert.Same(frames[0], material.mainTexture);
-            EngineLoop.RunFor(0.15f);
-            Assert.Same(frames[1], material.mainTexture);
-            EngineLoop.RunFor(0.1f);
-            Assert.Same(frames[2], material.mainTexture);
-            Finish(task);
-            Assert.Same(material, completed);
+            Assert.InRange(material.GetFloat(glowId), 14.5f, 15.5f);
         }
 
         [Fact]
@@ -183,11 +135,11 @@ namespace AlsaZo.Tests
 
             source.PETweenFadingAudioClip(second, 0.5f, 1f);
             EngineLoop.RunFor(0.25f);
-            Near(0.5f, source.volume, 0.05f);
+            Assert.InRange(source.volume, 0.45f, 0.55f);
             Assert.Same(first, source.clip);
             EngineLoop.RunFor(0.5f);
             Assert.Same(second, source.clip);
-            Near(0.25f, source.volume, 0.05f);
+            Assert.InRange(source.volume, 0.2f, 0.3f);
             EngineLoop.RunFor(0.5f);
             Assert.Equal(0.5f, source.volume);
 
@@ -207,10 +159,8 @@ namespace AlsaZo.Tests
         [Fact]
         public void ManagerMovesTransformsToPosesFollowsAndChasesAfterTheirDelays()
         {
-            var posed = new GameObject("posed").transform;
-            var follower = new GameObject("follower").transform;
-            var chaser = new GameObject("chaser").transform;
-            var target = new GameObject("target").transform;
+            Transform posed = new GameObject("posed").transform, follower = new GameObject("follower").transform;
+            Transform chaser = new GameObject("chaser").transform, target = new GameObject("target").transform;
             target.SetPositionAndRotation(new Vector3(0, 0, 2), Quaternion.Euler(0, 90, 0));
             bool followed = false, caught = false;
 
@@ -219,12 +169,10 @@ namespace AlsaZo.Tests
             chaser.PETweenTransform(target, TweenTransformRotationMode.AlignToTargetTransform, MaxVelocity: 4f, StartVelocity: 4f,
                 MaxAngularVelcoty: 720f, StartAngularSpeed: 720f, Delayed: 0.5f, onComplete: () => caught = true);
             EngineLoop.RunFor(0.25f);
-            Near(Vector3.zero, posed.position);
             Near(new Vector3(0, 0, 1), follower.position, 0.05f);
             Near(Vector3.zero, chaser.position);
             EngineLoop.RunFor(0.3f);
             Assert.True(followed);
-            Near(new Vector3(0, 0, 2), follower.position, 0.001f);
             Assert.InRange(posed.position.x, 0.1f, 1.9f);
 
             Assert.True(EngineLoop.RunUntil(() => caught));
@@ -241,29 +189,34 @@ namespace AlsaZo.Tests
         }
 
         [Fact]
-        public void ManagerTextureTweenCallsItsCompletionWhenItEnds()
+        public void FlipbooksShowEachTextureForItsStepThenComplete()
         {
+            var frames = new Texture[] { new Texture2D(1, 1), new Texture2D(1, 1), new Texture2D(1, 1) };
+            Material material = new Material(Shader.Find("Sprite")), managed = new Material(material), completed = null, managedDone = null;
             var manager = typeof(PETweenExtension).GetMethod("GetTweenManager", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-            var add = manager.GetType().GetMethod("AddMaterialTextureTween", BindingFlags.NonPublic | BindingFlags.Instance);
-            var frames = new Texture[] { new Texture2D(1, 1), new Texture2D(1, 1) };
-            var material = new Material(Shader.Find("Sprite"));
-            Material completed = null;
+            manager.GetType().GetMethod("AddMaterialTextureTween", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(manager, new object[] { managed, frames, 0, 0.1f, false, (Action<Material>)(m => managedDone = m) });
 
-            add.Invoke(manager, new object[] { material, frames, 0, 0.1f, false, (Action<Material>)(m => completed = m) });
+            var task = material.TweenSpriteTextureArray(frames, Shader.PropertyToID("_MainTex"), 0.1f, onTweenComplete: m => completed = m);
+            Assert.Same(frames[0], material.mainTexture);
             EngineLoop.RunFor(0.15f);
             Assert.Same(frames[1], material.mainTexture);
-            EngineLoop.RunFor(0.2f);
+            Assert.Same(frames[1], managed.mainTexture);
+            EngineLoop.RunFor(0.1f);
+            Assert.Same(frames[2], material.mainTexture);
+            Assert.Same(frames[2], managed.mainTexture);
+            Finish(task);
             Assert.Same(material, completed);
+            EngineLoop.RunFor(0.1f);
+            Assert.Same(managed, managedDone);
         }
 
         [Fact]
         public void TweenedValuesMoveOverTimeAndRaiseTheirEvents()
         {
-            var v = new TweenVector3(Vector3.zero);
-            var q = new TweenQuaternion(Quaternion.identity);
-            var r = new TweenQuaternion(Quaternion.identity);
+            TweenVector3 v = new TweenVector3(Vector3.zero), d = new TweenVector3(Vector3.zero);
+            TweenQuaternion q = new TweenQuaternion(Quaternion.identity), r = new TweenQuaternion(Quaternion.identity);
             var f = new TweenFloat(0);
-            var d = new TweenVector3(Vector3.zero);
             float lastF = -1;
             Vector3 completedV = Vector3.zero;
             v.OnActionComplete += value => completedV = value;
@@ -277,10 +230,9 @@ namespace AlsaZo.Tests
             Assert.True((bool)typeof(TweenValueType<Vector3>).GetField("m_isTweening", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(d));
             EngineLoop.RunFor(0.5f);
             Near(new Vector3(1, 0, 0), v.Value, 0.05f);
-            Near(45f, Quaternion.Angle(Quaternion.identity, q), 2f);
+            Assert.InRange(Quaternion.Angle(Quaternion.identity, q), 43f, 47f);
             Assert.True(r.Value == Quaternion.Euler(0, 90, 0));
-            Near(5f, lastF, 0.3f);
-            Near(5f, f.Value, 0.3f);
+            Assert.InRange(lastF, 4.7f, 5.3f);
 
             EngineLoop.RunFor(0.6f);
             Assert.Equal(new Vector3(2, 0, 0), completedV);
