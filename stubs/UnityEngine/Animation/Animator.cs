@@ -101,7 +101,6 @@ namespace UnityEngine
 
         /// <summary>No state here has clips, so no curve drives a parameter.</summary>
         public bool IsParameterControlledByCurve(int id) { return false; }
-        public bool IsParameterControlledByCurve(string name) { return false; }
 
         Parameter Find(int id)
         {
