@@ -84,6 +84,10 @@ namespace TinyNetworking
             catch (ObjectDisposedException)
             {
             }
+            catch (InvalidOperationException)
+            {
+                // stopped before the loop first waited
+            }
         }
 
         TcpLink Add(TcpClient client)

@@ -784,8 +784,9 @@ namespace AlsaZo.Tweening
                     }
                     else
                     {
-                        // Advances once playback time reaches the clip length plus the gap.
-                        if (audioSource.time >= (clip.length + timeSpan))
+                        // Advances once the clip has played through (a finished source stops and
+                        // rewinds) or playback time reaches the clip length plus the gap.
+                        if (!audioSource.isPlaying || audioSource.time >= (clip.length + timeSpan))
                         {
                             // A non-looping sequence ends after its last clip, and the source is
                             // not stopped.
