@@ -784,8 +784,9 @@ namespace AlsaZo.Tweening
                     }
                     else
                     {
-                        // Advances once the clip has played through (a finished source stops and
-                        // rewinds) or playback time reaches the clip length plus the gap.
+                        // Advances once the source stopped (a finished clip stops and rewinds, and
+                        // a source stopped by something else moves on too) or playback time reaches
+                        // the clip length plus the gap.
                         if (!audioSource.isPlaying || audioSource.time >= (clip.length + timeSpan))
                         {
                             // A non-looping sequence ends after its last clip, and the source is
@@ -802,12 +803,6 @@ namespace AlsaZo.Tweening
                             audioSource.Play();
 
                             audioSourceSeqClipTweeners[index] = tweener;
-                        }
-                        // Restarts playback if something else stopped the source while the
-                        // sequence is still active.
-                        if (!audioSource.isPlaying)
-                        {
-                            audioSource.Play();
                         }
                     }
                 }

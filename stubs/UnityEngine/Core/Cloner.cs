@@ -86,7 +86,7 @@ namespace UnityEngine
             if (value == null) return null;
             if (value is Object o) return map.TryGetValue(o, out var m) ? m : o;
             var type = value.GetType();
-            if (type.IsPrimitive || type.IsEnum || value is string || depth > 7) return value;
+            if (type.IsValueType || value is string || depth > 7) return value;
             if (value is Array array)
             {
                 var copy = Array.CreateInstance(type.GetElementType(), array.Length);
@@ -99,7 +99,7 @@ namespace UnityEngine
                 foreach (var item in list) copy.Add(CopyValue(item, map, depth + 1, shallow));
                 return copy;
             }
-            if (type.IsValueType || shallow || !type.IsDefined(typeof(SerializableAttribute), false)) return value;
+            if (shallow || !type.IsDefined(typeof(SerializableAttribute), false)) return value;
             var clone = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
                 ? Activator.CreateInstance(type, true) : RuntimeHelpers.GetUninitializedObject(type);
             CopyFields(value, clone, map, depth + 1, false);

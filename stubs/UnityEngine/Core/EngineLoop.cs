@@ -14,7 +14,7 @@ namespace UnityEngine
         static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
         static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         static readonly List<KeyValuePair<Object, float>> s_PendingDestroy = new List<KeyValuePair<Object, float>>();
-        static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo> s_Methods = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> s_Methods = new Dictionary<(Type, string, int), MethodInfo>();
         static MainThreadContext s_Context;
         static float s_FixedTimeAccumulated;
 
@@ -146,7 +146,7 @@ namespace UnityEngine
 
         internal static MethodInfo FindMethod(Type type, string name, int parameterCount)
         {
-            var key = new KeyValuePair<Type, string>(type, name + parameterCount);
+            var key = (type, name, parameterCount);
             if (s_Methods.TryGetValue(key, out var m)) return m;
             for (var t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
             {

@@ -125,7 +125,7 @@ namespace UnityEngine
         public bool TryGetComponent<T>(out T component)
         {
             component = GetComponent<T>();
-            return component != null && !(component is Object o && o == null);
+            return component != null;
         }
 
         public T[] GetComponents<T>()

@@ -4,7 +4,7 @@ namespace UnityEngine
     public static class Time
     {
         static float s_TimeScale = 1f;
-        static float s_Time, s_DeltaTime, s_FixedTime, s_SavedDelta;
+        static float s_Time, s_DeltaTime, s_FixedTime;
         static bool s_InFixed;
 
         public static float time { get { return s_InFixed ? s_FixedTime : s_Time; } }
@@ -49,7 +49,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            s_Time = s_DeltaTime = s_FixedTime = s_SavedDelta = 0;
+            s_Time = s_DeltaTime = s_FixedTime = 0;
             unscaledTime = unscaledDeltaTime = realtimeSinceStartup = 0;
             frameCount = 0;
             s_TimeScale = 1f;
