@@ -396,17 +396,18 @@ namespace AlsaZo.Tests
         }
 
         [Fact]
-        public void AudioPlayerHoldsItsSourceOffForItsWaitTime()
+        public void AudioPlayerSoundsItsSourceAfterItsWaitTime()
         {
             var go = new GameObject("player");
             go.SetActive(false);
             var source = go.AddComponent<AudioSource>();
+            source.clip = AudioClip.Create("clip", 1000, 1, 1000, false);
             Set(go.AddComponent<AudioPlayer>(), "WaitTime", 0.5f);
             go.SetActive(true);
             EngineLoop.RunFor(0.4f);
-            Assert.False(source.enabled);
+            Assert.False(source.enabled || source.isPlaying);
             EngineLoop.RunFor(0.2f);
-            Assert.True(source.enabled);
+            Assert.True(source.enabled && source.isPlaying);
         }
 
         [Fact]
