@@ -16,6 +16,18 @@ namespace AlsaZo
         public bool Draw = true;
         public Color color = Color.red;
 
+        /// <summary>
+        /// Solves for the single point lying on all three planes; parallel planes make the dot
+        /// product zero and the result non-finite.
+        /// </summary>
+        Vector3 ThreePlaneIntersection(Plane p1, Plane p2, Plane p3)
+        {//get the intersection point of 3 planes
+            return ((-p1.distance * Vector3.Cross(p2.normal, p3.normal)) +
+            (-p2.distance * Vector3.Cross(p3.normal, p1.normal)) +
+            (-p3.distance * Vector3.Cross(p1.normal, p2.normal))) /
+            (Vector3.Dot(p1.normal, Vector3.Cross(p2.normal, p3.normal)));
+        }
+
         void DrawFrustum(Camera cam)
         {
             Vector3[] farCorners = new Vector3[4];
@@ -37,10 +49,10 @@ namespace AlsaZo
             {
                 // Plane index 4 is near and 5 is far as returned by Unity, so the arrays named far
                 // and near hold the opposite ends; the drawing is the same either way.
-                farCorners[i] = PEMathf.ThreePlaneIntersection(camPlanes[4],
+                farCorners[i] = ThreePlaneIntersection(camPlanes[4],
                                                        camPlanes[i],
                                                        camPlanes[(i + 1) % 4]);
-                nearCorners[i] = PEMathf.ThreePlaneIntersection(camPlanes[5],
+                nearCorners[i] = ThreePlaneIntersection(camPlanes[5],
                                                         camPlanes[i],
                                                         camPlanes[(i + 1) % 4]);
             }

@@ -127,18 +127,18 @@ namespace AlsaZo
       /// </summary>
       public float magnitude
       {
-         // The squares are summed in int, because short arithmetic promotes to int, and only then
-         // passed to Mathf.Sqrt as a float. For example, (3, 4, 0) gives 25, so the magnitude is
+         // The squares are summed in long, as three squared shorts can pass int's range, and only
+         // then passed to Mathf.Sqrt as a float. For example, (3, 4, 0) gives 25, so the magnitude is
          // 5.
-         get { return Mathf.Sqrt( this.m_x * this.m_x + this.m_y * this.m_y + this.m_z * this.m_z ); }
+         get { return Mathf.Sqrt( ( long )this.m_x * this.m_x + this.m_y * this.m_y + this.m_z * this.m_z ); }
       }
       /// <summary>
       /// Returns the squared length of this vector (Read Only).
       /// </summary>
       public float sqrMagnitude
       {
-         // Same int sum as magnitude, converted to float without the square root.
-         get { return this.m_x * this.m_x + this.m_y * this.m_y + this.m_z * this.m_z; }
+         // Same long sum as magnitude, converted to float without the square root.
+         get { return ( long )this.m_x * this.m_x + this.m_y * this.m_y + this.m_z * this.m_z; }
       }
 
       #endregion

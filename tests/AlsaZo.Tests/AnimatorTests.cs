@@ -270,7 +270,7 @@ namespace AlsaZo.Tests
             a.PETweenSetAnimatorFloat(1f, "Speed", 0.5f, 0.2f);
             EngineLoop.RunFor(0.15f);
             Assert.Equal(0f, a.GetFloat(Speed));
-            EngineLoop.RunFor(0.2f);
+            EngineLoop.RunFor(0.4f);
             Assert.InRange(a.GetFloat(Speed), 0.01f, 0.9f);
             EngineLoop.RunFor(0.2f);
             Assert.Equal(1f, a.GetFloat(Speed));

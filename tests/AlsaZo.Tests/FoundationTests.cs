@@ -210,6 +210,9 @@ namespace AlsaZo.Tests
             Assert.Equal(new Vector3Int16(199, 0, 8), a - new Vector3Int16(1, -3, -4));
             Assert.Equal(new Vector3Int16(-25536, 0, 0), new Vector3Int16(40000, 0, 0));
             Assert.Equal(5f, new Vector3Int16(3, 4, 0).magnitude);
+            var big = new Vector3Int16(30000, 30000, 30000);
+            Assert.Equal(2.7e9f, big.sqrMagnitude);
+            Assert.InRange(big.magnitude, 51961f, 51962f);
             // The difference wraps to short before its length is taken.
             Assert.Equal(5536f, Vector3Int16.Distance(new Vector3Int16(30000, 0, 0), new Vector3Int16(-30000, 0, 0)));
             Assert.Equal(new Vector3Int16(-3, -2, 3), Vector3Int16.FloorToInt(new Vector3(-2.3f, -2f, 3.9f)));

@@ -143,13 +143,15 @@ namespace AlsaZo.Tests
             EngineLoop.RunFor(0.5f);
             Assert.Equal(0.5f, source.volume);
 
-            // A sequence plays its clips in order without looping and keeps its source playing until stopped.
+            // A sequence plays its clips in order, timeSpan apart, without looping and keeps its source playing until stopped.
             var other = new GameObject("seq").AddComponent<AudioSource>();
             other.loop = true;
-            other.PETweenPlayAudioInSequence(false, 0f, second, first);
+            other.PETweenPlayAudioInSequence(false, 0.5f, second, first);
             Assert.Same(second, other.clip);
             Assert.False(other.loop);
             EngineLoop.RunFor(0.6f);
+            Assert.False(other.isPlaying);
+            EngineLoop.RunFor(0.5f);
             Assert.Same(first, other.clip);
             Assert.True(other.isPlaying);
             other.PEStopAudioSeqTween(true);

@@ -11,6 +11,7 @@ namespace AlsaZo.Tweening
         internal AudioSource audioSource;
         internal AudioClip[] clips;
         internal float timeSpan;
+        internal float stopTime;
         internal bool loop;
         internal int currentIndex;
     }

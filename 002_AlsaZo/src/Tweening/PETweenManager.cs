@@ -56,11 +56,10 @@ namespace AlsaZo.Tweening
         /// <param name="clip">Clip.</param>
         internal void PlayAudioClipInSeq(AudioSource audioSource, AudioClip[] clip, bool loop = false, float timeSpan = 0.5f)
         {
-            // timeSpan on the tweener is left at its default here. The sequence therefore advances
-            // as soon as a clip reaches its length.
             var tweener = new AudioClipSeqTweener();
             tweener.audioSource = audioSource;
             tweener.clips = clip;
+            tweener.timeSpan = timeSpan;
             tweener.loop = loop;
             tweener.currentIndex = 0;
             audioSourceSeqClipTweeners.Add(tweener);
@@ -173,8 +172,7 @@ namespace AlsaZo.Tweening
         /// <param name="dampTimeLength">Damp time length.</param>
         internal void AddAnimatorSetFloatTween(Animator _animator, float targetFloat, int parameterHash, float dampTimeLength, float Delayed = 0f)
         {
-            // Damping begins after Delayed seconds. completeTweenTime is measured from now and
-            // does not include Delayed.
+            // Damping begins after Delayed seconds and ends dampTimeLength after that.
             animatorTweeners.Add(new AnimatorSetFloatTweener()
             {
                 animator = _animator,
@@ -182,7 +180,7 @@ namespace AlsaZo.Tweening
                 parameterHash = parameterHash,
                 dampTime = dampTimeLength,
                 startTime = Time.time + Delayed,
-                completeTweenTime = Time.time + dampTimeLength
+                completeTweenTime = Time.time + Delayed + dampTimeLength
             });
             StartTweenerCoroutineIfNeed();
         }
@@ -782,12 +780,17 @@ namespace AlsaZo.Tweening
                         audioSource.loop = false; //< IMPORTANT, we need to explicitly set loop=false. 
                         audioSource.Play();
                     }
+                    else if (audioSource.isPlaying)
+                    {
+                        // Notes the last frame the clip is heard; the gap is counted from there.
+                        tweener.stopTime = Time.time;
+                        audioSourceSeqClipTweeners[index] = tweener;
+                    }
                     else
                     {
-                        // Advances once the source stopped (a finished clip stops and rewinds, and
-                        // a source stopped by something else moves on too) or playback time reaches
-                        // the clip length plus the gap.
-                        if (!audioSource.isPlaying || audioSource.time >= (clip.length + timeSpan))
+                        // Advances timeSpan after the source stopped (a finished clip stops and
+                        // rewinds, and a source stopped by something else moves on too).
+                        if (Time.time >= tweener.stopTime + timeSpan)
                         {
                             // A non-looping sequence ends after its last clip, and the source is
                             // not stopped.
