@@ -1,7 +1,7 @@
 // The host's part of the program's start, as the engine and the headset would play it: builds the SciExp scene (or
 // the ear pre-start scene) in code, runs the frame loop in real time, and plays the headset's part from the
 // command line. Debug output goes to the console.
-//   dotnet run --project example -- [--port 7700] [--peer 127.0.0.1:7701] [--skip] [--grab] [--reset] [--seconds 30]
+//   dotnet run --project example -- [--port 7700] [--peer 127.0.0.1:7701] [--skip] [--grab] [--reset] [--pause] [--seconds 30]
 //   dotnet run --project example -- --ear
 using System;
 using System.Collections.Generic;
@@ -231,6 +231,30 @@ static class Program
             Click(exp.resetBtn);
             foreach (var step in Wait(1f)) yield return step;
             Log(lastPiece.name + " after reset at " + lastPiece.transform.localPosition);
+        }
+        if (Has("--pause"))
+        {
+            // The headset owns one piece (a Heart piece on an even port, a Lungs piece on an odd one), is taken off
+            // for a second and put back on, then raises its piece while the other headset's piece is watched.
+            var own = exp.subSystems[Port % 2].GetComponentInChildren<ExpComponent>();
+            var other = exp.subSystems[1 - Port % 2].GetComponentInChildren<ExpComponent>();
+            while (Peers.Count > 0 && TiNet.Instance.Nodes.Count == 0) yield return true;
+            own.GetComponent<SyncIdentity>().ClaimOwner();
+            foreach (var step in Wait(0.5f)) yield return step;
+            Log("headset off");
+            EngineLoop.SetPaused(true);
+            System.Threading.Thread.Sleep(1000);
+            EngineLoop.SetPaused(false);
+            Log("headset on");
+            for (int i = 0; i < 4; i++)
+            {
+                foreach (var step in Wait(1f))
+                {
+                    own.transform.localPosition += Vector3.up * 0.1f * Time.deltaTime;
+                    yield return step;
+                }
+                Log(own.name + " (mine) at height " + own.transform.localPosition.y.ToString("F2") + "; " + other.name + " (the other headset's) at " + other.transform.localPosition.y.ToString("F2"));
+            }
         }
         var net = TiNet.Instance;
         int seen = -1;

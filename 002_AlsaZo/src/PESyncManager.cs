@@ -565,8 +565,10 @@ namespace AlsaZo
 
                     var go = target.gameObject.Instantiate(p, q);
 
+                    go.transform.localScale = s;
                     var script = go.GetOrAddComponent<PESync>();
                     script.SyncID = syncid;
+                    script.SyncMask = syncmask;
 					script.targetGameObject = script.gameObject;
 
                     DynamicSpawned.Add(go);

@@ -118,7 +118,7 @@ namespace AlsaZo.Tests
                     return "none";
                 var t = sync.targetGameObject.transform;
                 var animator = sync.targetGameObject.GetComponent<Animator>();
-                return string.Join(" ", t.position.ToString("F2"), t.rotation.ToString("F3"), t.localScale.ToString("F2"),
+                return string.Join(" ", sync.SyncMask, t.position.ToString("F2"), t.rotation.ToString("F3"), t.localScale.ToString("F2"),
                     sync.targetGameObject.activeSelf, animator ? animator.GetCurrentAnimatorStateInfo(0).shortNameHash + "/" + animator.GetFloat("Speed") : "");
             }
 
@@ -184,7 +184,7 @@ namespace AlsaZo.Tests
         }
 
         [Fact]
-        public void SpawnedInstancesAppearOnTheClientAtTheirPoseAndUnspawnOnBoth()
+        public void SpawnedInstancesAppearOnTheClientAtTheirPoseScaleAndMaskAndUnspawnOnBoth()
         {
             Assert.True(RunBoth(() => PESyncManager.ServerConnectionCount == 1 && (bool)Client("IsClientConnected")));
             Assert.Null(Machine.Manager.SpawnPrefab(new GameObject("Plain"), 40, Vector3.zero, Quaternion.identity));
@@ -192,7 +192,8 @@ namespace AlsaZo.Tests
             // Two in one frame: one spawn message with two records.
             var first = Machine.Manager.SpawnPrefab(Machine.Prefab, 42, new Vector3(1, 0, 0), Quaternion.Euler(0, 30, 0));
             var instance = Machine.Prefab.Instantiate(new Vector3(0, 2, 4), Quaternion.Euler(0, 60, 0));
-            var second = Machine.Manager.SpawnInstance(instance, Machine.Prefab, 43);
+            instance.transform.localScale = Vector3.one * 3;
+            var second = Machine.Manager.SpawnInstance(instance, Machine.Prefab, 43, 3);
             Assert.True(PESyncManager.IsDynamic(first) && PESyncManager.IsDynamic(second));
             Assert.True(RunBoth(() => (int)Client("get_Spawned") == 2 && Same(42) && Same(43)), (string)Client("Describe", 43));
             Assert.True(first.IsOwner);

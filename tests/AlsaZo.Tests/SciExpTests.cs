@@ -220,6 +220,25 @@ namespace AlsaZo.Tests
         }
 
         [Fact]
+        public void AfterAPauseAndResumeEachNodesCopyFollowsThePieceTheOtherOwns()
+        {
+            ExpComponent aOnB = null, ofB = null, bOnA = null;
+            Build(false, beforeScene: () => (aOnB, ofB, bOnA) = (Piece("piece0 on B", null, Vector3.zero, 1, peer), Piece("B's", null, Vector3.zero, 5, peer), Piece("B's on A", null, Vector3.zero, 5)));
+            Func<bool> linked = () => peer.Nodes.Count == 1 && net.Nodes.Count == 1;
+            Assert.True(EngineLoop.RunUntil(() => exp.phase == Free && linked(), 5));
+            pieces[0].GetComponent<SyncIdentity>().ClaimOwner();
+            ofB.GetComponent<SyncIdentity>().ClaimOwner();
+            Assert.True(EngineLoop.RunUntil(() => aOnB.GetComponent<SyncIdentity>().IsOwnedByOtherNode && bOnA.GetComponent<SyncIdentity>().IsOwnedByOtherNode, 5));
+
+            EngineLoop.SetPaused(true);
+            Assert.True(EngineLoop.RunUntil(() => peer.Nodes.Count == 0, 5));
+            EngineLoop.SetPaused(false);
+            Assert.True(EngineLoop.RunUntil(linked, 5));
+            (pieces[0].transform.localPosition, ofB.transform.localPosition) = (Vector3.up, Vector3.down);
+            Assert.True(EngineLoop.RunUntil(() => aOnB.transform.localPosition == Vector3.up && bOnA.transform.localPosition == Vector3.down, 5));
+        }
+
+        [Fact]
         public void AResetSentByOneNodeNamesTheUnownedIdentitiesAndTheOtherResetsThem()
         {
             var (a, b) = Nodes();

@@ -159,6 +159,14 @@ namespace AlsaZo.UnityNetworking
             openedLinks[endPoint] = link;
             var introduction = new TiNetNodeMessage { NodeID = localNode.NodeID, NodeName = localNode.NodeName, CustomTag = localNode.CustomTag, NodeStartTime = localNode.NodeStartTime };
             link.Send(introduction.Serialize());
+            // The node reached may have joined (or rejoined) after a claim: it hears what this node owns.
+            foreach (var identity in SyncIdentity.Entities)
+            {
+                if (identity.Node == this && identity.IsOwnedByLocalNode)
+                {
+                    link.Send(new SyncOwnerMessage { NetworkID = identity.NetworkID, OwnerID = localNode.NodeID }.Serialize());
+                }
+            }
         }
 
         private void OnFrame(TcpLink link, byte[] frame)

@@ -191,6 +191,13 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The player loses (true) or regains (false) focus, as when a headset is taken off and put back on:
+        /// OnApplicationPause goes to every active behaviour.</summary>
+        public static void SetPaused(bool paused)
+        {
+            foreach (var go in s_GameObjects.ToArray()) SendToScripts(go, "OnApplicationPause", paused);
+        }
+
         internal static void Register(GameObject go) { s_GameObjects.Add(go); }
 
         /// <summary>Brings Awake, OnEnable and OnDisable in line with a GameObject's activation, children included.</summary>
