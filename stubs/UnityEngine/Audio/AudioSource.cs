@@ -19,9 +19,7 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public float spatialBlend { get; set; }
         public float time { get; set; }
@@ -110,7 +108,7 @@ namespace UnityEngine
                     s.m_Delay -= dt;
                     continue;
                 }
-                s.time += dt * s.pitch;
+                s.time += dt;
                 float length = s.clip != null ? s.clip.length : 0;
                 if (s.time >= length)
                 {

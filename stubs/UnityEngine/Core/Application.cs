@@ -12,18 +12,11 @@ namespace UnityEngine
 
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
-        public static bool isFocused { get { return true; } }
         public static bool runInBackground { get; set; }
-        public static int targetFrameRate { get; set; } = -1;
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
-        public static string persistentDataPath { get { return System.IO.Path.Combine(AppContext.BaseDirectory, "persistent"); } }
-        public static string productName { get; set; } = "AlsaZo";
+        public static RuntimePlatform platform { get; } = RuntimePlatform.LinuxPlayer;
 
         /// <summary>Set once Quit is called; the host stops its frame loop.</summary>
         public static bool isQuitRequested { get; private set; }
-
-        public static void Quit() { Quit(0); }
 
         public static void Quit(int exitCode)
         {
