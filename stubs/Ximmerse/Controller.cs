@@ -44,14 +44,12 @@ namespace Ximmerse.RxVRInteraction.Implementation
         public PointerRayRenderer Pointer;
 
         public static RXVRController RightController { get; private set; }
-        public static RXVRController LeftController { get; private set; }
 
         public event Action<RXVRRaycastInfo, RXVRTriggerInfo> OnTriggerClick;
 
         void Awake()
         {
             if (IsRightHand) RightController = this;
-            else LeftController = this;
         }
 
         /// <summary>The device's trigger click: reports what the pointer ray hits now.</summary>

@@ -51,8 +51,6 @@ namespace Ximmerse.RxVRInteraction
         Grabable m_Held;
         Matrix4x4 m_HeldOffset;
 
-        public Grabable Held { get { return m_Held; } }
-
         /// <summary>The device's grab: false when the object can't be grabbed now.</summary>
         public bool Grab(Grabable grabable)
         {

@@ -121,17 +121,12 @@ namespace UnityEngine
             if (p != null) p.floatValue = Mathf.SmoothDamp(p.floatValue, value, ref p.dampVelocity, dampTime, float.PositiveInfinity, deltaTime);
         }
 
-        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
         public bool GetBool(int id) { var p = Find(id); return p != null && p.boolValue; }
-        public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
         public void SetBool(int id, bool value) { var p = Find(id); if (p != null) p.boolValue = value; }
-        public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
         public int GetInteger(int id) { var p = Find(id); return p == null ? 0 : p.intValue; }
-        public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
         public void SetInteger(int id, int value) { var p = Find(id); if (p != null) p.intValue = value; }
 
         /// <summary>Sets the trigger; with no transitions here to consume it, it stays set.</summary>
-        public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
         public void SetTrigger(int id) { SetBool(id, true); }
 
         // ---- layers and states ----

@@ -5,18 +5,12 @@ namespace UnityEngine
 {
     public static partial class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
-
         public static void Log(object message) { Write(LogType.Log, message, null); }
-        public static void Log(object message, Object context) { Write(LogType.Log, message, context); }
         public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args), null); }
         public static void LogFormat(Object context, string format, params object[] args) { Write(LogType.Log, string.Format(format, args), context); }
         public static void LogWarning(object message) { Write(LogType.Warning, message, null); }
-        public static void LogWarning(object message, Object context) { Write(LogType.Warning, message, context); }
         public static void LogWarningFormat(string format, params object[] args) { Write(LogType.Warning, string.Format(format, args), null); }
-        public static void LogWarningFormat(Object context, string format, params object[] args) { Write(LogType.Warning, string.Format(format, args), context); }
         public static void LogError(object message) { Write(LogType.Error, message, null); }
-        public static void LogError(object message, Object context) { Write(LogType.Error, message, context); }
         public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args), null); }
         public static void LogErrorFormat(Object context, string format, params object[] args) { Write(LogType.Error, string.Format(format, args), context); }
         public static void LogException(Exception exception) { LogException(exception, null); }
@@ -25,8 +19,6 @@ namespace UnityEngine
         {
             Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, context, exception.StackTrace);
         }
-
-        public static void LogAssertion(object message) { Write(LogType.Assert, message, null); }
 
         /// <summary>Pauses the editor; there is no editor here.</summary>
         public static void Break() { }

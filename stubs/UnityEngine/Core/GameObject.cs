@@ -28,7 +28,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-        public bool isStatic { get; set; }
         public bool activeSelf { get { return m_ActiveSelf; } }
 
         public bool activeInHierarchy
@@ -40,8 +39,6 @@ namespace UnityEngine
                 return p == null || p.gameObject.activeInHierarchy;
             }
         }
-
-        public bool CompareTag(string tag) { return this.tag == tag; }
 
         public void SetActive(bool value)
         {
@@ -113,21 +110,6 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (var c in m_Components)
-            {
-                if (!c.m_Destroyed && c.GetType().Name == type) return c;
-            }
-            return null;
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             var list = new List<T>();
@@ -144,24 +126,12 @@ namespace UnityEngine
             }
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            var list = new List<Component>();
-            foreach (var c in m_Components)
-            {
-                if (!c.m_Destroyed && type.IsInstanceOfType(c)) list.Add(c);
-            }
-            return list.ToArray();
-        }
-
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
         }
-
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
@@ -203,21 +173,12 @@ namespace UnityEngine
             foreach (Transform child in m_Transform) child.gameObject.CollectInChildren(includeInactive, results);
         }
 
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            var list = new List<Component>();
-            GetComponentsInChildren(includeInactive, list);
-            return list.FindAll(type.IsInstanceOfType).ToArray();
-        }
-
         public T GetComponentInParent<T>() { return GetComponentInParent<T>(false); }
 
         public T GetComponentInParent<T>(bool includeInactive)
         {
             return (T)(object)GetComponentInParent(typeof(T), includeInactive);
         }
-
-        public Component GetComponentInParent(Type type) { return GetComponentInParent(type, false); }
 
         public Component GetComponentInParent(Type type, bool includeInactive)
         {
@@ -229,55 +190,5 @@ namespace UnityEngine
             }
             return null;
         }
-
-        public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            var list = new List<T>();
-            GetComponentsInParent(includeInactive, list);
-            return list.ToArray();
-        }
-
-        public void GetComponentsInParent<T>(bool includeInactive, List<T> results)
-        {
-            results.Clear();
-            for (var t = m_Transform; t != null; t = t.parent)
-            {
-                if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
-                foreach (var c in t.gameObject.m_Components)
-                {
-                    if (!c.m_Destroyed && c is T x) results.Add(x);
-                }
-            }
-        }
-
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool found = false;
-            foreach (var c in m_Components.ToArray())
-            {
-                if (c is MonoBehaviour mb && !c.m_Destroyed) found |= EngineLoop.Invoke(mb, methodName, value);
-            }
-            if (!found && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public static GameObject Find(string name)
-        {
-            foreach (var go in EngineLoop.GameObjects)
-            {
-                if (!go.m_Destroyed && go.activeInHierarchy && go.name == name) return go;
-            }
-            return null;
-        }
-    }
-
-    public enum SendMessageOptions
-    {
-        RequireReceiver = 0,
-        DontRequireReceiver = 1
     }
 }

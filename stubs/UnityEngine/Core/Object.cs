@@ -15,8 +15,6 @@ namespace UnityEngine
         public virtual string name { get { return m_Name; } set { m_Name = value; } }
         public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID() { return m_InstanceID; }
-
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_Destroyed; }
 
         public static bool operator ==(Object a, Object b)
@@ -67,40 +65,14 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return Instantiate(original, parent, false); }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, worldPositionStays, null, null);
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)Cloner.Clone(original, null, true, position, rotation);
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, true, position, rotation);
-        }
-
         public static Object Instantiate(Object original) { return Cloner.Clone(original, null, true, null, null); }
 
-        public static Object Instantiate(Object original, Transform parent) { return Cloner.Clone(original, parent, false, null, null); }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Cloner.Clone(original, null, true, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Cloner.Clone(original, parent, true, position, rotation);
-        }
-
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object { return (T)FindObjectOfType(typeof(T), includeInactive); }
 
         public static Object FindObjectOfType(Type type) { return FindObjectOfType(type, false); }
 
@@ -110,13 +82,6 @@ namespace UnityEngine
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T), false).Cast<T>().ToArray(); }
-
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
-        {
-            return FindObjectsOfType(typeof(T), includeInactive).Cast<T>().ToArray();
-        }
-
-        public static Object[] FindObjectsOfType(Type type) { return FindObjectsOfType(type, false); }
 
         public static Object[] FindObjectsOfType(Type type, bool includeInactive)
         {

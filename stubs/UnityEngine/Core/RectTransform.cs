@@ -3,9 +3,9 @@ namespace UnityEngine
 {
     public partial class RectTransform : Transform
     {
-        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMin { get; } = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax { get; } = new Vector2(0.5f, 0.5f);
+        public Vector2 pivot { get; } = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
 
         /// <summary>The pivot's offset from the anchors' reference point, in the parent's space.</summary>

@@ -8,24 +8,15 @@ namespace UnityEngine
         static bool s_InFixed;
 
         public static float time { get { return s_InFixed ? s_FixedTime : s_Time; } }
-        public static double timeAsDouble { get { return time; } }
         public static float deltaTime { get { return s_InFixed ? fixedDeltaTime : s_DeltaTime; } }
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static double realtimeSinceStartupAsDouble { get { return realtimeSinceStartup; } }
-        public static float timeSinceLevelLoad { get { return s_Time; } }
-        public static float smoothDeltaTime { get { return s_DeltaTime; } }
-        public static float fixedTime { get { return s_FixedTime; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime { get { return fixedDeltaTime; } }
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static int frameCount { get; private set; }
-        public static bool inFixedTimeStep { get { return s_InFixed; } }
 
         public static float timeScale
         {
-            get { return s_TimeScale; }
             set { s_TimeScale = value < 0 ? 0 : value; }
         }
 

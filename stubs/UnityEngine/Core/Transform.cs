@@ -20,7 +20,6 @@ namespace UnityEngine
         public bool hasChanged { get; set; }
 
         public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 
         public Vector3 position
         {
@@ -51,8 +50,6 @@ namespace UnityEngine
         public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
 
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-        public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
-        public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
 
         public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
 
@@ -71,34 +68,6 @@ namespace UnityEngine
         public Transform GetChild(int index) { return m_Children[index]; }
 
         public IEnumerator GetEnumerator() { return new List<Transform>(m_Children).GetEnumerator(); }
-
-        public int GetSiblingIndex() { return m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this); }
-
-        public void SetSiblingIndex(int index)
-        {
-            if (m_Parent == null) return;
-            m_Parent.m_Children.Remove(this);
-            m_Parent.m_Children.Insert(Mathf.Clamp(index, 0, m_Parent.m_Children.Count), this);
-        }
-
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
-        public Transform Find(string n)
-        {
-            Transform t = this;
-            foreach (var part in n.Split('/'))
-            {
-                Transform found = null;
-                foreach (var c in t.m_Children)
-                {
-                    if (c.name == part) { found = c; break; }
-                }
-                if (found == null) return null;
-                t = found;
-            }
-            return t;
-        }
 
         public void SetParent(Transform p) { SetParent(p, true); }
 
@@ -125,11 +94,6 @@ namespace UnityEngine
 
         static float Div(float a, float b) { return b == 0 ? a : a / b; }
 
-        public void DetachChildren()
-        {
-            foreach (var c in m_Children.ToArray()) c.SetParent(null, true);
-        }
-
         public bool IsChildOf(Transform p)
         {
             for (var t = this; t != null; t = t.m_Parent)
@@ -145,67 +109,12 @@ namespace UnityEngine
             this.rotation = rotation;
         }
 
-        public void SetLocalPositionAndRotation(Vector3 localPosition, Quaternion localRotation)
-        {
-            this.localPosition = localPosition;
-            this.localRotation = localRotation;
-        }
-
-        public void GetPositionAndRotation(out Vector3 position, out Quaternion rotation)
-        {
-            position = this.position;
-            rotation = this.rotation;
-        }
-
         public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint3x4(p); }
         public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
         public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
-        public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 TransformDirection(float x, float y, float z) { return TransformDirection(new Vector3(x, y, z)); }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-        public Vector3 InverseTransformDirection(float x, float y, float z) { return InverseTransformDirection(new Vector3(x, y, z)); }
-        public Vector3 TransformVector(Vector3 v) { return localToWorldMatrix.MultiplyVector(v); }
-        public Vector3 TransformVector(float x, float y, float z) { return TransformVector(new Vector3(x, y, z)); }
         public Vector3 InverseTransformVector(Vector3 v) { return worldToLocalMatrix.MultiplyVector(v); }
-        public Vector3 InverseTransformVector(float x, float y, float z) { return InverseTransformVector(new Vector3(x, y, z)); }
 
-        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position += relativeTo == Space.World ? translation : TransformDirection(translation);
-        }
-
-        public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            var q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRotation = localRotation * q;
-            else rotation = q * rotation;
-        }
-
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-        public void Rotate(float x, float y, float z, Space relativeTo) { Rotate(new Vector3(x, y, z), relativeTo); }
-
-        public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            if (relativeTo == Space.Self) rotation = rotation * Quaternion.AngleAxis(angle, axis);
-            else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-        }
-
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            var q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
-
-        public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-        public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
         public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)

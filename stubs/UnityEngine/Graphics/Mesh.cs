@@ -16,15 +16,10 @@ namespace UnityEngine
         public Vector2[] uv { get { return (Vector2[])m_UV.Clone(); } set { m_UV = (Vector2[])value.Clone(); } }
         public int vertexCount { get { return m_Vertices.Length; } }
 
-        /// <summary>All submeshes' triangles in order; setting makes one submesh of them.</summary>
+        /// <summary>All submeshes' triangles in order.</summary>
         public int[] triangles
         {
             get { return m_SubMeshes.SelectMany(t => t).ToArray(); }
-            set
-            {
-                subMeshCount = 1;
-                SetTriangles(value, 0);
-            }
         }
 
         public int subMeshCount

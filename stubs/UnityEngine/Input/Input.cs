@@ -60,7 +60,6 @@ namespace UnityEngine
 
         public static bool GetKeyUp(KeyCode key) { return s_Keys.TryGetValue(key, out var s) && s.up == Time.frameCount; }
 
-        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 

@@ -11,11 +11,11 @@ namespace UnityEngine
 
         public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
 
-        public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-        public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
-        public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
-        public Vector3 min { get { return m_Center - m_Extents; } set { SetMinMax(value, max); } }
-        public Vector3 max { get { return m_Center + m_Extents; } set { SetMinMax(min, value); } }
+        public Vector3 center { get { return m_Center; } }
+        public Vector3 extents { get { return m_Extents; } }
+        public Vector3 size { get { return m_Extents * 2f; } }
+        public Vector3 min { get { return m_Center - m_Extents; } }
+        public Vector3 max { get { return m_Center + m_Extents; } }
 
         public void SetMinMax(Vector3 min, Vector3 max)
         {
@@ -25,24 +25,10 @@ namespace UnityEngine
 
         public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
 
-        public void Encapsulate(Bounds bounds)
-        {
-            Encapsulate(bounds.center - bounds.extents);
-            Encapsulate(bounds.center + bounds.extents);
-        }
-
         public void Expand(float amount)
         {
             amount *= 0.5f;
             m_Extents += new Vector3(amount, amount, amount);
-        }
-
-        public void Expand(Vector3 amount) { m_Extents += amount * 0.5f; }
-
-        public bool Intersects(Bounds bounds)
-        {
-            Vector3 aMin = min, aMax = max, bMin = bounds.min, bMax = bounds.max;
-            return aMin.x <= bMax.x && aMax.x >= bMin.x && aMin.y <= bMax.y && aMax.y >= bMin.y && aMin.z <= bMax.z && aMax.z >= bMin.z;
         }
 
         public bool Contains(Vector3 point)
@@ -51,41 +37,7 @@ namespace UnityEngine
             return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
         }
 
-        public bool IntersectRay(Ray ray)
-        {
-            float distance;
-            return IntersectRay(ray, out distance);
-        }
-
-        // Slab test. distance is where the ray enters the box (negative when it starts inside).
-        public bool IntersectRay(Ray ray, out float distance)
-        {
-            Vector3 o = ray.origin, d = ray.direction, lo = min, hi = max;
-            float tMin = float.NegativeInfinity, tMax = float.PositiveInfinity;
-            for (int i = 0; i < 3; i++)
-            {
-                if (Math.Abs(d[i]) < 1e-8f)
-                {
-                    if (o[i] < lo[i] || o[i] > hi[i]) { distance = 0f; return false; }
-                    continue;
-                }
-                float t1 = (lo[i] - o[i]) / d[i], t2 = (hi[i] - o[i]) / d[i];
-                if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
-                if (t1 > tMin) tMin = t1;
-                if (t2 < tMax) tMax = t2;
-                if (tMin > tMax) { distance = 0f; return false; }
-            }
-            if (tMax < 0f) { distance = 0f; return false; }
-            distance = tMin;
-            return true;
-        }
-
         public Vector3 ClosestPoint(Vector3 point) { return Vector3.Min(Vector3.Max(point, min), max); }
-
-        public float SqrDistance(Vector3 point) { return (ClosestPoint(point) - point).sqrMagnitude; }
-
-        public static bool operator ==(Bounds lhs, Bounds rhs) { return lhs.center == rhs.center && lhs.extents == rhs.extents; }
-        public static bool operator !=(Bounds lhs, Bounds rhs) { return !(lhs == rhs); }
 
         public override bool Equals(object other) { return other is Bounds b && Equals(b); }
         public bool Equals(Bounds other) { return center.Equals(other.center) && extents.Equals(other.extents); }

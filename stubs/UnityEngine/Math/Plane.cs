@@ -27,41 +27,8 @@ namespace UnityEngine
             m_Distance = -Vector3.Dot(m_Normal, a);
         }
 
-        public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
-        public float distance { get { return m_Distance; } set { m_Distance = value; } }
-
-        public void SetNormalAndPosition(Vector3 inNormal, Vector3 inPoint)
-        {
-            m_Normal = Vector3.Normalize(inNormal);
-            m_Distance = -Vector3.Dot(m_Normal, inPoint);
-        }
-
-        public void Set3Points(Vector3 a, Vector3 b, Vector3 c)
-        {
-            m_Normal = Vector3.Normalize(Vector3.Cross(b - a, c - a));
-            m_Distance = -Vector3.Dot(m_Normal, a);
-        }
-
-        public void Flip() { m_Normal = -m_Normal; m_Distance = -m_Distance; }
-        public Plane flipped { get { return new Plane(-m_Normal, -m_Distance); } }
-
-        public void Translate(Vector3 translation) { m_Distance += Vector3.Dot(m_Normal, translation); }
-        public static Plane Translate(Plane plane, Vector3 translation) { return new Plane(plane.m_Normal, plane.m_Distance + Vector3.Dot(plane.m_Normal, translation)); }
-
-        public Vector3 ClosestPointOnPlane(Vector3 point)
-        {
-            float d = Vector3.Dot(m_Normal, point) + m_Distance;
-            return point - m_Normal * d;
-        }
-
-        public float GetDistanceToPoint(Vector3 point) { return Vector3.Dot(m_Normal, point) + m_Distance; }
-        public bool GetSide(Vector3 point) { return Vector3.Dot(m_Normal, point) + m_Distance > 0f; }
-
-        public bool SameSide(Vector3 inPt0, Vector3 inPt1)
-        {
-            float d0 = GetDistanceToPoint(inPt0), d1 = GetDistanceToPoint(inPt1);
-            return (d0 > 0f && d1 > 0f) || (d0 <= 0f && d1 <= 0f);
-        }
+        public Vector3 normal { get { return m_Normal; } }
+        public float distance { get { return m_Distance; } }
 
         // False when parallel (enter = 0) or when the plane is behind the ray (enter < 0).
         public bool Raycast(Ray ray, out float enter)

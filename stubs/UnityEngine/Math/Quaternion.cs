@@ -15,35 +15,7 @@ namespace UnityEngine
 
         public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
-        public float this[int index]
-        {
-            get
-            {
-                switch (index)
-                {
-                    case 0: return x;
-                    case 1: return y;
-                    case 2: return z;
-                    case 3: return w;
-                    default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-                }
-            }
-            set
-            {
-                switch (index)
-                {
-                    case 0: x = value; break;
-                    case 1: y = value; break;
-                    case 2: z = value; break;
-                    case 3: w = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-                }
-            }
-        }
-
         public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
-
-        public void Set(float newX, float newY, float newZ, float newW) { x = newX; y = newY; z = newZ; w = newW; }
 
         public static Quaternion operator *(Quaternion lhs, Quaternion rhs)
         {
@@ -88,7 +60,6 @@ namespace UnityEngine
             return new Quaternion(q.x / mag, q.y / mag, q.z / mag, q.w / mag);
         }
 
-        public void Normalize() { this = Normalize(this); }
         public Quaternion normalized { get { return Normalize(this); } }
 
         public static Quaternion AngleAxis(float angle, Vector3 axis)
@@ -126,7 +97,6 @@ namespace UnityEngine
         public Vector3 eulerAngles
         {
             get { return ToEulerDegrees(this); }
-            set { this = Euler(value); }
         }
 
         // Inverse of Euler: for R = Ry * Rx * Rz, m12 = -sin(x), m02/m22 give y, m10/m11 give z.
@@ -210,9 +180,6 @@ namespace UnityEngine
             return FromOrthonormalBasis(r, u, f);
         }
 
-        public void SetLookRotation(Vector3 view) { this = LookRotation(view); }
-        public void SetLookRotation(Vector3 view, Vector3 up) { this = LookRotation(view, up); }
-
         public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
         {
             Vector3 f = fromDirection.normalized, t = toDirection.normalized;
@@ -228,8 +195,6 @@ namespace UnityEngine
             Vector3 c = Vector3.Cross(f, t);
             return Normalize(new Quaternion(c.x, c.y, c.z, 1f + dot));
         }
-
-        public void SetFromToRotation(Vector3 fromDirection, Vector3 toDirection) { this = FromToRotation(fromDirection, toDirection); }
 
         public static Quaternion Lerp(Quaternion a, Quaternion b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
 

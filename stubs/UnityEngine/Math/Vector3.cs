@@ -48,16 +48,10 @@ namespace UnityEngine
         public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
         public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
         public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
-        public static Vector3 positiveInfinity { get { return new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity); } }
-        public static Vector3 negativeInfinity { get { return new Vector3(float.NegativeInfinity, float.NegativeInfinity, float.NegativeInfinity); } }
-
-        public void Set(float newX, float newY, float newZ) { x = newX; y = newY; z = newZ; }
 
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
         public float sqrMagnitude { get { return x * x + y * y + z * z; } }
         public Vector3 normalized { get { return Normalize(this); } }
-
-        public void Normalize() { this = Normalize(this); }
 
         public static Vector3 Normalize(Vector3 value)
         {
@@ -107,16 +101,6 @@ namespace UnityEngine
             return dir * (magA + (magB - magA) * t);
         }
 
-        public static Vector3 RotateTowards(Vector3 current, Vector3 target, float maxRadiansDelta, float maxMagnitudeDelta)
-        {
-            float magC = current.magnitude, magT = target.magnitude;
-            if (magC < kEpsilon || magT < kEpsilon) return MoveTowards(current, target, maxMagnitudeDelta);
-            float angle = (float)Math.Acos(Mathf.Clamp(Dot(current / magC, target / magT), -1f, 1f));
-            float t = angle > 0f ? Mathf.Min(1f, maxRadiansDelta / angle) : 1f;
-            Vector3 dir = SlerpUnclamped(current / magC, target / magT, t).normalized;
-            return dir * Mathf.MoveTowards(magC, magT, maxMagnitudeDelta);
-        }
-
         public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
         {
             Vector3 to = target - current;
@@ -161,46 +145,6 @@ namespace UnityEngine
         }
 
         public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
-        public void Scale(Vector3 scale) { x *= scale.x; y *= scale.y; z *= scale.z; }
-
-        public static Vector3 Project(Vector3 vector, Vector3 onNormal)
-        {
-            float sqrMag = Dot(onNormal, onNormal);
-            if (sqrMag < Mathf.Epsilon) return zero;
-            return onNormal * (Dot(vector, onNormal) / sqrMag);
-        }
-
-        public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal)
-        {
-            float sqrMag = Dot(planeNormal, planeNormal);
-            if (sqrMag < Mathf.Epsilon) return vector;
-            return vector - planeNormal * (Dot(vector, planeNormal) / sqrMag);
-        }
-
-        public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal)
-        {
-            return -2f * Dot(inNormal, inDirection) * inNormal + inDirection;
-        }
-
-        public static float Angle(Vector3 from, Vector3 to)
-        {
-            float denominator = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-            if (denominator < kEpsilonNormalSqrt) return 0f;
-            float dot = Mathf.Clamp(Dot(from, to) / denominator, -1f, 1f);
-            return (float)Math.Acos(dot) * Mathf.Rad2Deg;
-        }
-
-        public static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis)
-        {
-            return Angle(from, to) * Mathf.Sign(Dot(axis, Cross(from, to)));
-        }
-
-        public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
-        {
-            float sqr = vector.sqrMagnitude;
-            if (sqr > maxLength * maxLength) return vector / (float)Math.Sqrt(sqr) * maxLength;
-            return vector;
-        }
 
         public static Vector3 Min(Vector3 lhs, Vector3 rhs)
         {

@@ -67,7 +67,7 @@ namespace UnityEngine
     public partial class CapsuleCollider : Collider
     {
         public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
+        public float radius { get; } = 0.5f;
         public float height { get; set; } = 2f;
         public int direction { get; set; } = 1;
 

@@ -7,7 +7,7 @@ namespace UnityEngine
     {
         public Vector3 velocity { get; set; }
         public bool isKinematic { get; set; }
-        public bool useGravity { get; set; } = true;
+        public bool useGravity { get; } = true;
         public float mass { get; set; } = 1f;
         public float drag { get; set; }
     }

@@ -42,18 +42,11 @@ namespace UnityEngine
         public float GetFloat(int nameID) { return Get(nameID, 0f); }
         public void SetInt(string name, int value) { SetFloat(name, value); }
         public int GetInt(string name) { return (int)GetFloat(name); }
-        public void SetVector(string name, Vector4 value) { SetVector(Shader.PropertyToID(name), value); }
         public void SetVector(int nameID, Vector4 value) { m_Properties[nameID] = value; }
-        public Vector4 GetVector(string name) { return GetVector(Shader.PropertyToID(name)); }
         public Vector4 GetVector(int nameID) { return Get(nameID, Vector4.zero); }
         public void SetTexture(string name, Texture value) { SetTexture(Shader.PropertyToID(name), value); }
         public void SetTexture(int nameID, Texture value) { m_Properties[nameID] = value; }
         public Texture GetTexture(string name) { return GetTexture(Shader.PropertyToID(name)); }
         public Texture GetTexture(int nameID) { return Get<Texture>(nameID, null); }
-
-        public void CopyPropertiesFromMaterial(Material mat)
-        {
-            foreach (var p in mat.m_Properties) m_Properties[p.Key] = p.Value;
-        }
     }
 }

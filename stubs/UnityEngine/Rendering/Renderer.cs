@@ -10,7 +10,6 @@ namespace UnityEngine
         bool[] m_Instanced = new bool[0];
 
         public bool enabled { get; set; } = true;
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 
         public Material sharedMaterial
         {
@@ -36,7 +35,6 @@ namespace UnityEngine
                 Instance(0);
                 return m_Shared[0];
             }
-            set { sharedMaterial = value; }
         }
 
         public Material[] materials

@@ -29,7 +29,5 @@ namespace UnityEngine
             }
             return id;
         }
-
-        internal static string IDToName(int id) { return id > 0 && id <= s_Names.Count ? s_Names[id - 1] : null; }
     }
 }

@@ -22,17 +22,11 @@ namespace UnityEngine
 
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100f;
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-        {
-            return Create(texture, rect, pivot, 100f);
-        }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
+            return new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
         }
     }
 }

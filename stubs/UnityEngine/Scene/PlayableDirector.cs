@@ -35,8 +35,6 @@ namespace UnityEngine.Playables
             if (!s_Playing.Contains(this)) s_Playing.Add(this);
         }
 
-        public void Pause() { state = PlayState.Paused; }
-
         public void Stop()
         {
             state = PlayState.Paused;

@@ -4,6 +4,5 @@ namespace UnityEngine
     public sealed partial class TextMesh : Component
     {
         public string text { get; set; } = "";
-        public Color color { get; set; } = Color.white;
     }
 }

@@ -7,12 +7,10 @@ namespace UnityEngine
     {
         public float alpha { get; set; } = 1f;
         public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
     }
 
     public sealed partial class SpriteRenderer : Renderer
     {
         public Color color { get; set; } = Color.white;
-        public Sprite sprite { get; set; }
     }
 }

@@ -9,8 +9,6 @@ namespace UnityEngine.UI
     public abstract partial class Graphic : EventSystems.UIBehaviour
     {
         public virtual Color color { get; set; } = Color.white;
-        public virtual Material material { get; set; }
-        public bool raycastTarget { get; set; } = true;
 
         public RectTransform rectTransform
         {

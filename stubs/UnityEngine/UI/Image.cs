@@ -4,21 +4,19 @@ namespace UnityEngine.UI
 {
     public partial class Image : Graphic
     {
-        Sprite m_Sprite, m_OverrideSprite;
+        Sprite m_Sprite;
         float m_FillAmount = 1f;
         bool m_FillCenter = true;
 
         public Sprite sprite
         {
-            get { return m_Sprite; }
             set { m_Sprite = value; SetVerticesDirty(); }
         }
 
-        /// <summary>The sprite shown: the override when set, else sprite.</summary>
+        /// <summary>The sprite shown: no override is set here, so sprite.</summary>
         public Sprite overrideSprite
         {
-            get { return m_OverrideSprite != null ? m_OverrideSprite : m_Sprite; }
-            set { m_OverrideSprite = value; SetVerticesDirty(); }
+            get { return m_Sprite; }
         }
 
         public float fillAmount
