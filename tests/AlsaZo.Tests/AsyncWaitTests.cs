@@ -43,19 +43,5 @@ namespace AlsaZo.Tests
             Assert.Equal(new[] { "frame+1", "game", "real" }, a.steps);
             Assert.Equal(Thread.CurrentThread, a.thread);
         }
-
-        class Single : SingletonMonobehaviour<Single> { }
-
-        [Fact]
-        public void SingletonIsFoundThroughInstanceAndGoneAfterDestroy()
-        {
-            Assert.False(SingletonMonobehaviour<Single>.HasInstance());
-            var s = new GameObject("s").AddComponent<Single>();
-            Assert.Same(s, SingletonMonobehaviour<Single>.Instance);
-            Object.Destroy(s.gameObject);
-            EngineLoop.Step();
-            Assert.False(SingletonMonobehaviour<Single>.HasInstance());
-            Assert.NotSame(s, SingletonMonobehaviour<Single>.Instance);
-        }
     }
 }

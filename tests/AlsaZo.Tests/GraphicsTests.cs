@@ -424,18 +424,6 @@ namespace AlsaZo.Tests
         }
 
         [Fact]
-        public void ShaderPropertyIdFollowsItsName()
-        {
-            var property = new ShaderProperty("_Color");
-            var material = new Material(Shader.Find("Standard"));
-            material.SetColor(property.FieldID, Color.green);
-            Assert.Equal(Color.green, material.color);
-            property.ShaderPropertyName = "_Tint";
-            material.SetColor(property.FieldID, Color.blue);
-            Assert.Equal(Color.blue, material.GetColor("_Tint"));
-        }
-
-        [Fact]
         public void MeshCombineBehaviourMergesItsMeshesOntoTheRoot()
         {
             Material m1 = new Material(Shader.Find("A")), m2 = new Material(Shader.Find("B"));

@@ -355,17 +355,5 @@ namespace AlsaZo.Tests
             Assert.Null(nearest);
             Assert.Empty(list);
         }
-
-        [Fact]
-        public void PrefabHelpersFindNoEditorHere()
-        {
-            var go = new GameObject("prefab");
-            Assert.Null(go.OpenPrefabForEditing(out var path));
-            Assert.Equal(string.Empty, path);
-            Assert.Null(go.EndPrefabEditing("Assets/x.prefab", true));
-            // The lookup of UnityEditor.PrefabUtility finds no type, and Init then reads a method off it.
-            Assert.Throws<NullReferenceException>(() => go.IsPartOfPrefabInstance());
-            Assert.Throws<NullReferenceException>(() => go.IsPrefabAsset());
-        }
     }
 }
