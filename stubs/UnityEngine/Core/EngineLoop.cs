@@ -313,7 +313,7 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            var co = new Coroutine { m_Owner = owner, m_Routine = routine };
+            var co = new Coroutine { m_Owner = owner };
             co.m_Stack.Push(routine);
             s_Coroutines.Add(co);
             co.m_LastStepFrame = Time.frameCount;
@@ -395,19 +395,6 @@ namespace UnityEngine
                 if (!ready) continue;
                 co.m_LastStepFrame = Time.frameCount;
                 Advance(co);
-            }
-        }
-
-        internal static void StopCoroutine(MonoBehaviour owner, Coroutine co)
-        {
-            if (co != null && co.m_Owner == owner) Finish(co);
-        }
-
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (var co in s_Coroutines.ToArray())
-            {
-                if (co.m_Owner == owner && co.m_Routine == routine) Finish(co);
             }
         }
 

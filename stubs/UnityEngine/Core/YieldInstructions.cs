@@ -10,7 +10,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour m_Owner;
-        internal IEnumerator m_Routine;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal EngineLoop.WaitKind m_Kind;
         internal float m_ResumeAt;
