@@ -7,18 +7,11 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
 
     [Serializable]
-    public abstract class UnityEventBase
-    {
-        public abstract void RemoveAllListeners();
-    }
-
-    [Serializable]
-    public class UnityEvent : UnityEventBase
+    public class UnityEvent
     {
         readonly List<UnityAction> m_Calls = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { m_Calls.Add(call); }
-        public override void RemoveAllListeners() { m_Calls.Clear(); }
 
         public void Invoke()
         {
@@ -27,8 +20,5 @@ namespace UnityEngine.Events
     }
 
     [Serializable]
-    public class UnityEvent<T0> : UnityEventBase
-    {
-        public override void RemoveAllListeners() { }
-    }
+    public class UnityEvent<T0> { }
 }
