@@ -159,10 +159,10 @@ namespace AlsaZo
                 var key = keys[i];
                 var tan1 = key.inTangent;
                 var tan2 = key.outTangent;
-                // Mirroring time flips the slope direction, so both tangents are negated to keep
-                // the shape mirrored.
-                key.inTangent = -tan1;
-                key.outTangent = -tan2;
+                // Mirroring time flips the slope direction and swaps the sides, so the incoming
+                // tangent becomes the negated outgoing one and the other way round.
+                key.inTangent = -tan2;
+                key.outTangent = -tan1;
                 key.time = timeSpan - key.time;
                 curve.AddKey(key);
             }

@@ -603,12 +603,12 @@ public static class AnimatorExtension
 	public static void ApplyRootMotionRotationWithMultiplier(this Animator animator, Vector3 Multiplier)
 	{
 		var TransRotation    = animator.transform.localEulerAngles;
-		var AngularVelocity = animator.angularVelocity;
-		// Angular velocity is added to the Euler angles as it stands, scaled per axis only by the
-		// multiplier.
-		TransRotation.x += Multiplier.x * AngularVelocity.x;
-		TransRotation.y += Multiplier.y * AngularVelocity.y;
-		TransRotation.z += Multiplier.z * AngularVelocity.z;
+		// Angular velocity is in radians per second: the turn is its degrees over this frame's
+		// time, scaled per axis by the multiplier.
+		var AngularDelta    = animator.angularVelocity * (Mathf.Rad2Deg * Time.deltaTime);
+		TransRotation.x += Multiplier.x * AngularDelta.x;
+		TransRotation.y += Multiplier.y * AngularDelta.y;
+		TransRotation.z += Multiplier.z * AngularDelta.z;
 		animator.transform.localEulerAngles = TransRotation;
 	}
 

@@ -610,7 +610,7 @@ namespace AlsaZo {
                 // Value-type keys skip this check because they can never be null.
                 if (typeof(K).IsValueType == false)
                 {
-                    if (m_keys[i].Equals(default(K)))
+                    if (m_keys[i] == null || m_keys[i].Equals(default(K)))
                     {
                         throw new UnityException(
                             string.Format(

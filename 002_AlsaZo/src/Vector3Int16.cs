@@ -225,10 +225,10 @@ namespace AlsaZo
       /// </summary>
       public static float Distance( Vector3Int16 a, Vector3Int16 b )
       {
-         // The difference is narrowed to short before the length is taken. For example, 30000 -
-         // (-30000) = 60000 wraps to -5536.
-         var t = new Vector3Int16( a.x - b.x, a.y - b.y, a.z - b.z );
-         return t.magnitude;
+         // The difference is kept wide, as it can pass short's range (30000 - (-30000) = 60000),
+         // and its squares are summed in long as in magnitude.
+         long x = a.x - b.x, y = a.y - b.y, z = a.z - b.z;
+         return Mathf.Sqrt( x * x + y * y + z * z );
       }
 
       /// <summary>

@@ -235,6 +235,10 @@ namespace AlsaZo.Tests
             a.Play(Run);
             Assert.True(EngineLoop.RunUntil(() => a.IsCurrentState(Run) && a.GetCurrentAnimatorStateInfo(0).normalizedTime >= 0.4f));
             Near(new Vector3(0, 0, 1), root.position, 0.1f);
+            // Root motion turns by the angular velocity (90° in 0.4 s) over one frame's time.
+            float yaw = root.localEulerAngles.y;
+            a.ApplyRootMotionRotationWithMultiplier(new Vector3(0, 2, 0));
+            Assert.Equal(yaw + 2 * 225f * Time.deltaTime, root.localEulerAngles.y, 1);
             EngineLoop.RunFor(0.25f);
             Assert.False(a.isMatchingTarget);
             Near(new Vector3(0, 0, 2), root.position, 0.001f);
@@ -298,6 +302,12 @@ namespace AlsaZo.Tests
             line.Reverse();
             Assert.Equal(4f, line.Evaluate(0f));
             Assert.Equal(2.75f, line.Evaluate(0.625f), 4);
+            // A key's in and out tangents trade sides when reversed.
+            var bump = new AnimationCurve(new Keyframe(0, 0, 0, 1), new Keyframe(1, 1, 3, 0), new Keyframe(2, 0, 0, 0));
+            var mirrored = new AnimationCurve(bump.keys);
+            mirrored.Reverse();
+            Assert.Equal(bump.Evaluate(1.75f), mirrored.Evaluate(0.25f), 3);
+            Assert.Equal(bump.Evaluate(1.5f), mirrored.Evaluate(0.5f), 3);
 
             Assert.Equal(new[] { 1f, -1f }, new[] { Sine(1, -1, 0, 4).Evaluate(1), Sine(1, -1, 0, 4).Evaluate(2) });
             Assert.Equal(1f, Cosine(1, -1, 0, 4).Evaluate(2));

@@ -161,6 +161,8 @@ namespace AlsaZo.Tests
             var e = Assert.Throws<UnityException>(() => dup.ContainsKey(2));
             Assert.Contains("Duplicate key", e.Message);
             Assert.Throws<UnityException>(() => dup[1]);
+            var nullKey = new SerializableDictionary<string, int>(new[] { "k", null }, new[] { 1, 2 });
+            Assert.Contains("NULL key", Assert.Throws<UnityException>(() => nullKey.ContainsKey("k")).Message);
 
             var shortValues = new SerializableDictionary<int, string>(new[] { 1, 2 }, new[] { "a" });
             e = Assert.Throws<UnityException>(() => shortValues.InitializeRuntime());
@@ -213,8 +215,7 @@ namespace AlsaZo.Tests
             var big = new Vector3Int16(30000, 30000, 30000);
             Assert.Equal(2.7e9f, big.sqrMagnitude);
             Assert.InRange(big.magnitude, 51961f, 51962f);
-            // The difference wraps to short before its length is taken.
-            Assert.Equal(5536f, Vector3Int16.Distance(new Vector3Int16(30000, 0, 0), new Vector3Int16(-30000, 0, 0)));
+            Assert.Equal(60000f, Vector3Int16.Distance(new Vector3Int16(30000, 0, 0), new Vector3Int16(-30000, 0, 0)));
             Assert.Equal(new Vector3Int16(-3, -2, 3), Vector3Int16.FloorToInt(new Vector3(-2.3f, -2f, 3.9f)));
             Assert.Equal(new Vector3Int16(-2, 3, 0), Vector3Int16.CeilToInt(new Vector3(-2.7f, 2.1f, 0f)));
             var c = a;

@@ -601,12 +601,12 @@ namespace AlsaZo.InputSystem
                     }
                 }
 
-                // A tap is a press that ended without moving, within kTapThresholdTime (0.33 s) of
-                // real time since the press. Real time keeps the check independent of
+                // A tap is a press that ended without moving, within TapThresholdTime (0.33 s unless
+                // set) of real time since the press. Real time keeps the check independent of
                 // Time.timeScale.
                 if (currentPointer.isEnd
                     && !currentPointer.isMoved
-                    && ((Time.realtimeSinceStartup) - currentPointer.pointerStartRealtime) <= kTapThresholdTime)
+                    && ((Time.realtimeSinceStartup) - currentPointer.pointerStartRealtime) <= TapThresholdTime)
                 {
                     currentPointer.isTap = true;
 

@@ -534,11 +534,11 @@ namespace AlsaZo.Tweening
 					return;
 				}
 					
-				// The curve output multiplies beginScale. A curve that ends at 1 finishes at the
-				// starting scale, and the line after the loop then snaps to targetScale.
+				// The curve output is the progress from beginScale to targetScale, unclamped so a
+				// curve may overshoot.
 				float processForCurve = deltaTime / time;
 				var normalized = normalizedCurve.Evaluate(processForCurve);
-				var scale = normalized * beginScale;
+				var scale = Vector3.LerpUnclamped(beginScale, targetScale, normalized);
 				transform.localScale = scale;
 				await new WaitForNextFrame();
 				deltaTime += Time.deltaTime;

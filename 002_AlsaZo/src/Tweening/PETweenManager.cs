@@ -63,6 +63,13 @@ namespace AlsaZo.Tweening
             tweener.loop = loop;
             tweener.currentIndex = 0;
             audioSourceSeqClipTweeners.Add(tweener);
+            // A stopped source that already holds the first clip sees no clip change, so it is
+            // started here.
+            if (audioSource.clip == clip[0] && !audioSource.isPlaying)
+            {
+                audioSource.loop = false;
+                audioSource.Play();
+            }
 
             StartTweenerCoroutineIfNeed();
         }
