@@ -521,9 +521,9 @@ namespace AlsaZo
                             // transition.
                             if (anim.GetCurrentOrNextAnimatorStateInfo(i).fullPathHash != stateHash)
                             {
-                                // The received normalized time is passed as the crossfade duration
-                                // here, not as a start offset.
-                                anim.CrossFade(stateHash, normalizedTime);
+                                // The received normalized time is the start offset on this layer,
+                                // with no fade, so the client is where the host is.
+                                anim.CrossFade(stateHash, 0f, i, normalizedTime);
                             }
                         }
                     }

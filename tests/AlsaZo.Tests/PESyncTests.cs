@@ -122,6 +122,7 @@ namespace AlsaZo.Tests
                     sync.targetGameObject.activeSelf, animator ? animator.GetCurrentAnimatorStateInfo(0).shortNameHash + "/" + animator.GetFloat("Speed") : "");
             }
 
+            public static float StateTime() { return Cube.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).normalizedTime; }
             public static void Step() { EngineLoop.Step(); }
             public static void Stop() { EngineLoop.Reset(); }
             public static bool IsClientConnected() { return PESyncManager.IsClientConnected(); }
@@ -169,10 +170,12 @@ namespace AlsaZo.Tests
             Machine.Manager.SyncInterval = 0.1f;
             Machine.Cube.transform.SetPositionAndRotation(new Vector3(-4, 0, 5), Quaternion.Euler(30, 200, 0));
             Machine.Cube.transform.localScale = new Vector3(1, 3, 1);
-            animator.Play(Animator.StringToHash("Wave"));
+            animator.Play(Animator.StringToHash("Wave"), 0, 2f);
             animator.SetFloat("Speed", 2.5f);
             Assert.True(RunBoth(() => Same(1)), (string)Client("Describe", 1));
             Assert.Contains(Animator.StringToHash("Wave") + "/2.5", Machine.Describe(1));
+            // The client takes the state at the host's time on the layer, with no fade.
+            Assert.Equal(Machine.StateTime(), (float)Client("StateTime"), 1);
 
             Machine.Cube.SetActive(false);
             Assert.True(RunBoth(() => Same(1)), (string)Client("Describe", 1));

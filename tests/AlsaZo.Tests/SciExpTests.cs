@@ -94,9 +94,9 @@ namespace AlsaZo.Tests
             return (a, b);
         }
 
-        /// <summary>Node A's SciExp scene (two parts of two pieces, IDs 1-4) beside node B; beforeScene builds what must
+        /// <summary>Node A's SciExp scene (parts of two pieces, IDs 1-4 for two parts) beside node B; beforeScene builds what must
         /// register before A's pieces.</summary>
-        void Build(bool narrated, ExpSystem.NetSyncStartMode mode = ExpSystem.NetSyncStartMode.StartWhenFreeExploration, Action beforeScene = null)
+        void Build(bool narrated, ExpSystem.NetSyncStartMode mode = ExpSystem.NetSyncStartMode.StartWhenFreeExploration, Action beforeScene = null, int parts = 2)
         {
             (net, peer) = Nodes();
             beforeScene?.Invoke();
@@ -113,8 +113,8 @@ namespace AlsaZo.Tests
             exp.skipBtn = Child("skip", null, new Vector3(20, 0, 3), typeof(BoxCollider));
             exp.resetBtn = Child("reset", null, new Vector3(23, 0, 0), typeof(BoxCollider));
             exp.onExpStart.AddListener(() => started++);
-            pieces = new ExpComponent[4];
-            for (int p = 0; p < 2; p++)
+            pieces = new ExpComponent[parts * 2];
+            for (int p = 0; p < parts; p++)
             {
                 var part = Child("part" + p, root.transform).AddComponent<ExpSubSystem>();
                 part.Description = "part " + p;
@@ -142,22 +142,26 @@ namespace AlsaZo.Tests
         [Fact]
         public void ApplicationManagerNarratesThePartsInTurnDarkeningTheOthersThenOpensExplorationAndNetworking()
         {
-            Build(true);
+            Build(true, parts: 3);
             var heard = new List<string>();
             var seen = new Dictionary<string, (Color, Color, string)>();
+            bool darkPartRelit = false;
             Assert.True(EngineLoop.RunUntil(() =>
             {
                 foreach (var clip in Playing())
                 {
                     if (!heard.Contains(clip)) heard.Add(clip);
                     seen[clip] = (Colour(0), Colour(2), exp.SubSystemDescription.text);
+                    darkPartRelit |= clip == "part1" && Colour(4) != Black;
                 }
                 if (exp.phase == Free) return true;
                 Assert.Empty(peer.Nodes);
                 Assert.False(pieces[0].GetComponent<Grabable>().enabled);
                 return false;
             }, 10));
-            Assert.Equal(new[] { "root", "part0", "part1", "free" }, heard);
+            Assert.Equal(new[] { "root", "part0", "part1", "part2", "free" }, heard);
+            // A part already dark stays dark when the next part is narrated.
+            Assert.False(darkPartRelit);
             Assert.Equal((Red, Black, "part 0"), seen["part0"]);
             Assert.Equal((Black, Red, "part 1"), seen["part1"]);
             Assert.False(exp.SubSystemDescription.gameObject.activeSelf);

@@ -382,7 +382,12 @@ namespace AlsaZo.SciExp
             {
                 if (subSystems[i] != subSystem)
                 {
-                    subSystems[i].Darken();
+                    // Darkens only when not dark, so a dark part does not fade again from its
+                    // colour and OnSubsystemDarked does not fire without need.
+                    if (!subSystems[i].IsDarked)
+                    {
+                        subSystems[i].Darken();
+                    }
                 }
                 else
                 {
