@@ -680,7 +680,7 @@ public static class AnimatorExtension
 	public static async Task SetLayerWeightInTime (this Animator thisAnimator , int layer , float fromWeight , float targetWeight , float time , CancellationToken cancellation = default(CancellationToken))
 	{
 		var startTime = Time.time;
-		while (Time.time - startTime <= time)
+		while (Time.time - startTime <= time && cancellation.IsCancellationRequested == false)
 		{
 			// The lerp factor is the elapsed fraction of time, e.g. 0.25 s into 1 s moving from 0
 			// to 1 gives a weight of 0.25.
@@ -689,8 +689,8 @@ public static class AnimatorExtension
 			await default(Asyncoroutine.WaitForNextFrame);
 		}
 		// The loop can end before the fraction reaches exactly 1, so the target weight is written
-		// at the end.
-		thisAnimator.SetLayerWeight(layer, targetWeight);
+		// at the end, unless the fade was cancelled.
+		if (cancellation.IsCancellationRequested == false) thisAnimator.SetLayerWeight(layer, targetWeight);
 	}
 }
 }

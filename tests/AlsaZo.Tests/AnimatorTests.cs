@@ -182,6 +182,15 @@ namespace AlsaZo.Tests
             Assert.InRange(a.GetLayerWeight(1), 0.2f, 0.3f);
             Finish(timed);
             Assert.Equal(0.5f, a.GetLayerWeight(1));
+
+            var cancel = new System.Threading.CancellationTokenSource();
+            timed = a.SetLayerWeightInTime(1, 0f, 1f, 1f, cancel.Token);
+            EngineLoop.RunFor(0.25f);
+            cancel.Cancel();
+            var stopped = a.GetLayerWeight(1);
+            EngineLoop.RunFor(1.25f);
+            Assert.True(timed.IsCompletedSuccessfully);
+            Assert.Equal(stopped, a.GetLayerWeight(1));
         }
 
         class StateWatcher : MonoBehaviour

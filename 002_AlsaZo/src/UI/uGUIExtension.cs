@@ -85,7 +85,7 @@ namespace AlsaZo.UI
 
             if (setChildrenGraphic)
             {
-                button.transform.GetComponentsInChildren<Graphic>(m_Graphics);
+                button.transform.GetComponentsInChildren<Graphic>(true, m_Graphics);
 
                 for (int i = 0; i < m_Graphics.Count; i++)
                 {
