@@ -18,7 +18,6 @@ namespace UnityEngine
         public void GetComponents<T>(List<T> results) { m_GameObject.GetComponents(results); }
         public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
-        public void GetComponentsInChildren<T>(List<T> results) { m_GameObject.GetComponentsInChildren(results); }
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { m_GameObject.GetComponentsInChildren(includeInactive, results); }
         public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
     }
