@@ -119,6 +119,7 @@ namespace AlsaZo.Tests
                 var part = Child("part" + p, root.transform).AddComponent<ExpSubSystem>();
                 part.Description = "part " + p;
                 if (narrated) part.DescriptionAudio = Clip("part" + p, 0.8f);
+                Child("label", part.transform);
                 for (int n = p * 2; n < p * 2 + 2; n++) pieces[n] = Piece("piece" + n, part.transform, new Vector3(2 * n, 0, 0), n + 1);
                 exp.subSystems.Add(part);
             }
@@ -145,12 +146,13 @@ namespace AlsaZo.Tests
             Build(true, parts: 3);
             var heard = new List<string>();
             var seen = new Dictionary<string, (Color, Color, string)>();
-            bool darkPartRelit = false;
+            bool darkPartRelit = false, hinted = false;
             Assert.True(EngineLoop.RunUntil(() =>
             {
                 foreach (var clip in Playing())
                 {
                     if (!heard.Contains(clip)) heard.Add(clip);
+                    hinted |= clip == "part0" && !pieces[0].GetComponent<Outline>().enabled;
                     seen[clip] = (Colour(0), Colour(2), exp.SubSystemDescription.text);
                     darkPartRelit |= clip == "part1" && Colour(4) != Black;
                 }
@@ -168,6 +170,11 @@ namespace AlsaZo.Tests
             Assert.Equal(1, started);
             Assert.All(pieces, p => Assert.True(p.GetComponent<Grabable>().enabled && p.GetComponent<Touchable>().enabled));
             Assert.True(EngineLoop.RunUntil(() => peer.Nodes.Count == 1 && Colour(0) == Red, 5));
+            // The narrated part's outlines flash past a child without one, and stop when exploration opens.
+            Assert.True(hinted);
+            System.Threading.Thread.Sleep(600);
+            EngineLoop.RunFrames(2);
+            Assert.All(pieces, p => Assert.True(p.GetComponent<OutlineOnTouch>().enabled));
         }
 
         [Fact]

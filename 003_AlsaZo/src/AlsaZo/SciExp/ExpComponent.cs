@@ -156,6 +156,12 @@ namespace AlsaZo.SciExp
             {
                 syncT.OnSyncTransformChanged -= SyncT_OnSyncTransformChanged;
             }
+
+            // The per-renderer material instances made in Awake go with the piece.
+            foreach (var mat in ColorMap.Keys)
+            {
+                Destroy(mat);
+            }
         }
 
         private void SyncT_OnSyncTransformChanged(GameObject obj)
@@ -217,7 +223,7 @@ namespace AlsaZo.SciExp
         {
             try
             {
-                if (syncIdentity.IsOwnedByOtherNode)
+                if (syncIdentity && syncIdentity.IsOwnedByOtherNode)
                 {
                     // not the owner, so it may not be moved here
                     return;

@@ -29,6 +29,7 @@ namespace AlsaZo.SciExp
         List<ExpComponent> allExpCompents = new List<ExpComponent>();
         public Action OnSubsystemDarked;
         public Action OnSubsystemLighted;
+        bool isFreeExploration;
 
         private void Awake()
         {
@@ -81,7 +82,7 @@ namespace AlsaZo.SciExp
                 try
                 {
                     // Not awaited: the flashing runs alongside the audio and stops on its own
-                    // about 5 seconds later.
+                    // about 5 seconds later, or when free exploration starts.
                     OutlinesHintGameObjects();
 
                     if (NotificationSFX != null)
@@ -102,13 +103,14 @@ namespace AlsaZo.SciExp
 
         public void StartFreeExploration()
         {
+            isFreeExploration = true;
             EnableInteraction(true);
         }
 
         /// <summary>
         /// Toggles each child's outline every 500 ms for about 5 s, which is roughly 10 toggles, so
-        /// the final state depends on the count. Every child must have both Outline and
-        /// OutlineOnTouch or this throws.
+        /// the final state depends on the count. It stops when free exploration starts, which then
+        /// sets the outlines. Children without Outline or OutlineOnTouch are passed over.
         /// </summary>
         public async void OutlinesHintGameObjects()
         {
@@ -121,16 +123,22 @@ namespace AlsaZo.SciExp
                 hintOutlines = false;
             });
 
-            while (hintOutlines)
+            while (hintOutlines && !isFreeExploration)
             {
                 for (int i = 0, length = gameObjects.Count; i < length; i++)
                 {
                     GameObject go = gameObjects[i];
                     var outline = go.GetComponent<Outline>();
-                    outline.enabled = !outline.enabled;
+                    if (outline)
+                    {
+                        outline.enabled = !outline.enabled;
+                    }
                     var outLineOnTouch = go.GetComponent<OutlineOnTouch>();
                     // Touch outlines are kept off so they do not fight the flashing.
-                    outLineOnTouch.enabled = false;
+                    if (outLineOnTouch)
+                    {
+                        outLineOnTouch.enabled = false;
+                    }
 
                 }
                 await Task.Delay(500);
@@ -236,7 +244,7 @@ namespace AlsaZo.SciExp
 
 
         /// <summary>
-        /// Cancels only the intro; the exploration token is never cancelled here.
+        /// Cancels the intro and the way to free exploration.
         /// </summary>
         protected override void OnDestroy()
         {
@@ -275,6 +283,7 @@ namespace AlsaZo.SciExp
             {
                 cancellationIntro.Cancel();
             }
+            canellationExp?.Cancel();
         }
 
         System.Collections.IEnumerator PlayDir()
@@ -358,11 +367,16 @@ namespace AlsaZo.SciExp
                 {
                     await Task.Delay(2000);
                 }
+                // Stopped (as on destroy): the parts are neither lit nor opened.
+                if (canelExp.IsCancellationRequested)
+                {
+                    return;
+                }
                 EnableAllSubSystem();
                 if (StartFreeExplorationAudio != null)
                 {
-                    // The exploration token is not cancelled anywhere in this class, so this audio
-                    // plays in full.
+                    // The exploration token is cancelled only by StopGame, so this audio plays in
+                    // full unless the game is stopped.
                     await AudioUtility.Play2DSound(StartFreeExplorationAudio, 0f, canelExp);
                     await Task.Delay((int)(Interval * 1000), canelExp);
                 }
