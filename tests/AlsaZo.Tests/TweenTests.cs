@@ -77,6 +77,34 @@ namespace AlsaZo.Tests
         }
 
         [Fact]
+        public void AnchoredPositionTweensReachTheirTargetAndStopWhereTheyAreWhenCancelled()
+        {
+            RectTransform a = new GameObject("a").AddComponent<RectTransform>(), b = new GameObject("b").AddComponent<RectTransform>();
+            RectTransform c = new GameObject("c").AddComponent<RectTransform>(), d = new GameObject("d").AddComponent<RectTransform>();
+            var linear = new AnimationCurve(new Keyframe(0, 0, 1, 1), new Keyframe(1, 1, 1, 1));
+            var target = new Vector2(100, 50);
+            var cts = new CancellationTokenSource();
+            int completed = 0;
+
+            var tasks = new[]
+            {
+                a.TweenAnchoredPosition(target, 0.5f, onComplete: r => completed++),
+                b.TweenAnchoredPosition(target, 0.5f, cancellation: cts.Token, onComplete: r => completed++),
+                c.TweenAnchoredPosition(target, 0.5f, linear, cancellation: cts.Token, onComplete: r => completed++),
+                d.TweenAnchoredPosition(target, 0.5f, linear, linear, cancellation: cts.Token, onComplete: r => completed++),
+            };
+            EngineLoop.RunFor(0.25f);
+            cts.Cancel();
+            Finish(tasks);
+            Assert.Equal(target, a.anchoredPosition);
+            Assert.Equal(1, completed);
+            foreach (var cancelled in new[] { b, c, d })
+            {
+                Assert.InRange(cancelled.anchoredPosition.x, 40f, 60f);
+            }
+        }
+
+        [Fact]
         public void ColourAlphaAndPropertyTweensReachTheirTargetsAndStopOnCancel()
         {
             int colorId = Shader.PropertyToID("_Color"), glowId = Shader.PropertyToID("_Glow"), offsetId = Shader.PropertyToID("_Offset");

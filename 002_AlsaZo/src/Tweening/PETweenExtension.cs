@@ -716,6 +716,12 @@ namespace AlsaZo.Tweening
 				await new WaitForGameTime(DelayTime);
 			}
 			
+			// The transform is checked again because it may have been destroyed during the delay.
+			if (!transform)
+			{
+				return;
+			}
+			
 			float Timer = UseRealTime ? Time.realtimeSinceStartup : Time.time;
 			
 			Quaternion StartRotation = Space == Space.Self ? transform.localRotation : transform.rotation;
@@ -774,17 +780,22 @@ namespace AlsaZo.Tweening
 				await new WaitForGameTime(DelayTime);
 			}
 
+			// The transform is checked after the delay, in the loop and before the final snap,
+			// because it may have been destroyed meanwhile.
+			if (!transform)
+			{
+				return;
+			}
+
 			float Timer = UseRealTime ? Time.realtimeSinceStartup : Time.time;
 
 			Vector3 StartPosition = Space == Space.Self ? transform.localPosition : transform.position;
 			Quaternion StartRotation = Space == Space.Self ? transform.localRotation : transform.rotation;
 
 			var waiter = new WaitForNextFrame();
-			// Unlike the position-only and rotation-only overloads, this one never checks whether
-			// the transform still exists.
 			while (((UseRealTime ? Time.realtimeSinceStartup : Time.time) - Timer) < Duration)
 			{
-				if (cancellationToken.IsCancellationRequested)
+				if (!transform || cancellationToken.IsCancellationRequested)
 				{
 					return;
 				}
@@ -814,6 +825,11 @@ namespace AlsaZo.Tweening
 				await waiter;
 			}
 		
+			if (!transform)
+			{
+				return;
+			}
+
 			if (Space == Space.Self)
 			{
 				transform.localPosition = TargetPosition;
@@ -1101,9 +1117,9 @@ namespace AlsaZo.Tweening
 
 			var waiter = new WaitForNextFrame();
 
-			// The loop exits on cancellation as well as on time-out, so a cancelled tween still
-			// snaps to the target and still fires onComplete below; the other anchored-position
-			// overloads behave the same way.
+			// The loop exits on cancellation as well as on time-out; a cancelled tween returns
+			// after it, leaving the position part way and skipping onComplete, as in the other
+			// anchored-position overloads.
 			while (!cancellation.IsCancellationRequested)
 			{
 				float elapsed = useRealtime ? Time.realtimeSinceStartup - timer : Time.time - timer;
@@ -1128,6 +1144,11 @@ namespace AlsaZo.Tweening
 				onUpdate?.Invoke(rectTransform, lastAnchoredPosition, rectTransform.anchoredPosition);
 
 				await waiter;
+			}
+
+			if (cancellation.IsCancellationRequested)
+			{
+				return;
 			}
 
 			rectTransform.anchoredPosition = anchoredPosition;
@@ -1168,6 +1189,11 @@ namespace AlsaZo.Tweening
 				onUpdate?.Invoke(rectTransform, lastAnchoredPosition, rectTransform.anchoredPosition);
 
 				await waiter;
+			}
+
+			if (cancellation.IsCancellationRequested)
+			{
+				return;
 			}
 
 			rectTransform.anchoredPosition = anchoredPosition;
@@ -1215,6 +1241,11 @@ namespace AlsaZo.Tweening
 				onUpdate?.Invoke(rectTransform, lastAnchoredPosition, rectTransform.anchoredPosition);
 
 				await waiter;
+			}
+
+			if (cancellation.IsCancellationRequested)
+			{
+				return;
 			}
 
 			rectTransform.anchoredPosition = anchoredPosition;

@@ -138,8 +138,8 @@ namespace AlsaZo.Tweening
                 // Snapping to the target removes any overshoot from the last interpolated frame.
                 m_Value = m_tweenTargetValue;
 
-                InvokeCompleteEvent();
                 m_isTweening = false;
+                InvokeCompleteEvent();
             }
             else
             {
@@ -159,8 +159,8 @@ namespace AlsaZo.Tweening
                 UnRegisterCurrent();
                 m_Value = m_tweenTargetValue;
 
-                InvokeCompleteEvent();
                 m_isTweening = false;
+                InvokeCompleteEvent();
             }
             else
             {
@@ -180,8 +180,8 @@ namespace AlsaZo.Tweening
                 UnRegisterCurrent();
                 m_Value = m_tweenTargetValue;
 
-                InvokeCompleteEvent();
                 m_isTweening = false;
+                InvokeCompleteEvent();
             }
             else
             {

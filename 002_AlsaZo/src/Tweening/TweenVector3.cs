@@ -140,9 +140,9 @@ namespace AlsaZo.Tweening
                 UnRegisterCurrent();
 
                 m_Value = m_tweenTargetValue;
+                m_isTweening = false;
                 InvokeCompleteEvent();
 
-                m_isTweening = false;
                 return;
             }
 
@@ -161,9 +161,9 @@ namespace AlsaZo.Tweening
                 UnRegisterCurrent();
 
                 m_Value = m_tweenTargetValue;
+                m_isTweening = false;
                 InvokeCompleteEvent();
 
-                m_isTweening = false;
                 return;
             }
 
@@ -182,9 +182,9 @@ namespace AlsaZo.Tweening
                 UnRegisterCurrent();
 
                 m_Value = m_tweenTargetValue;
+                m_isTweening = false;
                 InvokeCompleteEvent();
 
-                m_isTweening = false;
                 return;
             }
 

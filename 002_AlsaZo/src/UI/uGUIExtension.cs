@@ -41,7 +41,7 @@ namespace AlsaZo.UI
                 }
 
                 // Sets the exact target, because the last frame's rate is usually below 1.
-                image.color = departurelColor;
+                if (image) image.color = departurelColor;
 
                 if (!cancellation.IsCancellationRequested && image)
                 {
@@ -59,7 +59,7 @@ namespace AlsaZo.UI
                         await new WaitForNextFrame();
                     }
 
-                    image.color = departurelColor2;
+                    if (image) image.color = departurelColor2;
                 }
             }
 
