@@ -48,9 +48,9 @@ namespace AlsaZo.Tweening
                 UnRegisterCurrent();
 
                 m_Value = m_tweenTargetValue;
+                m_isTweening = false;
                 InvokeCompleteEvent();
 
-                m_isTweening = false;
                 return;
             }
 
