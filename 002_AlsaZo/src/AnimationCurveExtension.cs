@@ -214,8 +214,9 @@ namespace AlsaZo
             //最后捡了一刀，重新整理;
             List<Keyframe> subKeyFrames = new List<Keyframe>();
             // Only keys from first to last are kept; the key at last is replaced by a key
-            // evaluated exactly at toTime.
-            for (int i = first; i <= last; i++)
+            // evaluated exactly at toTime. When no key reaches toTime, the keys from first run on
+            // to the curve's end; when none reaches fromTime either, only the key at toTime is kept.
+            for (int i = first; i <= last || (last == -1 && i < keys.Length); i++)
             {
                 //头部
                 if (i == 0)//AnimationCurve的第一帧已经不再0时间了，需要copy一个动画帧出来;
@@ -238,9 +239,9 @@ namespace AlsaZo
 
             if (resetStartTime)
             {
-                // The shift uses the time of the first kept key, not fromTime, so the result
-                // starts at zero only when that key lies at fromTime.
-                float firstTime = keys[first].time;
+                // The shift uses the time of the first kept key, not fromTime, so when that key
+                // lies after fromTime the result's zero is that key.
+                float firstTime = subKeyFrames[0].time;
                 for (int i = 0; i < subKeyFrames.Count; i++)
                 {
                     Keyframe tmp = subKeyFrames[i];

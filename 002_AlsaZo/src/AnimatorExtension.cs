@@ -111,8 +111,9 @@ public static class AnimatorExtension
 			AnimatorStateInfo info = animator.GetCurrentAnimatorStateInfo(layer);
 
 			// With waitForProgress the time is wrapped into 0..1, so a looping state that has
-			// played 2.3 times counts as 0.3; without it the raw 2.3 is compared.
-			float normalizedTime = waitForProgress ? Mathf.Repeat(info.normalizedTime, 1f) : info.normalizedTime;
+			// played 2.3 times counts as 0.3; without it, or for a wait time of 1 or more that a
+			// wrapped time never reaches, the raw 2.3 is compared.
+			float normalizedTime = waitForProgress && waitForStateTime < 1f ? Mathf.Repeat(info.normalizedTime, 1f) : info.normalizedTime;
 			// A state counts as reached once its full path hash is current, even mid-transition,
 			// and stays reached after that.
 			if (!arrived && info.fullPathHash == stateNameHash)
@@ -192,7 +193,8 @@ public static class AnimatorExtension
 				}
 			}
 
-			float normalizedTime = waitForProgress ? Mathf.Repeat(info.normalizedTime, 1f) : info.normalizedTime;
+			// As above, a wait time of 1 or more is compared with the raw time.
+			float normalizedTime = waitForProgress && waitForStateTime < 1f ? Mathf.Repeat(info.normalizedTime, 1f) : info.normalizedTime;
 
 			if (arrived == false)
 			{
@@ -430,14 +432,15 @@ public static class AnimatorExtension
 				arrived = true;
 				var NormalizedTime = animator.GetCurrentAnimatorStateInfo(Layer).normalizedTime;
 				// A first pass below 1 must strictly exceed WaitForTime. After a loop, the wrapped
-				// time only needs to reach it, e.g. 1.6 becomes 0.6 and passes a target of 0.5.
+				// time only needs to reach it, e.g. 1.6 becomes 0.6 and passes a target of 0.5;
+				// a target of 1 (the state's end), which a wrapped time never reaches, counts as passed.
 				if (NormalizedTime <= 1f && NormalizedTime > WaitForTime)
 				{
 					break;
 				}
 				else if (NormalizedTime > 1f)
 				{
-					var test = Mathf.Repeat(NormalizedTime, 1f);
+					var test = WaitForTime < 1f ? Mathf.Repeat(NormalizedTime, 1f) : NormalizedTime;
 					if (test >= WaitForTime)
 					{
 						break;

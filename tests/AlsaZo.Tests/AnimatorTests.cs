@@ -114,6 +114,14 @@ namespace AlsaZo.Tests
             a.SetInteger(Count, 2);
             a.SetBool(Grounded, true);
             Finish(f, i, b);
+
+            // A wait time of 1 is the state's end, which a time wrapped into 0..1 never reaches.
+            Finish(a.WaitForState(Jump, 1f));
+            Assert.True(a.IsCurrentState(Jump) && a.GetCurrentAnimatorStateInfo(0).normalizedTime > 1f);
+            Finish(a.CrossFadeToStateTimeAndWait(Run, 0.25f, 1f));
+            Assert.True(a.IsCurrentState(Run) && a.GetCurrentAnimatorStateInfo(0).normalizedTime >= 1f);
+            Finish(a.CrossFadeToStateInFixedTimeAndWait(Jump, 0.1f, 1f));
+            Assert.True(a.IsCurrentState(Jump) && a.GetCurrentAnimatorStateInfo(0).normalizedTime >= 1f);
         }
 
         [Fact]
@@ -308,6 +316,11 @@ namespace AlsaZo.Tests
             Assert.Equal(1f, cut.Evaluate(0f));
             Assert.Equal(1.5f, cut.Evaluate(0.25f), 4);
             Assert.Equal(3f, cut.Evaluate(1f));
+            // Past the last key the cut keeps the keys to the end; past every key, the end value;
+            // from before the first key it still starts at zero.
+            Assert.Equal(new[] { 0f, 0.5f, 1f }, System.Array.ConvertAll(line.Truncate(1f, 5f).keys, k => k.time));
+            Assert.Equal(4f, line.Truncate(3f, 5f).Evaluate(0f));
+            Assert.Equal(0f, new AnimationCurve(new Keyframe(1, 1), new Keyframe(2, 2)).Truncate(0f, 1.5f).keys[0].time);
             line.Reverse();
             Assert.Equal(4f, line.Evaluate(0f));
             Assert.Equal(2.75f, line.Evaluate(0.625f), 4);
