@@ -9,7 +9,8 @@ namespace AlsaZo
 {
     /// <summary>
     /// Editor prefab helpers that reach UnityEditor.PrefabUtility only through reflection, so every
-    /// call goes through the MethodInfo fields filled by Init.
+    /// call goes through the MethodInfo fields filled by Init. Without the editor (a player build)
+    /// the lookups find nothing, and IsPartOfPrefabInstance and IsPrefabAsset answer false.
     /// </summary>
     public static class GameObjectEditorExtension
     {
@@ -36,7 +37,7 @@ namespace AlsaZo
                 kPrefabUtility_LoadPrefabContents = PEReflectionUtility.SearchMethodUpwards(kType_PrefabUtility, "LoadPrefabContents", BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
                 // The exact parameter list (GameObject, string, by-ref bool) selects that one
                 // overload. A lookup by name alone could match more than one SaveAsPrefabAsset.
-                kPrefabUtility_SaveAsPrefabAsset = kType_PrefabUtility.GetMethod("SaveAsPrefabAsset", new Type[]
+                kPrefabUtility_SaveAsPrefabAsset = kType_PrefabUtility?.GetMethod("SaveAsPrefabAsset", new Type[]
                 {
                     typeof(GameObject), typeof(string), typeof(bool).MakeByRefType()
                 });
@@ -51,7 +52,7 @@ namespace AlsaZo
         public static bool IsPartOfPrefabInstance(this GameObject gameObject)
         {
             Init();
-            var r = PEReflectionUtility.InvokeMethod<bool>(kPrefabUtility_IsPartOfPrefabInstance, null, gameObject);
+            var r = kPrefabUtility_IsPartOfPrefabInstance != null && PEReflectionUtility.InvokeMethod<bool>(kPrefabUtility_IsPartOfPrefabInstance, null, gameObject);
             return r;
         }
 
@@ -119,7 +120,7 @@ namespace AlsaZo
         public static bool IsPrefabAsset(this GameObject gameObject)
         {
             Init();
-            var r = (bool)kPrefabUtility_IsPrefabAsset.Invoke(null, new object[] { gameObject });
+            var r = kPrefabUtility_IsPrefabAsset != null && (bool)kPrefabUtility_IsPrefabAsset.Invoke(null, new object[] { gameObject });
             return r;
         }
 

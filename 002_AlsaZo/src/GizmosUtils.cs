@@ -149,8 +149,12 @@ namespace AlsaZo
         {
             // ReSharper disable InconsistentNaming
             Plane plane = new Plane(normal, center);
-            Vector3 right = Vector3.Cross(normal, Vector3.forward);
-            Vector3 forward = Vector3.Cross(normal, Vector3.right);
+            // right is crossed from the unit normal and the fixed forward axis, with Vector3.right
+            // standing in when the normal lies along forward; forward is then crossed from the
+            // normal and that right, so both are unit length whatever the normal.
+            Vector3 right = Vector3.Cross(plane.normal, Vector3.forward).normalized;
+            if (right == Vector3.zero) right = Vector3.right;
+            Vector3 forward = Vector3.Cross(plane.normal, right);
 
             // right and forward are both perpendicular to normal, and size is added in both
             // directions, so it acts as a half-extent. Example: size (1, 2) gives a rectangle 2

@@ -121,8 +121,8 @@ namespace AlsaZo
         }
 
         /// <summary>
-        /// Velocity Verlet symplectic ODE solver for drag calculation
-        /// from https://en.wikipedia.org/wiki/Verlet_integration
+        /// Semi-implicit Euler step with drag, as the physics engine steps a body: velocity first,
+        /// then position with the new velocity.
         /// </summary>
         private static void CalculateNewPos(ref Vector3 x, ref Vector3 v, Vector3 a, float drag)
         {
@@ -142,9 +142,9 @@ namespace AlsaZo
             // or more with that dt stops the body.
             newDrag = newDrag < 0 ? 0 : newDrag;
             // Velocity is updated before position, so the position step uses the already damped
-            // velocity, plus the ½ a dt² term.
+            // velocity.
             v = (v + a * dt) * newDrag;
-            x = x + v * dt + 0.5f * a * dt * dt;
+            x = x + v * dt;
         }
 
         #region Raycast Methods
@@ -768,8 +768,8 @@ namespace AlsaZo
 
 
         /// <summary>
-        /// Collects up to maxHit hits along the ray by re-casting from each hit point for the
-        /// remaining distance, one job at a time. Hits are appended nearest first.
+        /// Collects up to maxHit hits along the ray by re-casting from just past each hit point for
+        /// the remaining distance, one job at a time. Hits are appended nearest first.
         /// </summary>
         public static async Task<int> RaycastAllJobs(
             List<RaycastHit> raycastHiResults, Vector3 start, Vector3 direction, float distance,
@@ -784,6 +784,7 @@ namespace AlsaZo
 
             try
             {
+                const float surfaceSkin = 1e-4f;
                 float tempDistance = distance;
                 Vector3 tempStart = start;
                 int resultCount = 0;
@@ -817,10 +818,10 @@ namespace AlsaZo
                         }
                         else
                         {
-                            // The remaining length shrinks by the hit distance, and the walk stops
-                            // once nothing is left, so the total length covered never exceeds
-                            // distance.
-                            tempDistance -= raycastHits[0].distance;
+                            // The remaining length shrinks by the hit distance and the step past the
+                            // surface, and the walk stops once nothing is left, so the total length
+                            // covered never exceeds distance.
+                            tempDistance -= raycastHits[0].distance + surfaceSkin;
                             if (tempDistance <= 0)
                             {
                                 raycastHits.Dispose();
@@ -828,10 +829,10 @@ namespace AlsaZo
                                 break;
                             }
 
-                            // The next cast begins at the hit point. A cast that starts inside a
-                            // collider does not report that collider, which keeps the same surface
-                            // from being counted again.
-                            tempStart = tempStart + (direction * raycastHits[0].distance);
+                            // The next cast begins just past the hit point, inside the collider. A
+                            // cast that starts inside a collider does not report that collider, while
+                            // one starting on the hit surface can hit it again at about zero distance.
+                            tempStart = tempStart + (direction * (raycastHits[0].distance + surfaceSkin));
                             
                             raycastHits.Dispose();
                             raycastCommands.Dispose();

@@ -43,34 +43,35 @@ namespace AlsaZo
                 x.SourceShader && x.DestShader && x.SourceShader == material.shader);
             if (shaderReplacer != null)
             {
-                // The shader is swapped before properties are copied, so HasProperty and the
-                // getters below see the property set of the new shader.
+                // After the swap HasProperty and the getters see only the new shader's property
+                // set, so the old values are read from a copy that keeps the old shader.
+                var source = new Material(material);
                 material.shader = shaderReplacer.DestShader;
                 for (int i = 0; i < PropertyReplacers.Count; i++)
                 {
                     var replacer = PropertyReplacers[i];
                     // Entries whose source name the material lacks are skipped, avoiding reads of
                     // absent properties.
-                    if (!material.HasProperty(replacer.OriginalVariableName))
+                    if (!source.HasProperty(replacer.OriginalVariableName))
                         continue;
                     
                     switch (replacer.materialPropertyType)
                     {
                         // Property types with no case here are passed over without copying.
                         case MaterialPropertyType.Color:
-                            material.SetColor(replacer.DestinationVariableName, material.GetColor(replacer.OriginalVariableName));
+                            material.SetColor(replacer.DestinationVariableName, source.GetColor(replacer.OriginalVariableName));
                             break;
                         case MaterialPropertyType.CubeMap:
-                            material.SetTexture(replacer.DestinationVariableName, material.GetTexture(replacer.OriginalVariableName));
+                            material.SetTexture(replacer.DestinationVariableName, source.GetTexture(replacer.OriginalVariableName));
                             break;
                         case MaterialPropertyType.Texture2D:
-                            material.SetTexture(replacer.DestinationVariableName, material.GetTexture(replacer.OriginalVariableName));
+                            material.SetTexture(replacer.DestinationVariableName, source.GetTexture(replacer.OriginalVariableName));
                             break;
                         case MaterialPropertyType.Int:
-                            material.SetInt(replacer.DestinationVariableName, material.GetInt(replacer.OriginalVariableName));
+                            material.SetInt(replacer.DestinationVariableName, source.GetInt(replacer.OriginalVariableName));
                             break;
                         case MaterialPropertyType.Float:
-                            material.SetFloat(replacer.DestinationVariableName, material.GetFloat(replacer.OriginalVariableName));
+                            material.SetFloat(replacer.DestinationVariableName, source.GetFloat(replacer.OriginalVariableName));
                             break;
                     }
                 }

@@ -197,6 +197,15 @@ namespace AlsaZo.Tests
             GizmosUtils.DebugDrawBounds(new Bounds(Vector3.zero, new Vector3(1, 2, 3)), Color.red, 0);
             Assert.Equal(12, Debug.drawnLines.Select(l => (l.start + l.end) / 2).Distinct().Count());
             Assert.All(Debug.drawnLines, l => Assert.Contains((l.end - l.start).magnitude, new[] { 1f, 2f, 3f }));
+
+            // Size is a half-extent; the rectangle lies across any normal, at full size.
+            foreach (var normal in new[] { Vector3.forward, new Vector3(1, 1, 0) })
+            {
+                Debug.drawnLines.Clear();
+                GizmosUtils.DebugDrawRect(Vector3.one, new Vector2(1, 2), normal, Color.red, 0);
+                Assert.Equal(new[] { 4f, 4f, 2f, 2f }, Debug.drawnLines.Select(l => (float)System.Math.Round((l.end - l.start).magnitude, 3)));
+                Assert.All(Debug.drawnLines, l => Near(0, Vector3.Dot(l.end - l.start, normal)));
+            }
         }
 
         [Fact]

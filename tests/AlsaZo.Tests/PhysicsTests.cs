@@ -251,7 +251,7 @@ namespace AlsaZo.Tests
             for (int i = 0; i < 3; i++)
             {
                 v = (v + Physics.gravity * dt) * (1 - 0.5f * dt);
-                x = x + v * dt + 0.5f * Physics.gravity * dt * dt;
+                x = x + v * dt;
                 expected.Add(x);
             }
             Assert.Equal(4, points.Length);
