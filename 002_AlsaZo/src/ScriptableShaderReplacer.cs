@@ -75,6 +75,7 @@ namespace AlsaZo
                             break;
                     }
                 }
+                DestroyImmediate(source);
                 // Marked dirty so the changed material is saved.
                 PEUtils.SetDirty(material);
                 return true;
