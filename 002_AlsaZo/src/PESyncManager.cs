@@ -179,16 +179,19 @@ namespace AlsaZo
             try{
                 
                 // Sync layout: header (5), send time float (4), record count (4), then per record
-                // a sync id (4) and that script's data.
+                // its length (4), a sync id (4) and that script's data; the length steps over the
+                // record of an id this side does not have.
                 int cursor = PESyncManager.SyncHeaderBuffer.Length+4;
 
                 int Count = PEUtils.ReadInt(packet.Data, cursor);
                 cursor+=4;
                 for (int i = 0; i < Count; i++)
                 {
-                    // Stops reading once the packet has no room left for another id.
-                    if (cursor < 0 || cursor + 4 > packet.Data.Length)
+                    // Stops reading once the packet has no room left for another length and id.
+                    if (cursor < 0 || cursor + 8 > packet.Data.Length)
                         break;
+                    int RecordEnd = cursor + 4 + PEUtils.ReadInt(packet.Data, cursor);
+                    cursor+=4;
                     int NetworkObjectId = PEUtils.ReadInt(packet.Data, cursor);
                     var script = PESync.Get(NetworkObjectId);
                     cursor+=4;
@@ -206,6 +209,7 @@ namespace AlsaZo
                             }
                         }
                     }
+                    cursor = RecordEnd;
                 }
             }catch(System.Exception e){
                 Debug.LogException(e);
@@ -293,10 +297,11 @@ namespace AlsaZo
         /// </summary>
         void PrepareSyncBuffer(bool initState, out int Legnth, out int SyncCount)
         {
-            // Needs room for every owned script plus 13 bytes of header, time and count.
-            if (SyncBuffer.Length < PESync.SyncBufferLength + 4 + 4 + PESyncManager.SyncHeaderBuffer.Length)
+            // Needs room for every owned script's record and its 4-byte length plus 13 bytes of
+            // header, time and count.
+            if (SyncBuffer.Length < PESync.SyncBufferLength + PESync.OwnerCount * 4 + 4 + 4 + PESyncManager.SyncHeaderBuffer.Length)
             {
-                SyncBuffer = new byte[PESync.SyncBufferLength + 4 + 4 + PESyncManager.SyncHeaderBuffer.Length];
+                SyncBuffer = new byte[PESync.SyncBufferLength + PESync.OwnerCount * 4 + 4 + 4 + PESyncManager.SyncHeaderBuffer.Length];
             }
 
             int Cursor = 0;
@@ -323,12 +328,13 @@ namespace AlsaZo
                     int Length;
                     int SyncMask;
 
-                    bool serialized = script.Serialize(SyncBuffer, out Length, out SyncMask, cursor, 
+                    bool serialized = script.Serialize(SyncBuffer, out Length, out SyncMask, cursor + 4, 
                         initState);
                     if (serialized)
                     {
-                        cursor += Length;
-						Cursor += Length;
+                        PEUtils.WriteInt(Length, SyncBuffer, cursor);
+                        cursor += 4 + Length;
+						Cursor += 4 + Length;
                         SyncCount++;
                         if (OnPreSendSyncData != null)
                         {
@@ -363,6 +369,10 @@ namespace AlsaZo
             {
                 throw new UnityException("No instances to be instantiated via network.");
             }
+
+            // Grows to hold every queued record.
+            if (SpawnBuffer.Length < PESyncManager.SpawnHeaderBuffer.Length + 4 + Count * SpawnRecordLength)
+                SpawnBuffer = new byte[PESyncManager.SpawnHeaderBuffer.Length + 4 + Count * SpawnRecordLength];
 
             Array.ConstrainedCopy(PESyncManager.SpawnHeaderBuffer, 0,
                 SpawnBuffer, 0, PESyncManager.SpawnHeaderBuffer.Length);
@@ -403,6 +413,8 @@ namespace AlsaZo
             {
                 throw new UnityException("No instances to be unspawn via network.");
             }
+            if (UnSpawnBuffer.Length < PESyncManager.UnspawnHeaderBuffer.Length + 4 + Count * 4)
+                UnSpawnBuffer = new byte[PESyncManager.UnspawnHeaderBuffer.Length + 4 + Count * 4];
             Array.ConstrainedCopy(PESyncManager.UnspawnHeaderBuffer, 0,
                 UnSpawnBuffer, 0, PESyncManager.UnspawnHeaderBuffer.Length);
 
@@ -485,14 +497,14 @@ namespace AlsaZo
         }
 
         /// <summary>
-        /// Like SpawnPrefab, but for an existing object. The prefab is only checked here, yet the
-        /// spawn message reads PESyncPrefab from the instance.
+        /// Like SpawnPrefab, but for an existing object. Both the prefab and the instance, from which
+        /// the spawn message reads PESyncPrefab, must carry it.
         /// </summary>
         public PESync SpawnInstance(GameObject instance, GameObject prefab, int networkId, int syncMask = 11)
         {
-            if (!PEUtils.HasComponent<PESyncPrefab>(prefab))
+            if (!PEUtils.HasComponent<PESyncPrefab>(prefab) || !PEUtils.HasComponent<PESyncPrefab>(instance))
             {
-                Debug.LogErrorFormat(prefab, "Prefab : {0} has not PESyncPrefab component .", prefab.name);
+                Debug.LogErrorFormat(prefab, "Prefab : {0} or its instance has not PESyncPrefab component .", prefab.name);
                 return null;
             }
 

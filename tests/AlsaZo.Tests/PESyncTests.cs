@@ -167,6 +167,12 @@ namespace AlsaZo.Tests
             Machine.Cube.transform.localScale = Vector3.one * 2f;
             Assert.True(RunBoth(() => Same(1)), (string)Client("Describe", 1));
 
+            // A second object under the same ID, once destroyed, leaves the first one registered.
+            var duplicate = new GameObject("Duplicate").AddComponent<PESync>();
+            duplicate.SyncID = 1;
+            EngineLoop.Step();
+            UnityEngine.Object.Destroy(duplicate.gameObject);
+
             Machine.Manager.SyncInterval = 0.1f;
             Machine.Cube.transform.SetPositionAndRotation(new Vector3(-4, 0, 5), Quaternion.Euler(30, 200, 0));
             Machine.Cube.transform.localScale = new Vector3(1, 3, 1);
@@ -189,23 +195,31 @@ namespace AlsaZo.Tests
         [Fact]
         public void SpawnedInstancesAppearOnTheClientAtTheirPoseScaleAndMaskAndUnspawnOnBoth()
         {
+            // One spawned before the client connects never reaches it, yet its records lead every sync.
+            var early = Machine.Manager.SpawnPrefab(Machine.Prefab, 41, Vector3.one, Quaternion.identity);
+            Assert.True(EngineLoop.RunUntil(() => early.IsOwner));
             Assert.True(RunBoth(() => PESyncManager.ServerConnectionCount == 1 && (bool)Client("IsClientConnected")));
             Assert.Null(Machine.Manager.SpawnPrefab(new GameObject("Plain"), 40, Vector3.zero, Quaternion.identity));
+            Assert.Null(Machine.Manager.SpawnInstance(new GameObject("Bare"), Machine.Prefab, 44));
 
-            // Two in one frame: one spawn message with two records.
+            // A hundred and two in one frame: one spawn message, longer than the first spawn buffer.
+            for (int id = 100; id < 200; id++)
+                Machine.Manager.SpawnPrefab(Machine.Prefab, id, Vector3.zero, Quaternion.identity);
             var first = Machine.Manager.SpawnPrefab(Machine.Prefab, 42, new Vector3(1, 0, 0), Quaternion.Euler(0, 30, 0));
             var instance = Machine.Prefab.Instantiate(new Vector3(0, 2, 4), Quaternion.Euler(0, 60, 0));
             instance.transform.localScale = Vector3.one * 3;
             var second = Machine.Manager.SpawnInstance(instance, Machine.Prefab, 43, 3);
             Assert.True(PESyncManager.IsDynamic(first) && PESyncManager.IsDynamic(second));
-            Assert.True(RunBoth(() => (int)Client("get_Spawned") == 2 && Same(42) && Same(43)), (string)Client("Describe", 43));
+            Assert.True(RunBoth(() => (int)Client("get_Spawned") == 102 && Same(42) && Same(43)), (string)Client("Describe", 43));
             Assert.True(first.IsOwner);
 
             Machine.Manager.UnspawDynamicSyncInstance(first);
             Assert.True(RunBoth(() => (int)Client("get_Unspawned") == 1 && (string)Client("Describe", 42) == "none"));
             Assert.True(first == null);
             Assert.Equal("none", Machine.Describe(42));
-            Assert.True(Same(43));
+            early.transform.position += Vector3.up;
+            second.transform.position += Vector3.up;
+            Assert.True(RunBoth(() => Same(43)), (string)Client("Describe", 43));
         }
 
         [Fact]
@@ -214,6 +228,9 @@ namespace AlsaZo.Tests
             var data = Enumerable.Range(0, 5000).Select(i => (byte)(i * 7)).ToArray();
             Machine.Extension.Set(data);
             Assert.True(RunBoth(() => ((byte[])Client("ExtensionData")).SequenceEqual(data)));
+            // A record written further on in the frame ends where its extension bytes end.
+            Assert.True(PESync.Get(1).Serialize(new byte[6000], out int length, out int end, 10, true));
+            Assert.Equal(10 + length, end);
         }
     }
 }
