@@ -113,6 +113,14 @@ namespace AlsaZo.Tests
             Assert.Equal(("b", "2"), (k, v));
             Assert.False(dict.Get(1, out k, out v));
             Assert.Null(k);
+
+            // The editor's delete works on a single pair before any lookup is built.
+            var one = new SerializableDictionary<int, string>(new[] { 1 }, new[] { "a" });
+            Assert.True(one.DeleteElement(1));
+            Assert.Equal(0, one.GetCount());
+            one = new SerializableDictionary<int, string>(new[] { 1 }, new[] { "a" });
+            Assert.True(one.DeleteElementAtIndex(0));
+            Assert.False(one.ContainsKey(1));
         }
 
         [Fact]
@@ -163,6 +171,13 @@ namespace AlsaZo.Tests
             Assert.Throws<UnityException>(() => dup[1]);
             var nullKey = new SerializableDictionary<string, int>(new[] { "k", null }, new[] { 1, 2 });
             Assert.Contains("NULL key", Assert.Throws<UnityException>(() => nullKey.ContainsKey("k")).Message);
+            // The clean-ups remove the null keys that the lookup would throw on.
+            Assert.Equal(1, nullKey.RemoveNullKeys());
+            Assert.Equal(1, nullKey["k"]);
+            var nulls = new SerializableDictionary<string, string>(new[] { "a", null, "c" }, new[] { "1", "2", null });
+            Assert.Equal(2, nulls.RemoveNullKeysAndValues());
+            Assert.Equal("1", nulls["a"]);
+            Assert.Equal(1, nulls.GetCount());
 
             var shortValues = new SerializableDictionary<int, string>(new[] { 1, 2 }, new[] { "a" });
             e = Assert.Throws<UnityException>(() => shortValues.InitializeRuntime());

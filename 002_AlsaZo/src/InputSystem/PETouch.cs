@@ -535,9 +535,9 @@ namespace AlsaZo.InputSystem
                     currentPointer.pointerPhysicalSpeed = (currentPointer.pointerMagnitudeByDPI) / Time.deltaTime;
                     currentPointer.pointerDeltaNormalized = currentPointer.pointerDelta.normalized;
                     currentPointer.pointerVelocity = (currentPointer.pointerDeltaNormalized * currentPointer.pointerPhysicalSpeed);
-                    // isMoved is only cleared on the next press. Any movement during a press rules
-                    // out both a tap and a long stay.
-                    currentPointer.isMoved = true;
+                    // isMoved is only cleared on the next press. Moving farther than MoveThreshold
+                    // from where the press began rules out both a tap and a long stay.
+                    currentPointer.isMoved |= (currentPointer.pointerPosition - currentPointer.pointerStartPosition).magnitude > MoveThreshold;
                 }
                 else
                 {
