@@ -22,20 +22,20 @@ namespace AlsaZo.SciExp
 
         void Awake()
         {
-            // Listens to the grab update event, despite the handler's name. The name is refreshed
+            // Listens to the grab update event. The name is refreshed
             // every frame while the hand holds something.
-            RXInteractionSystem.OnGrabUpdateEvent += RXInteractionSystem_OnGrabBeginEvent;
+            RXInteractionSystem.OnGrabUpdateEvent += RXInteractionSystem_OnGrabUpdateEvent;
             hand = GetComponent<PlayerHand>();
         }
 
         void OnDestroy()
         {
-            RXInteractionSystem.OnGrabUpdateEvent -= RXInteractionSystem_OnGrabBeginEvent;
+            RXInteractionSystem.OnGrabUpdateEvent -= RXInteractionSystem_OnGrabUpdateEvent;
         }
 
-        private void RXInteractionSystem_OnGrabBeginEvent(PlayerHand arg1, I_Grabable grabable)
+        private void RXInteractionSystem_OnGrabUpdateEvent(PlayerHand grabbingHand, I_Grabable grabable)
         {
-            if (grabable != null && grabable is Component && arg1 == hand)
+            if (grabable != null && grabable is Component && grabbingHand == hand)
             {
                 GameObject go = (grabable as Component).gameObject;
                 UpdateName(go);
