@@ -15,20 +15,20 @@ namespace AlsaZo.SciExp
         public PointerRayRenderer rayRenderer;
         private void Awake()
         {
-            RXInteractionSystem.OnGrabUpdateEvent += RXInteractionSystem_OnGrabBeginEvent;
+            RXInteractionSystem.OnGrabUpdateEvent += RXInteractionSystem_OnGrabUpdateEvent;
             this.hand = this.GetComponent<PlayerHand>();
         }
 
         private void OnDestroy()
         {
-            RXInteractionSystem.OnGrabUpdateEvent -= RXInteractionSystem_OnGrabBeginEvent;
+            RXInteractionSystem.OnGrabUpdateEvent -= RXInteractionSystem_OnGrabUpdateEvent;
         }
 
-        private void RXInteractionSystem_OnGrabBeginEvent(PlayerHand arg1, I_Grabable grabable)
+        private void RXInteractionSystem_OnGrabUpdateEvent(PlayerHand grabbingHand, I_Grabable grabable)
         {
             // Ignores grabs by other hands. The grabbable must be a Component to reach its
             // GameObject.
-            if (grabable != null && grabable is Component && hand == arg1)
+            if (grabable != null && grabable is Component && hand == grabbingHand)
             {
                 GameObject go = ((Component)grabable).gameObject;
                 UpdateName(go);
