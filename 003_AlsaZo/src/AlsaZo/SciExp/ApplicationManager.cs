@@ -30,12 +30,12 @@ namespace AlsaZo.SciExp
             RXInteractionSystem.OnGranEndEvent -= RXInteractionSystem_OnGrabEndEvent;
         }
 
-        private void RXInteractionSystem_OnGrabBeginEvent(PlayerHand arg1, I_Grabable arg2)
+        private void RXInteractionSystem_OnGrabBeginEvent(PlayerHand hand, I_Grabable grabable)
         {
             AudioUtility.Play2DSound(notification_Grab);
         }
 
-        private void RXInteractionSystem_OnGrabEndEvent(PlayerHand arg1, I_Grabable arg2)
+        private void RXInteractionSystem_OnGrabEndEvent(PlayerHand hand, I_Grabable grabable)
         {
             AudioUtility.Play2DSound(notification_Release);
         }
