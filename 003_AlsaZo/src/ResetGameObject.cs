@@ -7,7 +7,7 @@ public class ResetGameObject : MonoBehaviour
 {
     private List<GameObject> gameObjects = new List<GameObject>();
 
-    private List<ResetComponent> allExpCompents = new List<ResetComponent>();
+    private List<ResetComponent> resetComponents = new List<ResetComponent>();
 
     void Awake()
     {
@@ -15,7 +15,7 @@ public class ResetGameObject : MonoBehaviour
 
         // Includes inactive children. The list is captured once here, so components added later
         // are not reset.
-        GetComponentsInChildren(true, allExpCompents);
+        GetComponentsInChildren(true, resetComponents);
     }
 
     void Start()
@@ -26,7 +26,7 @@ public class ResetGameObject : MonoBehaviour
     [InspectFunction]
     public void ResetChild()
     {
-        foreach (ResetComponent child in allExpCompents)
+        foreach (ResetComponent child in resetComponents)
         {
             child.ResetChildPose();
 
