@@ -71,8 +71,7 @@ namespace AlsaZo.SciExp
             // than 1.5 degrees.
             bool positionHasDifference = Vector3.SqrMagnitude(awakePose.position - transform.localPosition) > 0.01f;
             bool rotationHasDifference = Quaternion.Angle(awakePose.rotation,transform.localRotation) > 1.5f;
-            bool hasDifference = positionHasDifference || rotationHasDifference;
-            return hasDifference;
+            return positionHasDifference || rotationHasDifference;
         }
     }
 }
