@@ -210,10 +210,10 @@ namespace AlsaZo.SciExp
         public Phase phase;
         public GameObject resetBtn;
         public GameObject skipBtn;
+        private bool breakDirector;
         /// <summary>
         /// Networking is started only after free exploration; pause and resume rely on this flag.
         /// </summary>
-        private bool breakDirector;
         bool shouldTiNetStarted = false;
 
         public UnityEngine.Events.UnityEvent onExpStart = new UnityEngine.Events.UnityEvent();
