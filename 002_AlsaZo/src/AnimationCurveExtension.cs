@@ -16,13 +16,11 @@ namespace AlsaZo
         /// </summary>
         public static AnimationCurve Duplicate(this AnimationCurve curve)
         {
-            AnimationCurve newCurve = new AnimationCurve(curve.keys)
+            return new AnimationCurve(curve.keys)
             {
                 preWrapMode = curve.preWrapMode,
                 postWrapMode = curve.postWrapMode
             };
-
-            return newCurve;
         }
 
         /// <summary>
@@ -157,12 +155,12 @@ namespace AlsaZo
             for (int i = keys.Length - 1; i >= 0; i--)
             {
                 var key = keys[i];
-                var tan1 = key.inTangent;
-                var tan2 = key.outTangent;
+                var inTangent = key.inTangent;
+                var outTangent = key.outTangent;
                 // Mirroring time flips the slope direction and swaps the sides, so the incoming
                 // tangent becomes the negated outgoing one and the other way round.
-                key.inTangent = -tan2;
-                key.outTangent = -tan1;
+                key.inTangent = -outTangent;
+                key.outTangent = -inTangent;
                 key.time = timeSpan - key.time;
                 curve.AddKey(key);
             }
@@ -251,9 +249,7 @@ namespace AlsaZo
             }
 
             // The new curve gets default wrap modes; the source curve's wrap modes are not copied.
-            AnimationCurve animationCurve = new AnimationCurve(subKeyFrames.ToArray());
-
-            return animationCurve;
+            return new AnimationCurve(subKeyFrames.ToArray());
         }
 
         #region PreSetCurve----------------------------------------------------------------------------------------------------
