@@ -240,11 +240,11 @@ public static class AnimatorExtension
 	{
 		// Returns the first behaviour assignable to T in the order the animator lists them, or
 		// null if none match.
-		foreach (StateMachineBehaviour variable in animator.GetBehaviours<StateMachineBehaviour>())
+		foreach (StateMachineBehaviour behaviour in animator.GetBehaviours<StateMachineBehaviour>())
 		{
-			if (variable is T)
+			if (behaviour is T)
 			{
-				return variable as T;
+				return behaviour as T;
 			}
 		}
 		return null;
@@ -255,12 +255,12 @@ public static class AnimatorExtension
 	/// </summary>
 	public static T[] GetBehavioursExt<T>(this UnityEngine.Animator src, string TargetName = null) where T : class
 	{
-		StateMachineBehaviour[] original = src.GetBehaviours<StateMachineBehaviour>();
-		List<T> Arr = new List<T>();
+		StateMachineBehaviour[] behaviours = src.GetBehaviours<StateMachineBehaviour>();
+		List<T> matches = new List<T>();
 
-		for (int i = 0; i < original.Length; i++)
+		for (int i = 0; i < behaviours.Length; i++)
 		{
-			var target = original[i];
+			var target = behaviours[i];
 			if (target is T)
 			{
 				// An empty or null name keeps every behaviour of type T; otherwise only those
@@ -270,11 +270,11 @@ public static class AnimatorExtension
 					if (target.name != TargetName)
 						continue;
 				}
-				Arr.Add(target as T);
+				matches.Add(target as T);
 			}
 		}
 
-		return Arr.ToArray();
+		return matches.ToArray();
 	}
 
 	/// <summary>
@@ -440,8 +440,8 @@ public static class AnimatorExtension
 				}
 				else if (NormalizedTime > 1f)
 				{
-					var test = WaitForTime < 1f ? Mathf.Repeat(NormalizedTime, 1f) : NormalizedTime;
-					if (test >= WaitForTime)
+					var comparedTime = WaitForTime < 1f ? Mathf.Repeat(NormalizedTime, 1f) : NormalizedTime;
+					if (comparedTime >= WaitForTime)
 					{
 						break;
 					}
@@ -493,8 +493,8 @@ public static class AnimatorExtension
 			if (animator.IsInTransition(Layer))
 			{
 				// This matches the transition's user name hash, not the destination state's hash.
-				var NextState = animator.GetAnimatorTransitionInfo(Layer);
-				var TransitionUserNameHash = NextState.userNameHash;
+				var TransitionInfo = animator.GetAnimatorTransitionInfo(Layer);
+				var TransitionUserNameHash = TransitionInfo.userNameHash;
 				if (TransitionUserNameHash == TargetUserNameHash)
 				{	break; }
 			}
@@ -582,22 +582,22 @@ public static class AnimatorExtension
 		// Each axis is scaled on its own, e.g. velocity (2, 0, 4) over 0.5 s with multiplier (1,
 		// 0, 0.5) adds (1, 0, 1).
 		var VeloDelta    = animator.velocity * Time.deltaTime;
-		var transPolsion = animator.transform.localPosition;
-		transPolsion.x += VeloDelta.x * Multiplier.x;
-		transPolsion.y += VeloDelta.y * Multiplier.y;
-		transPolsion.z += VeloDelta.z * Multiplier.z;
-		animator.transform.transform.localPosition = transPolsion;
+		var localPosition = animator.transform.localPosition;
+		localPosition.x += VeloDelta.x * Multiplier.x;
+		localPosition.y += VeloDelta.y * Multiplier.y;
+		localPosition.z += VeloDelta.z * Multiplier.z;
+		animator.transform.transform.localPosition = localPosition;
 	}
 
 	public static void ApplyRootMotionPositionWithMultiplier(this Animator animator, Vector3 Multiplier,float DeltaTime)
 	{
 		// Same per-axis scaling as above, with the caller supplying the time step.
 		var VeloDelta    = animator.velocity * DeltaTime;
-		var transPolsion = animator.transform.localPosition;
-		transPolsion.x += VeloDelta.x * Multiplier.x;
-		transPolsion.y += VeloDelta.y * Multiplier.y;
-		transPolsion.z += VeloDelta.z * Multiplier.z;
-		animator.transform.transform.localPosition = transPolsion;
+		var localPosition = animator.transform.localPosition;
+		localPosition.x += VeloDelta.x * Multiplier.x;
+		localPosition.y += VeloDelta.y * Multiplier.y;
+		localPosition.z += VeloDelta.z * Multiplier.z;
+		animator.transform.transform.localPosition = localPosition;
 	}
 
 	/// <summary>
@@ -620,10 +620,10 @@ public static class AnimatorExtension
 	/// </summary>
 	public static StateMachineEventProxy GetRootStatemachineEventProxy(this  Animator animator)
 	{
-		var tempArr = animator.GetBehaviours<StateMachineEventProxy>();
-		for (int i = 0, length = tempArr.Length; i < length; i++)
+		var proxies = animator.GetBehaviours<StateMachineEventProxy>();
+		for (int i = 0, length = proxies.Length; i < length; i++)
 		{
-			var target = tempArr[i];
+			var target = proxies[i];
 			// The proxy flagged as root is returned; null if none is flagged.
 			if (target.IsRoot)
 			{
