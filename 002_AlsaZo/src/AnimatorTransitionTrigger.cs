@@ -190,7 +190,7 @@ namespace AlsaZo
             _Invoke();
 
             // A single awaiter is reused for every per-frame wait.
-            var c = new Asyncoroutine.WaitForNextFrame();
+            var nextFrame = new Asyncoroutine.WaitForNextFrame();
 
             Animator animator = m_animator;
 
@@ -247,7 +247,7 @@ namespace AlsaZo
                     break;
                 }
 
-                await c;
+                await nextFrame;
             }
 
             // Raised once, only after the condition holds, and it passes this trigger to
