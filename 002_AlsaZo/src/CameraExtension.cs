@@ -45,10 +45,9 @@ namespace AlsaZo
         /// </summary>
         public static void GetCameraFov(this Camera camera, out float hFov, out float vFov)
         {
-            Camera tCamera = camera;
-            float near = tCamera.nearClipPlane;
+            float near = camera.nearClipPlane;
 
-            Matrix4x4 m = tCamera.projectionMatrix;
+            Matrix4x4 m = camera.projectionMatrix;
 
             // This inverts SetCameraFov and assumes a symmetric perspective matrix, where m[0,0] =
             // 1 / tan(hFov/2). Example: m[0,0] = 1 and near 0.3 give size_x 0.6 and hFov 90. An
@@ -84,21 +83,16 @@ namespace AlsaZo
 
         public static Matrix4x4 GetCameraProjectionMatrixByCorners(Vector3 bottomLeft, Vector3 bottomRight, Vector3 topLeft, Vector3 topRight, Vector3 cameraPosition, float near, float far)
         {
-            Vector3 zBottomLeft = bottomLeft;
-            Vector3 zBottomRight = bottomRight;
-            Vector3 zTopLeft = topLeft;
-            Vector3 zCameraPosition = cameraPosition;
-
             // Builds an off-axis perspective matrix for a flat screen given by its corners; vr, vu
             // and vn are the screen's right, up and normal axes. Only the projection is produced,
             // so the view matrix must already be aligned with these axes.
-            var vr = (zBottomRight - zBottomLeft).normalized;
-            var vu = (zTopLeft - zBottomLeft).normalized;
+            var vr = (bottomRight - bottomLeft).normalized;
+            var vu = (topLeft - bottomLeft).normalized;
             var vn = Vector3.Cross(vr, vu).normalized;
 
-            Vector3 va = zBottomLeft - zCameraPosition;
-            Vector3 vb = zBottomRight - zCameraPosition;
-            Vector3 vc = zTopLeft - zCameraPosition;
+            Vector3 va = bottomLeft - cameraPosition;
+            Vector3 vb = bottomRight - cameraPosition;
+            Vector3 vc = topLeft - cameraPosition;
 
 
 
@@ -328,14 +322,13 @@ namespace AlsaZo
         /// <param name="farViewPortH">far plane height</param>
         /// <param name="hFov">horizontal camera fov</param>
         /// <param name="vFov">vertical camera fov</param>
-        public static void GetCameraProjectionMatrixViewPortInfo(this Camera tCamera, out float nearViewPortW, out float nearViewPortH,
+        public static void GetCameraProjectionMatrixViewPortInfo(this Camera camera, out float nearViewPortW, out float nearViewPortH,
                                                                              out float farViewPortW, out float farViewPortH,
                                                                              out float hFov, out float vFov)
         {
-            Camera cam = tCamera;
-            float near = cam.nearClipPlane;
+            float near = camera.nearClipPlane;
 
-            Matrix4x4 projectionMatrix = cam.projectionMatrix;
+            Matrix4x4 projectionMatrix = camera.projectionMatrix;
 
             nearViewPortW = 2 * near / projectionMatrix[0, 0];
             nearViewPortH = 2 * near / projectionMatrix[1, 1];
@@ -346,7 +339,7 @@ namespace AlsaZo
 
             // The far-plane size uses the angles just derived, so it equals the near size scaled
             // by far / near. Example: near 0.3, width 0.6 and far 1000 give farViewPortW 2000.
-            var far = cam.farClipPlane;
+            var far = camera.farClipPlane;
 
             float tanHalfFovHeight = Mathf.Tan(0.5f * vFov * Mathf.Deg2Rad);
             float tanHalfFOVWidth = Mathf.Tan(0.5f * hFov * Mathf.Deg2Rad);
@@ -364,13 +357,12 @@ namespace AlsaZo
         /// <param name="nearViewPortH">near plane height</param>
         /// <param name="hFov">horizontal camera fov</param>
         /// <param name="vFov">vertical camera fov</param>
-        public static void GetCameraProjectionMatrixViewPortInfo(this Camera tCamera, out float nearViewPortW, out float nearViewPortH,
+        public static void GetCameraProjectionMatrixViewPortInfo(this Camera camera, out float nearViewPortW, out float nearViewPortH,
                                                                              out float hFov, out float vFov)
         {
-            Camera cam = tCamera;
-            float near = cam.nearClipPlane;
+            float near = camera.nearClipPlane;
 
-            Matrix4x4 projectionMatrix = cam.projectionMatrix;
+            Matrix4x4 projectionMatrix = camera.projectionMatrix;
 
             nearViewPortW = 2 * near / projectionMatrix[0, 0];
             nearViewPortH = 2 * near / projectionMatrix[1, 1];
@@ -442,30 +434,29 @@ namespace AlsaZo
         /// <summary>
         /// Multiple current native physical screen resolution
         /// </summary>
-        public static void AlignToPhysicsScreen(this Camera tCamera,float viewPortScale =1)
+        public static void AlignToPhysicsScreen(this Camera camera,float viewPortScale =1)
         {
-            float PhysicsScreenWith, PhysicsScreenHeight;
+            float PhysicsScreenWidth, PhysicsScreenHeight;
             // The projection is left untouched when the physical size can't be read.
-            if (!PEUtils.GetPhysicalScreenSize(out PhysicsScreenWith,out PhysicsScreenHeight)) return;
+            if (!PEUtils.GetPhysicalScreenSize(out PhysicsScreenWidth,out PhysicsScreenHeight)) return;
 
-            Camera camera = tCamera ;
             float near = camera.nearClipPlane;
             float far = camera.farClipPlane;
            
-            // size_x and size_y hold m[0,0] and m[1,1] themselves, chosen so the near plane spans
+            // m00 and m11 are m[0,0] and m[1,1] themselves, chosen so the near plane spans
             // exactly the physical screen size times viewPortScale. Example: width 0.5, scale 1
             // and near 0.3 give m[0,0] = 1.2 and a near-plane half-width of 0.25. The resulting
             // field of view therefore depends on near.
-            float size_x = 2 * near / (PhysicsScreenWith*viewPortScale);
-            float size_y = 2 * near / (PhysicsScreenHeight* viewPortScale);
+            float m00 = 2 * near / (PhysicsScreenWidth*viewPortScale);
+            float m11 = 2 * near / (PhysicsScreenHeight* viewPortScale);
 
             var m22= -(far+ near) / (far - near);
             var m23= -(2 * far * near) / (far - near);
             var m32= -1;
 
             Matrix4x4 m = Matrix4x4.zero;
-            m[0, 0] = size_x;
-            m[1, 1] = size_y;
+            m[0, 0] = m00;
+            m[1, 1] = m11;
             m[2, 2] = m22;
             m[2, 3] = m23;
             m[3, 2] = m32;
