@@ -25,9 +25,9 @@ namespace AlsaZo
 	        public EnumObjectValuePair(){
 	        }
 
-	        public EnumObjectValuePair(string ky, UnityEngine.Object val){
-	        	key = ky;
-	        	value = val;
+	        public EnumObjectValuePair(string key, UnityEngine.Object value){
+	        	this.key = key;
+	        	this.value = value;
 	        }
         }
 
@@ -45,10 +45,10 @@ namespace AlsaZo
             {
                 // Keys hold the enum's numeric value as text, so an enum value of 3 matches key
                 // "3".
-                string kv = Convert.ToInt64(_enum).ToString();
+                string enumKey = Convert.ToInt64(_enum).ToString();
                 // The first matching pair wins; a stored object that is not a T makes the cast
                 // throw.
-                if (list[i].key == kv) return (T)list[i].value;
+                if (list[i].key == enumKey) return (T)list[i].value;
             }
             // Returns null when no key matches, including on an empty list.
             return null;
@@ -69,8 +69,8 @@ namespace AlsaZo
             {
                 // Every key is parsed as a number, so any non-numeric key makes Convert.ToInt64
                 // throw before a match is found.
-                string kv = Convert.ToInt64(list[i].key).ToString();
-                if (kv == key.ToString()) return (T)list[i].value;
+                string storedKey = Convert.ToInt64(list[i].key).ToString();
+                if (storedKey == key.ToString()) return (T)list[i].value;
             }
             return null;
         }
