@@ -52,8 +52,7 @@ namespace AlsaZo
         public static bool IsPartOfPrefabInstance(this GameObject gameObject)
         {
             Init();
-            var r = kPrefabUtility_IsPartOfPrefabInstance != null && PEReflectionUtility.InvokeMethod<bool>(kPrefabUtility_IsPartOfPrefabInstance, null, gameObject);
-            return r;
+            return kPrefabUtility_IsPartOfPrefabInstance != null && PEReflectionUtility.InvokeMethod<bool>(kPrefabUtility_IsPartOfPrefabInstance, null, gameObject);
         }
 
         /// <summary>
@@ -96,13 +95,13 @@ namespace AlsaZo
                 if (save)
                 {
                     var success = false;
-                    var r =
+                    var savedAsset =
                         PEReflectionUtility.InvokeMethod<GameObject>(kPrefabUtility_SaveAsPrefabAsset, null, prefabRoot,
                             path, success);
                     // Unloading comes after the save, so the contents are still loaded while they
                     // are written out.
                     PEReflectionUtility.InvokeMethod(kPrefabUtility_UnloadPrefabContents, null, prefabRoot);
-                    return r;
+                    return savedAsset;
                 }
                 else
                 {
@@ -120,8 +119,7 @@ namespace AlsaZo
         public static bool IsPrefabAsset(this GameObject gameObject)
         {
             Init();
-            var r = kPrefabUtility_IsPrefabAsset != null && (bool)kPrefabUtility_IsPrefabAsset.Invoke(null, new object[] { gameObject });
-            return r;
+            return kPrefabUtility_IsPrefabAsset != null && (bool)kPrefabUtility_IsPrefabAsset.Invoke(null, new object[] { gameObject });
         }
 
         /// <summary>
