@@ -30,8 +30,8 @@ namespace AlsaZo
 
         void DrawFrustum(Camera cam)
         {
-            Vector3[] farCorners = new Vector3[4];
             Vector3[] nearCorners = new Vector3[4];
+            Vector3[] farCorners = new Vector3[4];
 
             // Unity returns planes as left, right, bottom, top, near, far, so after the swap the
             // side planes run left, bottom, right, top around the frustum.
@@ -47,12 +47,11 @@ namespace AlsaZo
             //
             for (int i = 0; i < 4; i++)
             {
-                // Plane index 4 is near and 5 is far as returned by Unity, so the arrays named far
-                // and near hold the opposite ends; the drawing is the same either way.
-                farCorners[i] = ThreePlaneIntersection(camPlanes[4],
+                // Plane index 4 is near and 5 is far as returned by Unity.
+                nearCorners[i] = ThreePlaneIntersection(camPlanes[4],
                                                        camPlanes[i],
                                                        camPlanes[(i + 1) % 4]);
-                nearCorners[i] = ThreePlaneIntersection(camPlanes[5],
+                farCorners[i] = ThreePlaneIntersection(camPlanes[5],
                                                         camPlanes[i],
                                                         camPlanes[(i + 1) % 4]);
             }
@@ -60,10 +59,10 @@ namespace AlsaZo
             //draw near and far plane and four edges
             for (int j = 0; j < 4; j++)
             {
-                PEDraw.DrawLine(farCorners[j], farCorners[(j + 1) % 4], color, 0);
                 PEDraw.DrawLine(nearCorners[j], nearCorners[(j + 1) % 4], color, 0);
+                PEDraw.DrawLine(farCorners[j], farCorners[(j + 1) % 4], color, 0);
                 // This line joins matching corners of the two ends, giving the four side edges.
-                PEDraw.DrawLine(farCorners[j], nearCorners[j], color, 0);
+                PEDraw.DrawLine(nearCorners[j], farCorners[j], color, 0);
             }
         }
 
