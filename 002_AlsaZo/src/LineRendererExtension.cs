@@ -61,8 +61,7 @@ namespace AlsaZo
             Action<LineRenderer> OnComplete = null,
             CancellationToken token = default(CancellationToken))
         {
-            var lr = lineRenderer;
-            lr.positionCount = 0;
+            lineRenderer.positionCount = 0;
             var toEnd = End - From;
             var direction = toEnd.normalized;
             var totalDistance = toEnd.magnitude;
@@ -74,8 +73,8 @@ namespace AlsaZo
             var waitForNextFrame = new WaitForNextFrame();
 
 
-            lr.positionCount = 1;
-            lr.SetPosition(0, position);
+            lineRenderer.positionCount = 1;
+            lineRenderer.SetPosition(0, position);
             int positionCount = 1;
             
             if (Delay > 0)
@@ -99,8 +98,8 @@ namespace AlsaZo
                     break;
                 position += (direction * deltaDistance);
                 positionCount++;
-                lr.positionCount = positionCount;
-                lr.SetPosition(positionCount-1, position);
+                lineRenderer.positionCount = positionCount;
+                lineRenderer.SetPosition(positionCount-1, position);
                 if (!maxSpeedReached)
                 {
                     speed += Acceleration * Time.deltaTime;
@@ -113,9 +112,9 @@ namespace AlsaZo
                 await waitForNextFrame;
             }
             positionCount++;
-            lr.positionCount = positionCount;
-            lr.SetPosition(positionCount-1, End);
-            OnComplete?.Invoke(lr);
+            lineRenderer.positionCount = positionCount;
+            lineRenderer.SetPosition(positionCount-1, End);
+            OnComplete?.Invoke(lineRenderer);
         }
 	}
 }
