@@ -14,12 +14,10 @@ namespace AlsaZo
 
             // TRS stands in for the parent: a child one unit ahead of the parent lands one unit
             // along TRS's forward, scaled by TRS.
-            var result = new Pose(
+            return new Pose(
                 TRS.MultiplyPoint(localPosition),
                 TRS.rotation * localRotation
             );
-
-            return result;
         }
 
         /// <summary>
@@ -27,20 +25,17 @@ namespace AlsaZo
         /// </summary>
         public static Vector3 GetForward(this Matrix4x4 TRS)
         {
-            var result = TRS.rotation * Vector3.forward;
-            return result;
+            return TRS.rotation * Vector3.forward;
         }
             
         public static Vector3 GetUpward(this Matrix4x4 TRS)
         {
-            var result = TRS.rotation * Vector3.up;
-            return result;
+            return TRS.rotation * Vector3.up;
         }
 
         public static Vector3 GetRightward(this Matrix4x4 TRS)
         {
-            var result = TRS.rotation * Vector3.right;
-            return result;
+            return TRS.rotation * Vector3.right;
         }
     }
 }
