@@ -640,7 +640,7 @@ public static class AnimatorExtension
 	public static bool MoveToPosition(this Animator thisAnimator , Vector3 TargetPosition ,  float Speed , float DeltaTime)
 	{
 		var TargetDelta = (TargetPosition - thisAnimator.rootPosition);
-		// For a zero gap the normalized direction is zero, and the branch above already snaps.
+		// For a zero gap the normalized direction is zero, and the branch below snaps.
 		var Direction   = TargetDelta.normalized;
 		var DeltaLength = Speed * DeltaTime;
 		// When the remaining distance fits within one step, the position snaps to the target so it
