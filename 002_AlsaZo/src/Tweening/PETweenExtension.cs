@@ -1009,7 +1009,7 @@ namespace AlsaZo.Tweening
 			}
 			
 			var manager = GetTweenManager();
-			manager.AddTransformTweener2(transform,
+			manager.AddTransformChaseTweener(transform,
 				targetTransform, tweenRotationMode, MaxVelocity, MaxAngularVelcoty, StartVelocity, StartAngularSpeed, Acceleration, AngularAcceleration,
 				StoppingDistance, Delayed, onComplete);
 		}

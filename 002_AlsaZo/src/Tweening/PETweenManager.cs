@@ -25,7 +25,7 @@ namespace AlsaZo.Tweening
         List<MaterialTextureTweener> materialTextureTweeners = new List<MaterialTextureTweener>();
         List<AnimatorSetFloatTweener> animatorTweeners = new List<AnimatorSetFloatTweener>();
         List<TransformTweener> transformTweeners = new List<TransformTweener>();
-        List<TransformTweener2> transformTweeners2 = new List<TransformTweener2>();
+        List<TransformChaseTweener> transformChaseTweeners = new List<TransformChaseTweener>();
         List<AudioSourceClipTweener> audioSourceClipTweeners = new List<AudioSourceClipTweener>();
         List<AudioClipSeqTweener> audioSourceSeqClipTweeners = new List<AudioClipSeqTweener>();
         List<ScheduleMatchingTargetParameter> animatorScheduledMatchTargetParameters = new List<ScheduleMatchingTargetParameter>();
@@ -248,13 +248,13 @@ namespace AlsaZo.Tweening
         /// Speed-based follow rather than time-based. It moves until within StoppingDistance of the
         /// target, however long that takes.
         /// </summary>
-        internal void AddTransformTweener2(Transform _transform, Transform targetTransform, TweenTransformRotationMode tweenRotationMode = TweenTransformRotationMode.AlignToMoveDirection, 
+        internal void AddTransformChaseTweener(Transform _transform, Transform targetTransform, TweenTransformRotationMode tweenRotationMode = TweenTransformRotationMode.AlignToMoveDirection, 
             float MaxVelocity = 1f, float MaxAngularVelcoty = 90f,
             float StartVelocity = 0.5f, float StartAngularSpeed = 60f,
             float Acceleration = 1f, float AngularAcceleration = 20f,
             float StoppingDistance = 0.25f, float Delayed = 0f, Action onComplete = null)
         {
-            var tweener = new TransformTweener2();
+            var tweener = new TransformChaseTweener();
             tweener.targetTransform = targetTransform;
             tweener.transform = _transform;
             tweener.tweenRotationMode = tweenRotationMode;
@@ -271,7 +271,7 @@ namespace AlsaZo.Tweening
             tweener.Rotate = MaxAngularVelcoty > 0f && (StartAngularSpeed > 0f || AngularAcceleration > 0f);
             tweener.onComplete = onComplete;
 
-            transformTweeners2.Add(tweener);
+            transformChaseTweeners.Add(tweener);
             StartTweenerCoroutineIfNeed();
         }
 
@@ -301,7 +301,7 @@ namespace AlsaZo.Tweening
                 HandleAnimatorSetFloatTween();
                 HandleMatchingTargetSchedules();
                 HandleTransformTween();
-                HandleTransformTween2();
+                HandleTransformChaseTween();
 
                 HandleAudioSourceClipTweener();
                 HandleAudioSourcePlayClipInSeqTweener();
@@ -323,11 +323,11 @@ namespace AlsaZo.Tweening
             var materialTextureTween = materialTextureTweeners.Count > 0;
             var animatorTween = animatorTweeners.Count > 0 || animatorScheduledMatchTargetParameters.Count > 0;
             var transformTween = transformTweeners.Count > 0;
-            var transformTween2 = transformTweeners2.Count > 0;
+            var transformChaseTween = transformChaseTweeners.Count > 0;
             var audioSourceClipTween = audioSourceClipTweeners.Count > 0;
             var audioSourceSeqClipTween = audioSourceSeqClipTweeners.Count > 0;
 
-            return materialTextureTween || animatorTween || transformTween || transformTween2 || audioSourceClipTween || audioSourceSeqClipTween;
+            return materialTextureTween || animatorTween || transformTween || transformChaseTween || audioSourceClipTween || audioSourceSeqClipTween;
         }
 
         private void Update()
@@ -644,65 +644,65 @@ namespace AlsaZo.Tweening
             }
         }
 
-        void HandleTransformTween2()
+        void HandleTransformChaseTween()
         {
-            if (transformTweeners2.Count > 0)
+            if (transformChaseTweeners.Count > 0)
             {
-                for (int index = transformTweeners2.Count - 1; index >= 0; index--)
+                for (int index = transformChaseTweeners.Count - 1; index >= 0; index--)
                 {
-                    TransformTweener2 transformTweener2 = transformTweeners2[index];
-                    if (!transformTweener2.transform || !transformTweener2.targetTransform) // if the game object or transform is null, remove tweener
+                    TransformChaseTweener chaseTweener = transformChaseTweeners[index];
+                    if (!chaseTweener.transform || !chaseTweener.targetTransform) // if the game object or transform is null, remove tweener
                     {
-                        transformTweeners2.RemoveAt(index);
+                        transformChaseTweeners.RemoveAt(index);
                         continue;
                     }
 
-                    if (Time.time < transformTweener2.startTime)
+                    if (Time.time < chaseTweener.startTime)
                     {
                         continue;
                     }
 
                     // Direction and distance are recomputed every frame, so a moving target is
                     // followed.
-                    Vector3 direction = transformTweener2.targetTransform.position - transformTweener2.transform.position;
+                    Vector3 direction = chaseTweener.targetTransform.position - chaseTweener.transform.position;
                     float distance = direction.magnitude;
                     Vector3 normalizedDir = direction.normalized;
 
                     // Speed increases by acceleration times deltaTime, capped at maxVelocity. For
                     // example, 0.5 + 1 * 0.02 = 0.52, so the step is 0.0104.
-                    float clampedVelocity = Mathf.Min(transformTweener2.maxVelocity, transformTweener2.velocity + transformTweener2.accelerationVelocity * Time.deltaTime);
+                    float clampedVelocity = Mathf.Min(chaseTweener.maxVelocity, chaseTweener.velocity + chaseTweener.accelerationVelocity * Time.deltaTime);
                     float moveStep = clampedVelocity * Time.deltaTime;
 
 
-                    if (transformTweener2.Rotate)
+                    if (chaseTweener.Rotate)
                     {
                         // AlignToTargetTransform copies the target's rotation. Otherwise the object faces
                         // along the move direction.
-                        Quaternion toRot = transformTweener2.tweenRotationMode == TweenTransformRotationMode.AlignToTargetTransform ? transformTweener2.targetTransform.rotation : Quaternion.LookRotation(normalizedDir);
+                        Quaternion toRot = chaseTweener.tweenRotationMode == TweenTransformRotationMode.AlignToTargetTransform ? chaseTweener.targetTransform.rotation : Quaternion.LookRotation(normalizedDir);
 
                         // Angular speed ramps up the same way, capped at maxAngularSpeed.
-                        float clampedAngularVelocity = Mathf.Min(transformTweener2.maxAngularSpeed, transformTweener2.angularSpeed + transformTweener2.accelerationAngular * Time.deltaTime);
-                        PEUtils.RotateTo(transformTweener2.transform, toRot, clampedAngularVelocity);
-                        transformTweener2.angularSpeed = clampedAngularVelocity;
+                        float clampedAngularVelocity = Mathf.Min(chaseTweener.maxAngularSpeed, chaseTweener.angularSpeed + chaseTweener.accelerationAngular * Time.deltaTime);
+                        PEUtils.RotateTo(chaseTweener.transform, toRot, clampedAngularVelocity);
+                        chaseTweener.angularSpeed = clampedAngularVelocity;
                     }
 
                     // Snaps onto the target once this step would bring it within stoppingDistance.
                     // This keeps it from overshooting or circling. Rotation is not snapped.
-                    if ((distance - moveStep) < transformTweener2.stoppingDistance)
+                    if ((distance - moveStep) < chaseTweener.stoppingDistance)
                     {
-                        transformTweener2.transform.position = transformTweener2.targetTransform.position;
-                        transformTweener2.onComplete?.Invoke();
-                        transformTweeners2.RemoveAt(index);
+                        chaseTweener.transform.position = chaseTweener.targetTransform.position;
+                        chaseTweener.onComplete?.Invoke();
+                        transformChaseTweeners.RemoveAt(index);
                         // The tweener has just been removed, so the else branch must not write it
                         // back into the list.
                         continue; //< IMPORTANT, must continue
                     }
                     else
                     {
-                        transformTweener2.transform.position += normalizedDir * moveStep;
-                        transformTweener2.velocity = clampedVelocity;
+                        chaseTweener.transform.position += normalizedDir * moveStep;
+                        chaseTweener.velocity = clampedVelocity;
                         // Stores the new speeds so acceleration carries into the next frame.
-                        transformTweeners2[index] = transformTweener2;
+                        transformChaseTweeners[index] = chaseTweener;
                     }
                 }
             }

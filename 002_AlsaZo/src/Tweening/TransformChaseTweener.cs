@@ -8,7 +8,7 @@ namespace AlsaZo.Tweening
     /// Speed-limited chase of targetTransform, with no fixed duration; it ends within
     /// stoppingDistance.
     /// </summary>
-    struct TransformTweener2
+    struct TransformChaseTweener
     {
         internal Transform transform;
         internal Transform targetTransform;
