@@ -53,19 +53,19 @@ namespace AlsaZo.Tweening
         /// <summary>
         /// Plays the audio clip in sequence.
         /// </summary>
-        /// <param name="clip">Clip.</param>
-        internal void PlayAudioClipInSeq(AudioSource audioSource, AudioClip[] clip, bool loop = false, float timeSpan = 0.5f)
+        /// <param name="clips">Clip.</param>
+        internal void PlayAudioClipInSeq(AudioSource audioSource, AudioClip[] clips, bool loop = false, float timeSpan = 0.5f)
         {
             var tweener = new AudioClipSeqTweener();
             tweener.audioSource = audioSource;
-            tweener.clips = clip;
+            tweener.clips = clips;
             tweener.timeSpan = timeSpan;
             tweener.loop = loop;
             tweener.currentIndex = 0;
             audioSourceSeqClipTweeners.Add(tweener);
             // A stopped source that already holds the first clip sees no clip change, so it is
             // started here.
-            if (audioSource.clip == clip[0] && !audioSource.isPlaying)
+            if (audioSource.clip == clips[0] && !audioSource.isPlaying)
             {
                 audioSource.loop = false;
                 audioSource.Play();
