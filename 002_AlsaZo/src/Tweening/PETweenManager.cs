@@ -285,7 +285,7 @@ namespace AlsaZo.Tweening
         {
             if (tweenCoroutine == null)
             {
-                tweenCoroutine = tweenerThread();
+                tweenCoroutine = TweenerLoop();
                 StartCoroutine(tweenCoroutine);
             }
         }
@@ -293,7 +293,7 @@ namespace AlsaZo.Tweening
         /// <summary>
         /// One pass per frame over every list. The handlers run in a fixed order within a frame.
         /// </summary>
-        IEnumerator tweenerThread()
+        IEnumerator TweenerLoop()
         {
             while (NeedTweening())
             {
