@@ -16,8 +16,8 @@ namespace AlsaZo.Tweening
 	{
 		#region Canvas Group
 
-		const string kErrorText01 = "Invalid tween parameter - MaxVelocity must GT 0"; 
-		const string kErrorText02 = "Invalid tween parameter - Acceleration must GT 0";
+		const string kInvalidMaxVelocityText = "Invalid tween parameter - MaxVelocity must GT 0"; 
+		const string kInvalidAccelerationText = "Invalid tween parameter - Acceleration must GT 0";
 		
 		/// <summary>
 		///  Tween canvasGroup aplha,  duration/delay is unit for second
@@ -998,13 +998,13 @@ namespace AlsaZo.Tweening
 			// follow motion under those values could never close the distance.
 			if (MaxVelocity <= 0)
 			{
-				Debug.LogError(kErrorText01);
+				Debug.LogError(kInvalidMaxVelocityText);
 				return;
 			}
 
 			if (Acceleration <= 0)
 			{
-				Debug.LogError(kErrorText02);
+				Debug.LogError(kInvalidAccelerationText);
 				return;
 			}
 			
