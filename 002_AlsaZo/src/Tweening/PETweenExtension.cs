@@ -516,8 +516,7 @@ namespace AlsaZo.Tweening
 				};
 			}
 
-			var manager = SingletonMonobehaviour<PETweenManager>.Instance;
-			return manager;
+			return SingletonMonobehaviour<PETweenManager>.Instance;
 		}
 		
 		#region Transform Tween
@@ -584,8 +583,7 @@ namespace AlsaZo.Tweening
 			var StartScale = FromScale ?? transform.localScale;
 			float starTime = 0;
 			{
-				var ST = useRealTime ? Time.realtimeSinceStartup : Time.time;
-				starTime = ST;
+				starTime = useRealTime ? Time.realtimeSinceStartup : Time.time;
 			}
 
 			while (true)
