@@ -523,10 +523,10 @@ namespace AlsaZo.Tweening
 		public static async Task TweenScaleToAsync(this Transform transform, AnimationCurve normalizedCurve, float time,
 			Vector3 targetScale, Vector3? fromScale = null, CancellationToken cancellationToken = default)
 		{
-			float deltaTime = 0;
+			float elapsedTime = 0;
 			var beginScale = fromScale ?? transform.localScale;
 			
-			while (deltaTime <= time)
+			while (elapsedTime <= time)
 			{
 				if (cancellationToken.IsCancellationRequested)
 				{
@@ -535,12 +535,12 @@ namespace AlsaZo.Tweening
 					
 				// The curve output is the progress from beginScale to targetScale, unclamped so a
 				// curve may overshoot.
-				float processForCurve = deltaTime / time;
+				float processForCurve = elapsedTime / time;
 				var normalized = normalizedCurve.Evaluate(processForCurve);
 				var scale = Vector3.LerpUnclamped(beginScale, targetScale, normalized);
 				transform.localScale = scale;
 				await new WaitForNextFrame();
-				deltaTime += Time.deltaTime;
+				elapsedTime += Time.deltaTime;
 			}
 			transform.localScale = targetScale;
 		}
@@ -556,9 +556,9 @@ namespace AlsaZo.Tweening
 		public static async Task TweenScaleToAsync(this Transform transform, float inTotalTime, Vector3 targetScale,
 			Vector3? fromScale = null, bool slerp = false, CancellationToken cancellationToken = default)
 		{
-			float delateTime = 0;
+			float elapsedTime = 0;
 			var beginScale = fromScale ?? transform.localScale;
-			while (delateTime <= inTotalTime)
+			while (elapsedTime <= inTotalTime)
 			{
 				if (cancellationToken.IsCancellationRequested)
 				{
@@ -566,11 +566,11 @@ namespace AlsaZo.Tweening
 				}
 					
 				var scale = slerp
-					? Vector3.Slerp(beginScale, targetScale, delateTime / inTotalTime)
-					: Vector3.Lerp(beginScale, targetScale, delateTime / inTotalTime);
+					? Vector3.Slerp(beginScale, targetScale, elapsedTime / inTotalTime)
+					: Vector3.Lerp(beginScale, targetScale, elapsedTime / inTotalTime);
 				transform.localScale = scale;
 				await new WaitForNextFrame();
-				delateTime += Time.deltaTime;
+				elapsedTime += Time.deltaTime;
 			}
 			transform.localScale = targetScale;
 		}
@@ -615,16 +615,16 @@ namespace AlsaZo.Tweening
 		public static async Task TweenScaleAroundToAsync(this Transform transform, float inTotalTime, Vector3 pivotPoint, Vector3 targetScale,
 			Vector3? fromScale = null, bool slerp = false)
 		{
-			float delateTime = 0;
+			float elapsedTime = 0;
 			var beginScale = fromScale ?? transform.localScale;
-			while (delateTime <= inTotalTime)
+			while (elapsedTime <= inTotalTime)
 			{
 				var scale = slerp
-					? Vector3.Slerp(beginScale, targetScale, delateTime / inTotalTime)
-					: Vector3.Lerp(beginScale, targetScale, delateTime / inTotalTime);
+					? Vector3.Slerp(beginScale, targetScale, elapsedTime / inTotalTime)
+					: Vector3.Lerp(beginScale, targetScale, elapsedTime / inTotalTime);
 				transform.ScaleAround(pivotPoint, scale);
 				await new WaitForNextFrame();
-				delateTime += Time.deltaTime;
+				elapsedTime += Time.deltaTime;
 			}
 			transform.ScaleAround(pivotPoint, targetScale);
 		}
