@@ -738,17 +738,17 @@ namespace AlsaZo.Tweening
 				
 				// With Slerp false, Quaternion.Lerp normalises the result, so rotation speed is
 				// not constant across the turn.
-				Quaternion Pos = Slerp
+				Quaternion Rot = Slerp
 					? Quaternion.Slerp(StartRotation, TargetRotation, currentFactor)
 					: Quaternion.Lerp(StartRotation, TargetRotation, currentFactor);
 
 				if (Space == Space.Self)
 				{
-					transform.localRotation = Pos;
+					transform.localRotation = Rot;
 				}
 				else
 				{
-					transform.rotation = Pos;
+					transform.rotation = Rot;
 				}
 
 				await waiter;
