@@ -27,13 +27,13 @@ namespace AlsaZo.Animators
         /// 等待进入某一个状态
         /// </summary>
         /// <param name="TransitionFullyPass">是否完全过渡，false：如果正在过渡则直接退出</param>
-        public WaitForStateOfTag(Animator animator, string FullTagNameHash, bool TransitionFullyPass, int Layer = 0)
+        public WaitForStateOfTag(Animator animator, string FullTagName, bool TransitionFullyPass, int Layer = 0)
         {
             this.TransitionPass = TransitionFullyPass;
             this.Animator = animator;
             this.Layer = Layer;
             // Hashed so it compares directly with AnimatorStateInfo.tagHash.
-            this.FullTagNameHash = Animator.StringToHash(FullTagNameHash);
+            this.FullTagNameHash = Animator.StringToHash(FullTagName);
         }
 
         /// <summary>
@@ -52,10 +52,10 @@ namespace AlsaZo.Animators
         /// Returning this lets one instance be reconfigured and yielded again; Animator is left
         /// unchanged.
         /// </summary>
-        public WaitForStateOfTag Set(string FullTagNameHash, bool TransitionFullyPass, int Layer = 0)
+        public WaitForStateOfTag Set(string FullTagName, bool TransitionFullyPass, int Layer = 0)
         {
             this.TransitionPass = TransitionFullyPass;
-            this.FullTagNameHash = Animator.StringToHash(FullTagNameHash);
+            this.FullTagNameHash = Animator.StringToHash(FullTagName);
             this.Layer = Layer;
             return this;
         }
