@@ -16,8 +16,8 @@ namespace AlsaZo.Tweening
 	{
 		#region Canvas Group
 
-		const string kErrorText01 = "Invalid tween parameter - MaxVelocity must GT 0"; 
-		const string kErrorText02 = "Invalid tween parameter - Acceleration must GT 0";
+		const string kInvalidMaxVelocityText = "Invalid tween parameter - MaxVelocity must GT 0"; 
+		const string kInvalidAccelerationText = "Invalid tween parameter - Acceleration must GT 0";
 		
 		/// <summary>
 		///  Tween canvasGroup aplha,  duration/delay is unit for second
@@ -516,18 +516,17 @@ namespace AlsaZo.Tweening
 				};
 			}
 
-			var manager = SingletonMonobehaviour<PETweenManager>.Instance;
-			return manager;
+			return SingletonMonobehaviour<PETweenManager>.Instance;
 		}
 		
 		#region Transform Tween
 		public static async Task TweenScaleToAsync(this Transform transform, AnimationCurve normalizedCurve, float time,
 			Vector3 targetScale, Vector3? fromScale = null, CancellationToken cancellationToken = default)
 		{
-			float deltaTime = 0;
+			float elapsedTime = 0;
 			var beginScale = fromScale ?? transform.localScale;
 			
-			while (deltaTime <= time)
+			while (elapsedTime <= time)
 			{
 				if (cancellationToken.IsCancellationRequested)
 				{
@@ -536,12 +535,12 @@ namespace AlsaZo.Tweening
 					
 				// The curve output is the progress from beginScale to targetScale, unclamped so a
 				// curve may overshoot.
-				float processForCurve = deltaTime / time;
+				float processForCurve = elapsedTime / time;
 				var normalized = normalizedCurve.Evaluate(processForCurve);
 				var scale = Vector3.LerpUnclamped(beginScale, targetScale, normalized);
 				transform.localScale = scale;
 				await new WaitForNextFrame();
-				deltaTime += Time.deltaTime;
+				elapsedTime += Time.deltaTime;
 			}
 			transform.localScale = targetScale;
 		}
@@ -557,9 +556,9 @@ namespace AlsaZo.Tweening
 		public static async Task TweenScaleToAsync(this Transform transform, float inTotalTime, Vector3 targetScale,
 			Vector3? fromScale = null, bool slerp = false, CancellationToken cancellationToken = default)
 		{
-			float delateTime = 0;
+			float elapsedTime = 0;
 			var beginScale = fromScale ?? transform.localScale;
-			while (delateTime <= inTotalTime)
+			while (elapsedTime <= inTotalTime)
 			{
 				if (cancellationToken.IsCancellationRequested)
 				{
@@ -567,11 +566,11 @@ namespace AlsaZo.Tweening
 				}
 					
 				var scale = slerp
-					? Vector3.Slerp(beginScale, targetScale, delateTime / inTotalTime)
-					: Vector3.Lerp(beginScale, targetScale, delateTime / inTotalTime);
+					? Vector3.Slerp(beginScale, targetScale, elapsedTime / inTotalTime)
+					: Vector3.Lerp(beginScale, targetScale, elapsedTime / inTotalTime);
 				transform.localScale = scale;
 				await new WaitForNextFrame();
-				delateTime += Time.deltaTime;
+				elapsedTime += Time.deltaTime;
 			}
 			transform.localScale = targetScale;
 		}
@@ -584,8 +583,7 @@ namespace AlsaZo.Tweening
 			var StartScale = FromScale ?? transform.localScale;
 			float starTime = 0;
 			{
-				var ST = useRealTime ? Time.realtimeSinceStartup : Time.time;
-				starTime = ST;
+				starTime = useRealTime ? Time.realtimeSinceStartup : Time.time;
 			}
 
 			while (true)
@@ -617,16 +615,16 @@ namespace AlsaZo.Tweening
 		public static async Task TweenScaleAroundToAsync(this Transform transform, float inTotalTime, Vector3 pivotPoint, Vector3 targetScale,
 			Vector3? fromScale = null, bool slerp = false)
 		{
-			float delateTime = 0;
+			float elapsedTime = 0;
 			var beginScale = fromScale ?? transform.localScale;
-			while (delateTime <= inTotalTime)
+			while (elapsedTime <= inTotalTime)
 			{
 				var scale = slerp
-					? Vector3.Slerp(beginScale, targetScale, delateTime / inTotalTime)
-					: Vector3.Lerp(beginScale, targetScale, delateTime / inTotalTime);
+					? Vector3.Slerp(beginScale, targetScale, elapsedTime / inTotalTime)
+					: Vector3.Lerp(beginScale, targetScale, elapsedTime / inTotalTime);
 				transform.ScaleAround(pivotPoint, scale);
 				await new WaitForNextFrame();
-				delateTime += Time.deltaTime;
+				elapsedTime += Time.deltaTime;
 			}
 			transform.ScaleAround(pivotPoint, targetScale);
 		}
@@ -740,17 +738,17 @@ namespace AlsaZo.Tweening
 				
 				// With Slerp false, Quaternion.Lerp normalises the result, so rotation speed is
 				// not constant across the turn.
-				Quaternion Pos = Slerp
+				Quaternion Rot = Slerp
 					? Quaternion.Slerp(StartRotation, TargetRotation, currentFactor)
 					: Quaternion.Lerp(StartRotation, TargetRotation, currentFactor);
 
 				if (Space == Space.Self)
 				{
-					transform.localRotation = Pos;
+					transform.localRotation = Rot;
 				}
 				else
 				{
-					transform.rotation = Pos;
+					transform.rotation = Rot;
 				}
 
 				await waiter;
@@ -998,18 +996,18 @@ namespace AlsaZo.Tweening
 			// follow motion under those values could never close the distance.
 			if (MaxVelocity <= 0)
 			{
-				Debug.LogError(kErrorText01);
+				Debug.LogError(kInvalidMaxVelocityText);
 				return;
 			}
 
 			if (Acceleration <= 0)
 			{
-				Debug.LogError(kErrorText02);
+				Debug.LogError(kInvalidAccelerationText);
 				return;
 			}
 			
 			var manager = GetTweenManager();
-			manager.AddTransformTweener2(transform,
+			manager.AddTransformChaseTweener(transform,
 				targetTransform, tweenRotationMode, MaxVelocity, MaxAngularVelcoty, StartVelocity, StartAngularSpeed, Acceleration, AngularAcceleration,
 				StoppingDistance, Delayed, onComplete);
 		}
