@@ -167,44 +167,44 @@ namespace AlsaZo
 
             byte SyncState = 0;
             //Position.
-            if ((m_SyncMask & (1 << 0)) != 0)
+            if ((m_SyncMask & (int)SyncFieldMask.Position) != 0)
             {
                 // Change checks compare with the values from the last non-initial send; Vector3
                 // and Quaternion equality in Unity are approximate.
                 SyncPosition = initState || (Position != PrevSyncPosition);
                 if (SyncPosition)
-                    SyncState = (byte)(SyncState | (1 << 0));
+                    SyncState = (byte)(SyncState | (int)SyncFieldMask.Position);
             }
 
             //Rotation.
-            if ((m_SyncMask & (1 << 1)) != 0)
+            if ((m_SyncMask & (int)SyncFieldMask.Rotation) != 0)
             {
                 SyncRotation = initState || (Rotation != PrevSyncRotation);
                 if (SyncRotation)
-                    SyncState = (byte)(SyncState | (1 << 1));
+                    SyncState = (byte)(SyncState | (int)SyncFieldMask.Rotation);
             }
 
             //Scale.
-            if ((m_SyncMask & (1 << 2)) != 0)
+            if ((m_SyncMask & (int)SyncFieldMask.LocalScale) != 0)
             {
                 SyncScale = initState || (Scale != PrevSyncScale);
                 if (SyncScale)
-                    SyncState = (byte)(SyncState | (1 << 2));
+                    SyncState = (byte)(SyncState | (int)SyncFieldMask.LocalScale);
             }
 
             //gameObject Activeness
-            if ((m_SyncMask & (1 << 3)) != 0)
+            if ((m_SyncMask & (int)SyncFieldMask.GameobjectActiveness) != 0)
             {
                 SyncGameObjectActiveness = initState || (PrevSyncGameObjectActiveness != node.targetGameObject.activeSelf);
                 if (SyncGameObjectActiveness)
                 {
-                    SyncState = (byte)(SyncState | (1 << 3));
+                    SyncState = (byte)(SyncState | (int)SyncFieldMask.GameobjectActiveness);
                     SyncGameObjectActiveness = true;
                 }
             }
 
             //Animator
-            if ((m_SyncMask & (1 << 4)) != 0) //(1 << 4) = 16
+            if ((m_SyncMask & (int)SyncFieldMask.Animator) != 0) //(1 << 4) = 16
             {
                 // The animator is sent every frame when enabled and ready, not only when it
                 // changes.
@@ -216,7 +216,7 @@ namespace AlsaZo
                 else
                 {
                     SyncAnimator = true;
-                    SyncState = (byte)(SyncState | (1 << 4));
+                    SyncState = (byte)(SyncState | (int)SyncFieldMask.Animator);
                 }
 
             }
@@ -225,7 +225,7 @@ namespace AlsaZo
             SyncExtension = ((initState && extension != null) || (extension != null && extension.IsDirty));
             if (SyncExtension)
             {
-                SyncState = (byte)(SyncState | (1 << 5));
+                SyncState = (byte)(SyncState | (int)SyncFieldMask.Extension);
             }
 
             //若偵測完以上所有同步選項, 都沒有需要同步的資料->直接略過, 不封包不同步.
@@ -406,12 +406,12 @@ namespace AlsaZo
             //Read data.
             int idx = StartIndex;
             byte currentState = FrameData[idx];
-            bool SyncPosition = (currentState & (1 << 0)) != 0,
-                    SyncRotation = (currentState & (1 << 1)) != 0,
-                    SyncScale = (currentState & (1 << 2)) != 0,
-                    SyncState = (currentState & (1 << 3)) != 0,
-                    SyncAnimator = (currentState & (1 << 4)) != 0,
-                    SyncExtension = (currentState & (1 << 5)) != 0;
+            bool SyncPosition = (currentState & (int)SyncFieldMask.Position) != 0,
+                    SyncRotation = (currentState & (int)SyncFieldMask.Rotation) != 0,
+                    SyncScale = (currentState & (int)SyncFieldMask.LocalScale) != 0,
+                    SyncState = (currentState & (int)SyncFieldMask.GameobjectActiveness) != 0,
+                    SyncAnimator = (currentState & (int)SyncFieldMask.Animator) != 0,
+                    SyncExtension = (currentState & (int)SyncFieldMask.Extension) != 0;
 
             idx++;
 
