@@ -409,7 +409,7 @@ namespace AlsaZo
             bool SyncPosition = (currentState & (int)SyncFieldMask.Position) != 0,
                     SyncRotation = (currentState & (int)SyncFieldMask.Rotation) != 0,
                     SyncScale = (currentState & (int)SyncFieldMask.LocalScale) != 0,
-                    SyncState = (currentState & (int)SyncFieldMask.GameobjectActiveness) != 0,
+                    SyncGameObjectActiveness = (currentState & (int)SyncFieldMask.GameobjectActiveness) != 0,
                     SyncAnimator = (currentState & (int)SyncFieldMask.Animator) != 0,
                     SyncExtension = (currentState & (int)SyncFieldMask.Extension) != 0;
 
@@ -471,7 +471,7 @@ namespace AlsaZo
                     idx += sizeof(float) * 3;
                 }
 
-                if (SyncState)
+                if (SyncGameObjectActiveness)
                 {
                     bool activeness = !(FrameData[idx] == 0);
                     targetGameObject.SetActive(activeness);
@@ -548,32 +548,32 @@ namespace AlsaZo
 
                         if (type.Equals(AnimatorControllerParameterType.Bool))
                         {
-                            bool val = (FrameData[idx] == 0) ? false : true;
+                            bool value = (FrameData[idx] == 0) ? false : true;
                             idx += sizeof(bool);
                             if (isValidAnimator)
-                                anim.SetBool(nameHash, val);
+                                anim.SetBool(nameHash, value);
                         }
                         else if (type.Equals(AnimatorControllerParameterType.Int))
                         {
-                            int val = PEUtils.ReadInt(FrameData, idx);
+                            int value = PEUtils.ReadInt(FrameData, idx);
                             idx += sizeof(int);
                             if (isValidAnimator)
-                                anim.SetInteger(nameHash, val);
+                                anim.SetInteger(nameHash, value);
                         }
                         else if (type.Equals(AnimatorControllerParameterType.Float))
                         {
-                            float val = PEUtils.ReadFloat(FrameData, idx);
+                            float value = PEUtils.ReadFloat(FrameData, idx);
                             idx += sizeof(float);
                             if (isValidAnimator)
-                                anim.SetFloat(nameHash, val);
+                                anim.SetFloat(nameHash, value);
                         }
                     }
                 }
 
                 if (SyncExtension)
                 {
-                    int ExtDataOffset = extension.OnDeserialize(FrameData, idx);
-                    idx += ExtDataOffset;
+                    int ExtDataLength = extension.OnDeserialize(FrameData, idx);
+                    idx += ExtDataLength;
                 }
 
                 EndIndex = idx;
@@ -595,7 +595,7 @@ namespace AlsaZo
                     idx += sizeof(float) * 3;
                 }
 
-                if (SyncState)
+                if (SyncGameObjectActiveness)
                 {
                     idx += 1;
                 }
@@ -631,8 +631,8 @@ namespace AlsaZo
 
                 if (SyncExtension)
                 {
-                    int ExtDataOffset = extension.OnDeserialize(FrameData, idx);
-                    idx += ExtDataOffset;
+                    int ExtDataLength = extension.OnDeserialize(FrameData, idx);
+                    idx += ExtDataLength;
                 }
 
                 EndIndex = idx;
