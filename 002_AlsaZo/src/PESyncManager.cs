@@ -292,7 +292,7 @@ namespace AlsaZo
         }
 
         /// <summary>
-        /// Cursor tracks the total length and cursor the write position; both advance by the same
+        /// TotalLength tracks the total length and cursor the write position; both advance by the same
         /// amounts. initState is passed to each script's Serialize.
         /// </summary>
         void PrepareSyncBuffer(bool initState, out int Legnth, out int SyncCount)
@@ -304,19 +304,19 @@ namespace AlsaZo
                 SyncBuffer = new byte[PESync.SyncBufferLength + PESync.OwnerCount * 4 + 4 + 4 + PESyncManager.SyncHeaderBuffer.Length];
             }
 
-            int Cursor = 0;
+            int TotalLength = 0;
 
             Array.ConstrainedCopy(PESyncManager.SyncHeaderBuffer, 0, 
                 SyncBuffer, 0, PESyncManager.SyncHeaderBuffer.Length);
-            Cursor += PESyncManager.SyncHeaderBuffer.Length;
+            TotalLength += PESyncManager.SyncHeaderBuffer.Length;
 
             int cursor = PEUtils.WriteFloat(Time.realtimeSinceStartup, SyncBuffer, PESyncManager.SyncHeaderBuffer.Length);
-            Cursor += 4;
+            TotalLength += 4;
 
             // Placeholder; the count slot is overwritten at the end with the number of scripts
             // that actually serialized.
             cursor = PEUtils.WriteInt(PESync.OwnerCount, SyncBuffer, cursor);
-            Cursor += 4;
+            TotalLength += 4;
 
             SyncCount = 0;
 
@@ -326,15 +326,15 @@ namespace AlsaZo
                 if (script.IsOwner)
                 {
                     int Length;
-                    int SyncMask;
+                    int EndIndex;
 
-                    bool serialized = script.Serialize(SyncBuffer, out Length, out SyncMask, cursor + 4, 
+                    bool serialized = script.Serialize(SyncBuffer, out Length, out EndIndex, cursor + 4, 
                         initState);
                     if (serialized)
                     {
                         PEUtils.WriteInt(Length, SyncBuffer, cursor);
                         cursor += 4 + Length;
-						Cursor += 4 + Length;
+						TotalLength += 4 + Length;
                         SyncCount++;
                         if (OnPreSendSyncData != null)
                         {
@@ -354,7 +354,7 @@ namespace AlsaZo
             // Offset 9 = header 5 + time 4.
             PEUtils.WriteInt(SyncCount, SyncBuffer, PESyncManager.SyncHeaderBuffer.Length + 4);
 
-            Legnth = Cursor;
+            Legnth = TotalLength;
         }
 
         /// <summary>
