@@ -708,7 +708,7 @@ namespace AlsaZo
             var rayCount = Mathf.CeilToInt(distance / lineSegmentLength);
 
             // The command array is handed to RaycastJobs, which disposes it.
-            NativeArray<RaycastCommand> x = new NativeArray<RaycastCommand>(
+            NativeArray<RaycastCommand> commands = new NativeArray<RaycastCommand>(
                 rayCount,
                 Allocator.TempJob
             );
@@ -741,10 +741,10 @@ namespace AlsaZo
                     tempRaycastCommand.distance = lineSegmentLength;
                 }
 
-                x[i] = tempRaycastCommand;
+                commands[i] = tempRaycastCommand;
             }
 
-            return await PhysicsUtils.RaycastJobs(raycastHiResults, x, minCommandPerJob, dependsJob);
+            return await PhysicsUtils.RaycastJobs(raycastHiResults, commands, minCommandPerJob, dependsJob);
         }
 
         /// <summary>
@@ -894,7 +894,7 @@ namespace AlsaZo
             float repeat = Mathf.Repeat(distance, lineSegmentLength);
             var rayCount = Mathf.CeilToInt(distance / lineSegmentLength);
 
-            NativeArray<SpherecastCommand> x = new NativeArray<SpherecastCommand>(
+            NativeArray<SpherecastCommand> commands = new NativeArray<SpherecastCommand>(
                 rayCount, Allocator.TempJob
             );
 
@@ -918,11 +918,11 @@ namespace AlsaZo
                     tempDistance = lineSegmentLength;
                 }
                 Vector3 newRayStart = start + (i * direction * lineSegmentLength);
-                x[i] = new SpherecastCommand(newRayStart, _radius, direction, tempDistance, _layerMask);
+                commands[i] = new SpherecastCommand(newRayStart, _radius, direction, tempDistance, _layerMask);
             }
 
 
-            return await PhysicsUtils.SpherecastJobs(raycastHiResults, x, minCommandPerJob, dependsJob);
+            return await PhysicsUtils.SpherecastJobs(raycastHiResults, commands, minCommandPerJob, dependsJob);
         }
 
         /// <summary>
@@ -941,7 +941,7 @@ namespace AlsaZo
             float repeat = Mathf.Repeat(distance, lineSegmentLength);
             var rayCount = Mathf.CeilToInt(distance / lineSegmentLength);
 
-            NativeArray<BoxcastCommand> x = new NativeArray<BoxcastCommand>(
+            NativeArray<BoxcastCommand> commands = new NativeArray<BoxcastCommand>(
                 rayCount, Allocator.TempJob
             );
 
@@ -965,10 +965,10 @@ namespace AlsaZo
                     tempDistance = lineSegmentLength;
                 }
                 Vector3 newRayStart = start + (i * direction * lineSegmentLength);
-                x[i] = new BoxcastCommand(newRayStart, boxSizeHalf, boxOri, direction, tempDistance, _layerMask);
+                commands[i] = new BoxcastCommand(newRayStart, boxSizeHalf, boxOri, direction, tempDistance, _layerMask);
             }
 
-            return await PhysicsUtils.BoxcastJobs(raycastHiResults, x, minCommandPerJob, dependsJob);
+            return await PhysicsUtils.BoxcastJobs(raycastHiResults, commands, minCommandPerJob, dependsJob);
         }
 
         /// <summary>
@@ -988,7 +988,7 @@ namespace AlsaZo
                 var rayCount = Mathf.CeilToInt(distance / lineSegmentLength);
 
 
-                NativeArray<CapsulecastCommand> x = new NativeArray<CapsulecastCommand>(
+                NativeArray<CapsulecastCommand> commands = new NativeArray<CapsulecastCommand>(
                     rayCount, Allocator.TempJob
                 );
 
@@ -1013,10 +1013,10 @@ namespace AlsaZo
                     }
                     Vector3 newstartPoint01 = startPoint01 + (i * direction * lineSegmentLength);
                     Vector3 newstartPoint02 = startPoint02 + (i * direction * lineSegmentLength);
-                    x[i] = new CapsulecastCommand(newstartPoint01, newstartPoint02, radius, direction, tempDistance, _layerMask);
+                    commands[i] = new CapsulecastCommand(newstartPoint01, newstartPoint02, radius, direction, tempDistance, _layerMask);
                 }
 
-                return await PhysicsUtils.CapsulecastJobs(raycastHiResults, x, minCommandPerJob, dependsJob);
+                return await PhysicsUtils.CapsulecastJobs(raycastHiResults, commands, minCommandPerJob, dependsJob);
             }
             catch (Exception ex)
             {
