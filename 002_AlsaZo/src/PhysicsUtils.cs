@@ -704,7 +704,7 @@ namespace AlsaZo
 
             // Mathf.Repeat gives the leftover length past the last full segment. It is 0 when the
             // distance divides evenly, and the last ray then takes a full segment length.
-            float repeat = Mathf.Repeat(distance, lineSegmentLength);
+            float remainder = Mathf.Repeat(distance, lineSegmentLength);
             var rayCount = Mathf.CeilToInt(distance / lineSegmentLength);
 
             // The command array is handed to RaycastJobs, which disposes it.
@@ -726,14 +726,14 @@ namespace AlsaZo
 
                 if (i == rayCount - 1)
                 {
-                    if (Mathf.Approximately(repeat, 0))
+                    if (Mathf.Approximately(remainder, 0))
                     {
                         tempRaycastCommand.distance = lineSegmentLength;
                     }
 
                     else
                     {
-                        tempRaycastCommand.distance = repeat;
+                        tempRaycastCommand.distance = remainder;
                     }
                 }
                 else
@@ -891,7 +891,7 @@ namespace AlsaZo
             float distance = line.magnitude;
             Vector3 direction = line.normalized;
 
-            float repeat = Mathf.Repeat(distance, lineSegmentLength);
+            float remainder = Mathf.Repeat(distance, lineSegmentLength);
             var rayCount = Mathf.CeilToInt(distance / lineSegmentLength);
 
             NativeArray<SpherecastCommand> commands = new NativeArray<SpherecastCommand>(
@@ -903,14 +903,14 @@ namespace AlsaZo
                 var tempDistance = 0f;
                 if (i == rayCount - 1)
                 {
-                    if (Mathf.Approximately(repeat, 0))
+                    if (Mathf.Approximately(remainder, 0))
                     {
                         tempDistance = lineSegmentLength;
                     }
 
                     else
                     {
-                        tempDistance = repeat;
+                        tempDistance = remainder;
                     }
                 }
                 else
@@ -938,7 +938,7 @@ namespace AlsaZo
             float distance = line.magnitude;
             Vector3 direction = line.normalized;
 
-            float repeat = Mathf.Repeat(distance, lineSegmentLength);
+            float remainder = Mathf.Repeat(distance, lineSegmentLength);
             var rayCount = Mathf.CeilToInt(distance / lineSegmentLength);
 
             NativeArray<BoxcastCommand> commands = new NativeArray<BoxcastCommand>(
@@ -950,14 +950,14 @@ namespace AlsaZo
                 var tempDistance = 0f;
                 if (i == rayCount - 1)
                 {
-                    if (Mathf.Approximately(repeat, 0))
+                    if (Mathf.Approximately(remainder, 0))
                     {
                         tempDistance = lineSegmentLength;
                     }
 
                     else
                     {
-                        tempDistance = repeat;
+                        tempDistance = remainder;
                     }
                 }
                 else
@@ -982,7 +982,7 @@ namespace AlsaZo
         {
             try
             {
-                float repeat = Mathf.Repeat(distance, lineSegmentLength);
+                float remainder = Mathf.Repeat(distance, lineSegmentLength);
                 // A distance of zero gives zero commands and so no hits. The distance must also be
                 // finite for the segment count to be meaningful.
                 var rayCount = Mathf.CeilToInt(distance / lineSegmentLength);
@@ -997,14 +997,14 @@ namespace AlsaZo
                     var tempDistance = 0f;
                     if (i == rayCount - 1)
                     {
-                        if (Mathf.Approximately(repeat, 0))
+                        if (Mathf.Approximately(remainder, 0))
                         {
                             tempDistance = lineSegmentLength;
                         }
 
                         else
                         {
-                            tempDistance = repeat;
+                            tempDistance = remainder;
                         }
                     }
                     else
