@@ -1302,27 +1302,27 @@ namespace AlsaZo
         /// </summary>
         public static RaycastHit FilterHit(this IEnumerable<RaycastHit> hitInfos, Func<RaycastHit, RaycastHit, bool> ComparerFunc)
         {
-            RaycastHit? closestHit = null;
+            RaycastHit? bestHit = null;
 
             foreach (var hit in hitInfos)
             {
-                if (closestHit != null)
+                if (bestHit != null)
                 {
-                    if (ComparerFunc(closestHit.Value, hit))
+                    if (ComparerFunc(bestHit.Value, hit))
                     {
-                        closestHit = closestHit.Value;
+                        bestHit = bestHit.Value;
                     }
                     else
                     {
-                        closestHit = hit;
+                        bestHit = hit;
                     }        
                 }
                 else
                 {
-                    closestHit = hit;
+                    bestHit = hit;
                 }
             }
-            return closestHit == null ? new RaycastHit() : closestHit.Value;
+            return bestHit == null ? new RaycastHit() : bestHit.Value;
         }
 
         #endregion
