@@ -136,14 +136,14 @@ namespace AlsaZo
             //if you take drag to be a positive value between 0 and 1 then
             //each iteration of the loop will decrease the velocity accordingly
             
-            float newDrag = 1 - (drag * dt);
+            float dragFactor = 1 - (drag * dt);
             // Clamping the factor at zero keeps a large drag from reversing the velocity. For
             // example, drag 2 with dt 0.02 gives a factor of 0.96 per step, while any drag of 50
             // or more with that dt stops the body.
-            newDrag = newDrag < 0 ? 0 : newDrag;
+            dragFactor = dragFactor < 0 ? 0 : dragFactor;
             // Velocity is updated before position, so the position step uses the already damped
             // velocity.
-            v = (v + a * dt) * newDrag;
+            v = (v + a * dt) * dragFactor;
             x = x + v * dt;
         }
 
