@@ -1334,8 +1334,7 @@ namespace AlsaZo
         public static RaycastHit[] LinecastAll(Vector3 point1, Vector3 point2, LayerMask layerMask, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
             Vector3 dir = (point2 - point1);
-            RaycastHit[] hits = Physics.RaycastAll(point1, dir.normalized, dir.magnitude, layerMask, queryTriggerInteraction);
-            return hits;
+            return Physics.RaycastAll(point1, dir.normalized, dir.magnitude, layerMask, queryTriggerInteraction);
         }
     }
 }
