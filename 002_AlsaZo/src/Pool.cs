@@ -67,7 +67,7 @@ namespace AlsaZo
 			{	//add new Prefab of type GameObject or T
 				Stack<GameObject> tmpStack = new Stack<GameObject>();
 				m_Pooled_Instance.Add(prefab, tmpStack);
-				instance = (GameObject)Object.Instantiate(prefab); //instantiate Prefab
+				instance = Object.Instantiate(prefab); //instantiate Prefab
 				m_Active_Instance.Add(instance, prefab); //add to Active Instance List
 				return false;
 			}
@@ -86,7 +86,7 @@ namespace AlsaZo
 				}
 				else //instantiate new instance
 				{
-					instance = (GameObject)Object.Instantiate(prefab);
+					instance = Object.Instantiate(prefab);
 					m_Active_Instance.Add(instance, prefab); //add to Active Instance List
 					return false;
 				}
