@@ -65,20 +65,20 @@ namespace AlsaZo
 			// returns false.
 			if (!m_Pooled_Instance.ContainsKey(prefab))
 			{	//add new Prefab of type GameObject or T
-				Stack<GameObject> tmpStack = new Stack<GameObject>();
-				m_Pooled_Instance.Add(prefab, tmpStack);
+				Stack<GameObject> pooledStack = new Stack<GameObject>();
+				m_Pooled_Instance.Add(prefab, pooledStack);
 				instance = Object.Instantiate(prefab); //instantiate Prefab
 				m_Active_Instance.Add(instance, prefab); //add to Active Instance List
 				return false;
 			}
 			else //Prefab exists and may or may not have instances already
 			{
-				Stack<GameObject> tmpStack = m_Pooled_Instance[prefab];
-				if (tmpStack.Count > 0) //spawn existing instance
+				Stack<GameObject> pooledStack = m_Pooled_Instance[prefab];
+				if (pooledStack.Count > 0) //spawn existing instance
 				{
 					// A reused instance comes back in the state it was unspawned in. Nothing here
 					// changes its active state or transform.
-					instance = tmpStack.Pop();
+					instance = pooledStack.Pop();
 					// An instance is either in a stack or in the active map, never both. Add
 					// throws if the key is already present.
 					m_Active_Instance.Add(instance, prefab);
@@ -127,11 +127,11 @@ namespace AlsaZo
 		public static bool SpawnPoolInstance<T>(this GameObject prefab, out T instance)where T : Component
 		{
 			bool doesExist;
-			GameObject tmpobj;
-			doesExist = SpawnPoolInstance(prefab,out tmpobj); //call other overload
+			GameObject instanceObject;
+			doesExist = SpawnPoolInstance(prefab,out instanceObject); //call other overload
 			// If the prefab lacks T, this is null. The parenting overloads then throw on
 			// instance.transform.
-			instance = tmpobj.GetComponent<T>();
+			instance = instanceObject.GetComponent<T>();
 			return doesExist;
 		}
 
@@ -142,9 +142,9 @@ namespace AlsaZo
 		public static bool SpawnPoolInstance<T>(this GameObject prefab, out T instance, Transform parent)where T : Component
 		{
 			bool doesExist;
-			GameObject tmpobj;
-			doesExist = SpawnPoolInstance(prefab,out tmpobj); //call other overload
-			instance = tmpobj.GetComponent<T>();
+			GameObject instanceObject;
+			doesExist = SpawnPoolInstance(prefab,out instanceObject); //call other overload
+			instance = instanceObject.GetComponent<T>();
 			if (parent)
 			{
 				instance.transform.parent = parent;
@@ -159,9 +159,9 @@ namespace AlsaZo
 		/// </summary>
 		public static T SpawnPoolInstance<T>(this GameObject prefab, Transform parent)where T : Component
 		{
-			GameObject tmpObj;
-			SpawnPoolInstance(prefab,out tmpObj); //call other overload
-			T instance = tmpObj.GetComponent<T>();
+			GameObject instanceObject;
+			SpawnPoolInstance(prefab,out instanceObject); //call other overload
+			T instance = instanceObject.GetComponent<T>();
 			if (parent)
 			{
 				instance.transform.parent = parent;
@@ -211,13 +211,13 @@ namespace AlsaZo
 
 			// Fails for objects this pool never spawned and for instances already unspawned. The
 			// object is never disabled or destroyed here.
-			GameObject prefab; Stack<GameObject> tmpStack;
+			GameObject prefab; Stack<GameObject> pooledStack;
 			//Gets prefab and pushes instance onto its stack
 			if (m_Active_Instance != null &&
 				m_Active_Instance.TryGetValue(instance, out prefab) &&
-				m_Pooled_Instance.TryGetValue(prefab, out tmpStack) )
+				m_Pooled_Instance.TryGetValue(prefab, out pooledStack) )
 			{
-				tmpStack.Push(instance);
+				pooledStack.Push(instance);
 				m_Active_Instance.Remove(instance); //Remove access from active list
 				return true;
 			}else{return false;}
