@@ -270,17 +270,15 @@ namespace AlsaZo
             var type = obj?.GetType();
             if (type == kType_Vector3Byte)
             {
-                var vector3Short = (Vector3Byte)obj;
-                var tThis = this;
-                return tThis.x == vector3Short.x && tThis.y == vector3Short.y && tThis.z == vector3Short.z;
+                var vector3Byte = (Vector3Byte)obj;
+                return this.x == vector3Byte.x && this.y == vector3Byte.y && this.z == vector3Byte.z;
             }
             // Also reports equality with a Vector3Int of the same components. Those are compared
             // as ints, so a Vector3Int holding 256 never matches.
             if (type== kType_Vector3Int)
             {
                 var vector3Int = (Vector3Int)obj;
-                var tThis = this;
-                return tThis.x == vector3Int.x && tThis.y == vector3Int.y && tThis.z == vector3Int.z;
+                return this.x == vector3Int.x && this.y == vector3Int.y && this.z == vector3Int.z;
             }
             return false;
         }
