@@ -14,7 +14,7 @@ namespace AlsaZo
       /// Cached runtime types that Equals compares against by exact match, so only a boxed
       /// Vector3Int16 or Vector3Int can compare equal.
       /// </summary>
-      private static readonly Type kType_Vector3Short = typeof(Vector3Int16);
+      private static readonly Type kType_Vector3Int16 = typeof(Vector3Int16);
 
       private static readonly Type kType_Vector3Int = typeof(Vector3Int);
 
@@ -327,7 +327,7 @@ namespace AlsaZo
       {
          // The exact runtime type is compared, so a boxed Vector3Int with the same components also
          // counts as equal.
-         if ( obj?.GetType() == kType_Vector3Short )
+         if ( obj?.GetType() == kType_Vector3Int16 )
          {
             Vector3Int16 o = ( Vector3Int16 )obj;
             return this.x == o.x && this.y == o.y && this.z == o.z;
