@@ -136,14 +136,14 @@ namespace AlsaZo
             //if you take drag to be a positive value between 0 and 1 then
             //each iteration of the loop will decrease the velocity accordingly
             
-            float newDrag = 1 - (drag * dt);
+            float dragFactor = 1 - (drag * dt);
             // Clamping the factor at zero keeps a large drag from reversing the velocity. For
             // example, drag 2 with dt 0.02 gives a factor of 0.96 per step, while any drag of 50
             // or more with that dt stops the body.
-            newDrag = newDrag < 0 ? 0 : newDrag;
+            dragFactor = dragFactor < 0 ? 0 : dragFactor;
             // Velocity is updated before position, so the position step uses the already damped
             // velocity.
-            v = (v + a * dt) * newDrag;
+            v = (v + a * dt) * dragFactor;
             x = x + v * dt;
         }
 
@@ -704,11 +704,11 @@ namespace AlsaZo
 
             // Mathf.Repeat gives the leftover length past the last full segment. It is 0 when the
             // distance divides evenly, and the last ray then takes a full segment length.
-            float repeat = Mathf.Repeat(distance, lineSegmentLength);
+            float remainder = Mathf.Repeat(distance, lineSegmentLength);
             var rayCount = Mathf.CeilToInt(distance / lineSegmentLength);
 
             // The command array is handed to RaycastJobs, which disposes it.
-            NativeArray<RaycastCommand> x = new NativeArray<RaycastCommand>(
+            NativeArray<RaycastCommand> commands = new NativeArray<RaycastCommand>(
                 rayCount,
                 Allocator.TempJob
             );
@@ -726,14 +726,14 @@ namespace AlsaZo
 
                 if (i == rayCount - 1)
                 {
-                    if (Mathf.Approximately(repeat, 0))
+                    if (Mathf.Approximately(remainder, 0))
                     {
                         tempRaycastCommand.distance = lineSegmentLength;
                     }
 
                     else
                     {
-                        tempRaycastCommand.distance = repeat;
+                        tempRaycastCommand.distance = remainder;
                     }
                 }
                 else
@@ -741,10 +741,10 @@ namespace AlsaZo
                     tempRaycastCommand.distance = lineSegmentLength;
                 }
 
-                x[i] = tempRaycastCommand;
+                commands[i] = tempRaycastCommand;
             }
 
-            return await PhysicsUtils.RaycastJobs(raycastHiResults, x, minCommandPerJob, dependsJob);
+            return await PhysicsUtils.RaycastJobs(raycastHiResults, commands, minCommandPerJob, dependsJob);
         }
 
         /// <summary>
@@ -891,10 +891,10 @@ namespace AlsaZo
             float distance = line.magnitude;
             Vector3 direction = line.normalized;
 
-            float repeat = Mathf.Repeat(distance, lineSegmentLength);
+            float remainder = Mathf.Repeat(distance, lineSegmentLength);
             var rayCount = Mathf.CeilToInt(distance / lineSegmentLength);
 
-            NativeArray<SpherecastCommand> x = new NativeArray<SpherecastCommand>(
+            NativeArray<SpherecastCommand> commands = new NativeArray<SpherecastCommand>(
                 rayCount, Allocator.TempJob
             );
 
@@ -903,14 +903,14 @@ namespace AlsaZo
                 var tempDistance = 0f;
                 if (i == rayCount - 1)
                 {
-                    if (Mathf.Approximately(repeat, 0))
+                    if (Mathf.Approximately(remainder, 0))
                     {
                         tempDistance = lineSegmentLength;
                     }
 
                     else
                     {
-                        tempDistance = repeat;
+                        tempDistance = remainder;
                     }
                 }
                 else
@@ -918,11 +918,11 @@ namespace AlsaZo
                     tempDistance = lineSegmentLength;
                 }
                 Vector3 newRayStart = start + (i * direction * lineSegmentLength);
-                x[i] = new SpherecastCommand(newRayStart, _radius, direction, tempDistance, _layerMask);
+                commands[i] = new SpherecastCommand(newRayStart, _radius, direction, tempDistance, _layerMask);
             }
 
 
-            return await PhysicsUtils.SpherecastJobs(raycastHiResults, x, minCommandPerJob, dependsJob);
+            return await PhysicsUtils.SpherecastJobs(raycastHiResults, commands, minCommandPerJob, dependsJob);
         }
 
         /// <summary>
@@ -938,10 +938,10 @@ namespace AlsaZo
             float distance = line.magnitude;
             Vector3 direction = line.normalized;
 
-            float repeat = Mathf.Repeat(distance, lineSegmentLength);
+            float remainder = Mathf.Repeat(distance, lineSegmentLength);
             var rayCount = Mathf.CeilToInt(distance / lineSegmentLength);
 
-            NativeArray<BoxcastCommand> x = new NativeArray<BoxcastCommand>(
+            NativeArray<BoxcastCommand> commands = new NativeArray<BoxcastCommand>(
                 rayCount, Allocator.TempJob
             );
 
@@ -950,14 +950,14 @@ namespace AlsaZo
                 var tempDistance = 0f;
                 if (i == rayCount - 1)
                 {
-                    if (Mathf.Approximately(repeat, 0))
+                    if (Mathf.Approximately(remainder, 0))
                     {
                         tempDistance = lineSegmentLength;
                     }
 
                     else
                     {
-                        tempDistance = repeat;
+                        tempDistance = remainder;
                     }
                 }
                 else
@@ -965,10 +965,10 @@ namespace AlsaZo
                     tempDistance = lineSegmentLength;
                 }
                 Vector3 newRayStart = start + (i * direction * lineSegmentLength);
-                x[i] = new BoxcastCommand(newRayStart, boxSizeHalf, boxOri, direction, tempDistance, _layerMask);
+                commands[i] = new BoxcastCommand(newRayStart, boxSizeHalf, boxOri, direction, tempDistance, _layerMask);
             }
 
-            return await PhysicsUtils.BoxcastJobs(raycastHiResults, x, minCommandPerJob, dependsJob);
+            return await PhysicsUtils.BoxcastJobs(raycastHiResults, commands, minCommandPerJob, dependsJob);
         }
 
         /// <summary>
@@ -982,13 +982,13 @@ namespace AlsaZo
         {
             try
             {
-                float repeat = Mathf.Repeat(distance, lineSegmentLength);
+                float remainder = Mathf.Repeat(distance, lineSegmentLength);
                 // A distance of zero gives zero commands and so no hits. The distance must also be
                 // finite for the segment count to be meaningful.
                 var rayCount = Mathf.CeilToInt(distance / lineSegmentLength);
 
 
-                NativeArray<CapsulecastCommand> x = new NativeArray<CapsulecastCommand>(
+                NativeArray<CapsulecastCommand> commands = new NativeArray<CapsulecastCommand>(
                     rayCount, Allocator.TempJob
                 );
 
@@ -997,14 +997,14 @@ namespace AlsaZo
                     var tempDistance = 0f;
                     if (i == rayCount - 1)
                     {
-                        if (Mathf.Approximately(repeat, 0))
+                        if (Mathf.Approximately(remainder, 0))
                         {
                             tempDistance = lineSegmentLength;
                         }
 
                         else
                         {
-                            tempDistance = repeat;
+                            tempDistance = remainder;
                         }
                     }
                     else
@@ -1013,10 +1013,10 @@ namespace AlsaZo
                     }
                     Vector3 newstartPoint01 = startPoint01 + (i * direction * lineSegmentLength);
                     Vector3 newstartPoint02 = startPoint02 + (i * direction * lineSegmentLength);
-                    x[i] = new CapsulecastCommand(newstartPoint01, newstartPoint02, radius, direction, tempDistance, _layerMask);
+                    commands[i] = new CapsulecastCommand(newstartPoint01, newstartPoint02, radius, direction, tempDistance, _layerMask);
                 }
 
-                return await PhysicsUtils.CapsulecastJobs(raycastHiResults, x, minCommandPerJob, dependsJob);
+                return await PhysicsUtils.CapsulecastJobs(raycastHiResults, commands, minCommandPerJob, dependsJob);
             }
             catch (Exception ex)
             {
@@ -1302,27 +1302,27 @@ namespace AlsaZo
         /// </summary>
         public static RaycastHit FilterHit(this IEnumerable<RaycastHit> hitInfos, Func<RaycastHit, RaycastHit, bool> ComparerFunc)
         {
-            RaycastHit? closestHit = null;
+            RaycastHit? bestHit = null;
 
             foreach (var hit in hitInfos)
             {
-                if (closestHit != null)
+                if (bestHit != null)
                 {
-                    if (ComparerFunc(closestHit.Value, hit))
+                    if (ComparerFunc(bestHit.Value, hit))
                     {
-                        closestHit = closestHit.Value;
+                        bestHit = bestHit.Value;
                     }
                     else
                     {
-                        closestHit = hit;
+                        bestHit = hit;
                     }        
                 }
                 else
                 {
-                    closestHit = hit;
+                    bestHit = hit;
                 }
             }
-            return closestHit == null ? new RaycastHit() : closestHit.Value;
+            return bestHit == null ? new RaycastHit() : bestHit.Value;
         }
 
         #endregion
@@ -1334,8 +1334,7 @@ namespace AlsaZo
         public static RaycastHit[] LinecastAll(Vector3 point1, Vector3 point2, LayerMask layerMask, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
             Vector3 dir = (point2 - point1);
-            RaycastHit[] hits = Physics.RaycastAll(point1, dir.normalized, dir.magnitude, layerMask, queryTriggerInteraction);
-            return hits;
+            return Physics.RaycastAll(point1, dir.normalized, dir.magnitude, layerMask, queryTriggerInteraction);
         }
     }
 }
