@@ -38,7 +38,7 @@ namespace AlsaZo.InputSystem
         private bool m_EnablePanGesture = true;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private float kv;
+        private float m_MoveThreshold;
         const string kButtonMouseX = "Mouse X";
         const string kButtonMouseY = "Mouse Y";
 
@@ -61,11 +61,11 @@ namespace AlsaZo.InputSystem
         public readonly IReadOnlyList<PointerInfo> Pointers;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private float kw;
+        private float m_TapThresholdTime;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private float kx;
+        private float m_LongHeldThresholdTime;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private int kz;
+        private int m_MaxSupportedTouchCount;
 
         private ZoomGesture m_zoomGesture;
         private PanGesture m_panGesture;
@@ -135,11 +135,11 @@ namespace AlsaZo.InputSystem
         {
             get
             {
-                return kv;
+                return m_MoveThreshold;
             }
             set
             {
-                kv = value;
+                m_MoveThreshold = value;
             }
         }
 
@@ -191,11 +191,11 @@ namespace AlsaZo.InputSystem
         {
             get
             {
-                return kw;
+                return m_TapThresholdTime;
             }
             set
             {
-                kw = value;
+                m_TapThresholdTime = value;
             }
         }
 
@@ -203,11 +203,11 @@ namespace AlsaZo.InputSystem
         {
             get
             {
-                return kx;
+                return m_LongHeldThresholdTime;
             }
             set
             {
-                kx = value;
+                m_LongHeldThresholdTime = value;
             }
         }
 
@@ -215,11 +215,11 @@ namespace AlsaZo.InputSystem
         {
             get
             {
-                return kz;
+                return m_MaxSupportedTouchCount;
             }
             set
             {
-                kz = value;
+                m_MaxSupportedTouchCount = value;
             }
         }
         public I_ZoomGesture ZoomGesture
