@@ -500,7 +500,7 @@ namespace AlsaZo.InputSystem
                             currentPointer.isHeld = !currentPointer.isBegan && !currentPointer.isEnd;
                             // Delta is measured against the position stored last frame, before the
                             // position is replaced.
-                            currentPointer.pointerDelta = touch.position - (Vector2)currentPointer.pointerPosition;
+                            currentPointer.pointerDelta = touch.position - currentPointer.pointerPosition;
                             currentPointer.pointerPrevPosition = currentPointer.pointerPosition;
                             currentPointer.pointerPosition = touch.position;
                             currentPointer.pointerMagnitude = currentPointer.pointerDelta.magnitude;
@@ -525,10 +525,9 @@ namespace AlsaZo.InputSystem
                         break;
                 }
                 
-                var pointerSpeed = (currentPointer.pointerMagnitude);
                 // pointerMagnitude is the pixel distance moved this frame. Speeds divide it by
                 // deltaTime: 12 px at a deltaTime of 0.016 s gives 750 px/s.
-                if (pointerSpeed > 0)
+                if (currentPointer.pointerMagnitude > 0)
                 {
                     currentPointer.pointerMagnitudeByDPI = PEUtils.GetPhysicalDistanceOfScreenSpace(currentPointer.pointerMagnitude);
                     currentPointer.pointerSpeed = (currentPointer.pointerMagnitude) / Time.deltaTime;
