@@ -18,8 +18,7 @@ internal class ZoomGesture : PETouchGesture, I_ZoomGesture {
     private ZoomOperationType m_ZoomOperationType = ZoomOperationType.None;
     public ZoomOperationType ZoomOperationType {
         get {
-            var ret = m_ZoomOperationType;
-            return ret;
+            return m_ZoomOperationType;
         }
     }
 
@@ -89,15 +88,13 @@ internal class ZoomGesture : PETouchGesture, I_ZoomGesture {
 
     public override bool IsPerforming {
         get {
-            var ret = m_IsActing;
-            return ret;
+            return m_IsActing;
         }
     }
 
     public float Value {
         get {
-            var ret = m_ZoomValue;
-            return ret;
+            return m_ZoomValue;
         }
     }
 }
