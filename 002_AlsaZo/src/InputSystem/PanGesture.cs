@@ -66,8 +66,8 @@ namespace AlsaZo.InputSystem
                 return;
             }
 
-            var value = Vector2.Dot(pointer0.pointerDeltaNormalized, pointer1.pointerDeltaNormalized);
-            if (value <= kPanDot)
+            var dot = Vector2.Dot(pointer0.pointerDeltaNormalized, pointer1.pointerDeltaNormalized);
+            if (dot <= kPanDot)
             {
                 prevDistance = 0;
                 m_PanScale = 0;
