@@ -80,10 +80,10 @@ namespace AlsaZo.InputSystem
             float radians = 0;
             // Angles are measured from the y axis, since Atan2 takes x first, and each finger is
             // taken around its own frame's centre, so moving both fingers together adds no twist.
-            float angle1 = Mathf.Atan2( pointer.pointerPrevPosition.x - previousCenter.x, pointer.pointerPrevPosition.y - previousCenter.y);
-            float angle2 = Mathf.Atan2(pointer.pointerPosition.x - center.x, pointer.pointerPosition.y - center.y);
+            float prevAngle = Mathf.Atan2( pointer.pointerPrevPosition.x - previousCenter.x, pointer.pointerPrevPosition.y - previousCenter.y);
+            float nowAngle = Mathf.Atan2(pointer.pointerPosition.x - center.x, pointer.pointerPosition.y - center.y);
             // Wraps the change into (-PI, PI]: 170° then -170° gives 340°, which becomes -20°.
-            radians = Mathf.Repeat(angle1 - angle2, Mathf.PI * 2);
+            radians = Mathf.Repeat(prevAngle - nowAngle, Mathf.PI * 2);
 
             if (radians > Mathf.PI)
             {
