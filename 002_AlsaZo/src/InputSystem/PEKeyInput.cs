@@ -156,8 +156,7 @@ namespace AlsaZo.InputSystem
 		private void UpdateButton (ButtonInfo button)
 		{
 			// Ticks are 100 ns units. For example, 3,500,000 ticks is 350 ms.
-			var since = DateTime.Now;
-			var t = since.Ticks;
+			var t = DateTime.Now.Ticks;
 			var positive = button.positive;
 			var positiveAlt = button.positiveAlt;
 			bool hasAltPositive = positiveAlt.HasValue;
