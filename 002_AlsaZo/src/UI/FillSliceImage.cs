@@ -93,7 +93,7 @@ namespace AlsaZo.UI
                 vh.Clear();
                 for (int j = 0; j < 3; j++)
                 {
-                    int num = j + 1;
+                    int nextColumn = j + 1;
                     // The right column (j == 2) is skipped, so the end cap is never drawn.
                     if (j == 2)
                         continue;
@@ -105,16 +105,16 @@ namespace AlsaZo.UI
                         {
                             continue;
                         }
-                        int num2 = k + 1;
+                        int nextRow = k + 1;
                         if (j == 1)
                         {
                             var v1 = new Vector2(s2_VertScratch[j].x, s2_VertScratch[k].y);
-                            var v2 = new Vector2(s2_VertScratch[num].x, s2_VertScratch[num2].y);
+                            var v2 = new Vector2(s2_VertScratch[nextColumn].x, s2_VertScratch[nextRow].y);
                             // Only the right edge is pulled back. For example, a column from 10 to
                             // 90 at fillAmount 0.5 ends at 50.
                             v2.Set((v2.x - v1.x) * img.fillAmount + v1.x, v2.y);
                             var uv1 = new Vector2(s2_UVScratch[j].x, s2_UVScratch[k].y);
-                            var uv2 = new Vector2(s2_UVScratch[num].x, s2_UVScratch[num2].y);
+                            var uv2 = new Vector2(s2_UVScratch[nextColumn].x, s2_UVScratch[nextRow].y);
                             // UVs are cut by the same ratio so the texture is cropped, not
                             // squashed.
                             uv2.Set((uv2.x - uv1.x) * img.fillAmount + uv1.x, uv2.y);
@@ -122,7 +122,7 @@ namespace AlsaZo.UI
                         }
                         else
                         {
-                            _AddQuad(vh, new Vector2(s2_VertScratch[j].x, s2_VertScratch[k].y), new Vector2(s2_VertScratch[num].x, s2_VertScratch[num2].y), img.color, new Vector2(s2_UVScratch[j].x, s2_UVScratch[k].y), new Vector2(s2_UVScratch[num].x, s2_UVScratch[num2].y));
+                            _AddQuad(vh, new Vector2(s2_VertScratch[j].x, s2_VertScratch[k].y), new Vector2(s2_VertScratch[nextColumn].x, s2_VertScratch[nextRow].y), img.color, new Vector2(s2_UVScratch[j].x, s2_UVScratch[k].y), new Vector2(s2_UVScratch[nextColumn].x, s2_UVScratch[nextRow].y));
                         }
                     }
                 }
@@ -138,12 +138,12 @@ namespace AlsaZo.UI
         {
             for (int i = 0; i <= 1; i++)
             {
-                float num = border[i] + border[i + 2];
-                if (rect.size[i] < num && num != 0f)
+                float combinedBorders = border[i] + border[i + 2];
+                if (rect.size[i] < combinedBorders && combinedBorders != 0f)
                 {
-                    float num2 = rect.size[i] / num;
-                    border[i] *= num2;
-                    border[i + 2] *= num2;
+                    float borderScaleRatio = rect.size[i] / combinedBorders;
+                    border[i] *= borderScaleRatio;
+                    border[i + 2] *= borderScaleRatio;
                 }
             }
             return border;
