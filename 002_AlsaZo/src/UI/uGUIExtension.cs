@@ -26,14 +26,14 @@ namespace AlsaZo.UI
             while (!cancellation.IsCancellationRequested && image)
             {
                 var startTime = Time.time;
-                var arrivalColor = _fromColor;
-                var departurelColor = _toColor;
+                var startColor = _fromColor;
+                var targetColor = _toColor;
 
                 // A zero duration skips the lerp entirely, so the colour snaps to the target.
                 while (!cancellation.IsCancellationRequested && image && Time.time - startTime <= timeFromTo)
                 {
                     var rate = (Time.time - startTime) / timeFromTo;
-                    var lerpingColor = Color.Lerp(arrivalColor, departurelColor, rate);
+                    var lerpingColor = Color.Lerp(startColor, targetColor, rate);
 
                     image.color = lerpingColor;
 
@@ -41,25 +41,25 @@ namespace AlsaZo.UI
                 }
 
                 // Sets the exact target, because the last frame's rate is usually below 1.
-                if (image) image.color = departurelColor;
+                if (image) image.color = targetColor;
 
                 if (!cancellation.IsCancellationRequested && image)
                 {
-                    var startTime2 = Time.time;
-                    var arrivalColor2 = _toColor;
-                    var departurelColor2 = _fromColor;
+                    var backStartTime = Time.time;
+                    var backStartColor = _toColor;
+                    var backTargetColor = _fromColor;
 
-                    while (!cancellation.IsCancellationRequested && image && Time.time - startTime2 <= timeToFrom)
+                    while (!cancellation.IsCancellationRequested && image && Time.time - backStartTime <= timeToFrom)
                     {
-                        var rate2 = (Time.time - startTime2) / timeToFrom;
-                        var lerpingColor2 = Color.Lerp(arrivalColor2, departurelColor2, rate2);
+                        var backRate = (Time.time - backStartTime) / timeToFrom;
+                        var backLerpingColor = Color.Lerp(backStartColor, backTargetColor, backRate);
 
-                        image.color = lerpingColor2;
+                        image.color = backLerpingColor;
 
                         await new WaitForNextFrame();
                     }
 
-                    if (image) image.color = departurelColor2;
+                    if (image) image.color = backTargetColor;
                 }
             }
 
