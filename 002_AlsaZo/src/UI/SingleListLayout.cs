@@ -67,7 +67,7 @@ namespace AlsaZo.UI
             var root = RootPanel;
             var parent = ChildrenParent;
             var s = setting;
-            var it = root.GetRect();
+            var rootRect = root.GetRect();
             var scale = root.lossyScale;
 
             switch (s.direction)
@@ -78,11 +78,11 @@ namespace AlsaZo.UI
                 case Direction.RightToLeft:
                     // Padding and gaps are multiplied by the root's lossyScale before slicing, so
                     // they scale along with the rect taken from the root.
-                    it.SliceToRects(rects, s.ChildPerPage, 1, s.SpanX * scale.x, s.SpanY * scale.y, s.SpaceX * scale.x, s.SpaceY * scale.y, RectExtensions.RankDirection.XFirstThenY, (RectExtensions.DirectionX)s.direction, RectExtensions.DirectionY.BottomToUp);
+                    rootRect.SliceToRects(rects, s.ChildPerPage, 1, s.SpanX * scale.x, s.SpanY * scale.y, s.SpaceX * scale.x, s.SpaceY * scale.y, RectExtensions.RankDirection.XFirstThenY, (RectExtensions.DirectionX)s.direction, RectExtensions.DirectionY.BottomToUp);
                     break;
                 case Direction.BottomToUp:
                 case Direction.UpToBottom:
-                    it.SliceToRects(rects, 1, s.ChildPerPage, s.SpanX * scale.x, s.SpanY * scale.y, s.SpaceX * scale.x, s.SpaceY * scale.y, RectExtensions.RankDirection.YFirstThenX, RectExtensions.DirectionX.LeftToRight, (RectExtensions.DirectionY)s.direction);
+                    rootRect.SliceToRects(rects, 1, s.ChildPerPage, s.SpanX * scale.x, s.SpanY * scale.y, s.SpaceX * scale.x, s.SpaceY * scale.y, RectExtensions.RankDirection.YFirstThenX, RectExtensions.DirectionX.LeftToRight, (RectExtensions.DirectionY)s.direction);
                     break;
             }
 
