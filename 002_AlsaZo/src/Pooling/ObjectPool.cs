@@ -10,23 +10,23 @@ namespace AlsaZo.Pooling {
     /// </summary>
     public class ObjectPool<T> where T: UnityEngine.Object {
         //Active pool entity
-        private Dictionary<T, Stack<T>>  m_Active_vInstanceID_kPoolEntity = new Dictionary<T, Stack<T>>();
+        private Dictionary<T, Stack<T>>  m_PoolsByPrefab = new Dictionary<T, Stack<T>>();
         private Dictionary<T, T>         m_InstanceMapping = new Dictionary<T, T>();
 
         /// <summary>
         /// Returns true only when an idle instance was reused; false means a fresh Instantiate.
         /// </summary>
         private bool Get(T prefab, out T instance) {
-            if (!m_Active_vInstanceID_kPoolEntity.ContainsKey(prefab)) {
+            if (!m_PoolsByPrefab.ContainsKey(prefab)) {
                 var newEntity = new Stack<T>();
-                m_Active_vInstanceID_kPoolEntity.Add(prefab, newEntity);
+                m_PoolsByPrefab.Add(prefab, newEntity);
                 instance = UnityEngine.Object.Instantiate(prefab);
                 // The mapping is recorded for new instances too, so that Unspawn can return them
                 // to this prefab's stack.
                 m_InstanceMapping.Add(instance, prefab);
                 return false;
             } else {
-                var entity = m_Active_vInstanceID_kPoolEntity[prefab];
+                var entity = m_PoolsByPrefab[prefab];
                 if (entity.Count > 0) {
                     // The popped instance is returned as is; this class does not reset or
                     // reactivate it.
@@ -42,7 +42,7 @@ namespace AlsaZo.Pooling {
 
         public void InstantiatePool(T prefab, int InstanceCount, bool OnlyAddsForFirstTime = true) {
             Stack<T> pool = null;
-            if (m_Active_vInstanceID_kPoolEntity.TryGetValue(prefab, out pool)) {
+            if (m_PoolsByPrefab.TryGetValue(prefab, out pool)) {
                 // When OnlyAddsForFirstTime is true, an existing pool is left unchanged and
                 // InstanceCount is ignored.
                 if (!OnlyAddsForFirstTime) {
@@ -54,7 +54,7 @@ namespace AlsaZo.Pooling {
                 }
             } else {
                 pool = new Stack<T>();
-                m_Active_vInstanceID_kPoolEntity.Add(prefab, pool);
+                m_PoolsByPrefab.Add(prefab, pool);
                 for (int i = 0; i < InstanceCount; ++i) {
                     var instance = UnityEngine.Object.Instantiate(prefab);
                     pool.Push(instance);
@@ -81,7 +81,7 @@ namespace AlsaZo.Pooling {
         public void Unspawn(T instance) {
             T prefab = null;
             if (m_InstanceMapping.TryGetValue(instance, out prefab)) {
-                var pool = m_Active_vInstanceID_kPoolEntity[prefab];
+                var pool = m_PoolsByPrefab[prefab];
                 // Keeps a repeated Unspawn from pushing the same instance twice and handing it to
                 // two callers.
                 if (!pool.Contains(instance)) {
