@@ -74,8 +74,7 @@ namespace AlsaZo.Pooling {
         }
 
         public bool Spawn(T prefab, out T instance) {
-            var success = Get(prefab, out instance);
-            return success;
+            return Get(prefab, out instance);
         }
 
         public void Unspawn(T instance) {
