@@ -33,8 +33,6 @@ namespace AlsaZo.Reflection
             return null;
         }
 
-        // ---- GameObjectEditorExtension ----
-
         /// <summary>
         /// Looks the method up on the type, then on each of its base types in turn; null when none
         /// declares it or the type is null.
