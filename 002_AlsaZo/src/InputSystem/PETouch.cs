@@ -38,7 +38,7 @@ namespace AlsaZo.InputSystem
         private bool m_EnablePanGesture = true;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private float kv;
+        private float m_MoveThreshold;
         const string kButtonMouseX = "Mouse X";
         const string kButtonMouseY = "Mouse Y";
 
@@ -61,11 +61,11 @@ namespace AlsaZo.InputSystem
         public readonly IReadOnlyList<PointerInfo> Pointers;
 
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private float kw;
+        private float m_TapThresholdTime;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private float kx;
+        private float m_LongHeldThresholdTime;
         [DebuggerBrowsable(DebuggerBrowsableState.Never)]
-        private int kz;
+        private int m_MaxSupportedTouchCount;
 
         private ZoomGesture m_zoomGesture;
         private PanGesture m_panGesture;
@@ -135,11 +135,11 @@ namespace AlsaZo.InputSystem
         {
             get
             {
-                return kv;
+                return m_MoveThreshold;
             }
             set
             {
-                kv = value;
+                m_MoveThreshold = value;
             }
         }
 
@@ -191,11 +191,11 @@ namespace AlsaZo.InputSystem
         {
             get
             {
-                return kw;
+                return m_TapThresholdTime;
             }
             set
             {
-                kw = value;
+                m_TapThresholdTime = value;
             }
         }
 
@@ -203,11 +203,11 @@ namespace AlsaZo.InputSystem
         {
             get
             {
-                return kx;
+                return m_LongHeldThresholdTime;
             }
             set
             {
-                kx = value;
+                m_LongHeldThresholdTime = value;
             }
         }
 
@@ -215,11 +215,11 @@ namespace AlsaZo.InputSystem
         {
             get
             {
-                return kz;
+                return m_MaxSupportedTouchCount;
             }
             set
             {
-                kz = value;
+                m_MaxSupportedTouchCount = value;
             }
         }
         public I_ZoomGesture ZoomGesture
@@ -500,7 +500,7 @@ namespace AlsaZo.InputSystem
                             currentPointer.isHeld = !currentPointer.isBegan && !currentPointer.isEnd;
                             // Delta is measured against the position stored last frame, before the
                             // position is replaced.
-                            currentPointer.pointerDelta = touch.position - (Vector2)currentPointer.pointerPosition;
+                            currentPointer.pointerDelta = touch.position - currentPointer.pointerPosition;
                             currentPointer.pointerPrevPosition = currentPointer.pointerPosition;
                             currentPointer.pointerPosition = touch.position;
                             currentPointer.pointerMagnitude = currentPointer.pointerDelta.magnitude;
@@ -525,10 +525,9 @@ namespace AlsaZo.InputSystem
                         break;
                 }
                 
-                var pointerSpeed = (currentPointer.pointerMagnitude);
                 // pointerMagnitude is the pixel distance moved this frame. Speeds divide it by
                 // deltaTime: 12 px at a deltaTime of 0.016 s gives 750 px/s.
-                if (pointerSpeed > 0)
+                if (currentPointer.pointerMagnitude > 0)
                 {
                     currentPointer.pointerMagnitudeByDPI = PEUtils.GetPhysicalDistanceOfScreenSpace(currentPointer.pointerMagnitude);
                     currentPointer.pointerSpeed = (currentPointer.pointerMagnitude) / Time.deltaTime;
