@@ -575,9 +575,9 @@ namespace AlsaZo {
 			{
 				Initialize();
 			}
-            // The lookup is refilled only when pairs were removed. With none removed it already
-            // matches the lists.
-            if (removedCount > 0)
+            // Otherwise the lookup is refilled only when pairs were removed. With none removed it
+            // already matches the lists.
+            else if (removedCount > 0)
             {
                 m_Dict.Clear();
                 for (int i = 0; i < m_keys.Count; i++)
